@@ -198,7 +198,7 @@ namespace DalroLio.Core.BusinessLayer
             return false;
         }
 
-        public static bool IsNullDateTime(DateTime value)
+        public static bool IsNullDateTime(this DateTime value)
         {
             return value == DateTime.MinValue;
         }

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 
 using DalroLio.Core.BusinessLayer.Model.Summary;
 using DalroLio.Core.Environment;
-using DalroLio.Core.BusinessLayer.Comparers;
 using DalroLio.Core.BusinessLayer;
 
 namespace DalroLio.Core.ServiceAccessLayer.API

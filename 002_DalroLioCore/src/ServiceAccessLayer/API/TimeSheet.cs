@@ -41,7 +41,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		{
 			ApiRequest.GetAsync<HomeCostBoxInfo>
 			(
-				string.Format(API_GET_HOME_COSTBOX, employeeId, Extensions.ToDateStringForSubmit(DateTime.Today)),
+				string.Format(API_GET_HOME_COSTBOX, employeeId, BusinessLayer.Extensions.ToDateStringForSubmit(DateTime.Today)),
 				callback,
 				errorHandler
 			);
