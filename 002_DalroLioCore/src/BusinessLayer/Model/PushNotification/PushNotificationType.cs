@@ -8,6 +8,6 @@ namespace DalroLio.Core.BusinessLayer.Model.PushNotification
     {
         Payslip, PendingLeave, ApprovedLeave, EmployeeUpdateLeave, ApproverUpdateLeave, EmployeeWithdrawLeave, ApproverWithdrawLeave,
         AssignedAsProxy, EmployeeSubmitTimesheet, EmployeeReSubmitTimesheet, ManagerEditedOrApprovedTimesheet, ManagerApproveTimesheetReminder, EmployeeEnterTimesheetReminder,
-        None, TwoFactorAuthenticationRequest
+        None, TwoFactorAuthenticationRequest, Silent, LeaveDenied, AdHoc
     }
 }
