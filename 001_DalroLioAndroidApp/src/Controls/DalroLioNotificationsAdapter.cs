@@ -151,16 +151,16 @@ namespace DalroLio.AndroidApp.Controls
 
             switch (notification.Type)
             {
-                case PushNotificationType.PaySlip:
+                case PushNotificationType.Payslip:
                     activity.ShowPayslipFragment(null);
                     return;
-                case PushNotificationType.ApproveLeaveNoRoute:
+                case PushNotificationType.EmployeeUpdateLeave:
                     activity.UpdateContentFragment(new ApproveLeaveFragment(), "APPROVE LEAVE");
                     return;
-                case PushNotificationType.MyLeaveNoRoute:
+                case PushNotificationType.ApproverUpdateLeave:
                     activity.UpdateContentFragment(new MyLeaveFragment(), "MY LEAVE");
                     return;
-                case PushNotificationType.MyLeaveApproved:
+                case PushNotificationType.ApprovedLeave:
                     // The LeaveDetailsTab argument picks the tab the leave screen opens on: 2 for
                     // approved and approve-details, 1 for rejected.
                     bundle.PutInt("LeaveDetailsTab", 2);
@@ -168,22 +168,22 @@ namespace DalroLio.AndroidApp.Controls
                     fragmentApproved.Arguments = bundle;
                     activity.UpdateContentFragment(fragmentApproved, "MY LEAVE");
                     return;
-                case PushNotificationType.MyLeaveRejected:
+                case PushNotificationType.LeaveDenied:
                     bundle.PutInt("LeaveDetailsTab", 1);
                     var fragmentRejected = new MyLeaveFragment();
                     fragmentRejected.Arguments = bundle;
                     activity.UpdateContentFragment(fragmentRejected, "MY LEAVE");
                     return;
-                case PushNotificationType.ApproveLeaveList:
+                case PushNotificationType.PendingLeave:
                     activity.UpdateContentFragment(new ApproveLeaveFragment(), "APPROVE LEAVE");
                     return;
-                case PushNotificationType.ApproveLeaveDetails:
+                case PushNotificationType.EmployeeWithdrawLeave:
                     bundle.PutInt("LeaveDetailsTab", 2);
                     var fragment = new ApproveLeaveFragment();
                     fragment.Arguments = bundle;
                     activity.UpdateContentFragment(fragment, "APPROVE LEAVE");
                     return;
-                case PushNotificationType.LoginRequest:
+                case PushNotificationType.TwoFactorAuthenticationRequest:
                     // A login request is offered only when its payload names the browser. Without
                     // that key the tap does nothing.
                     if (notification.Data != null && notification.Data.ContainsKey("browser"))

@@ -98,10 +98,10 @@ namespace DalroLio.AndroidApp.Fragments
             // Detaching the old adapter first forces the pager to drop its old pages before the
             // new ones are attached.
             _viewPager.Adapter   = null;
-            var pendingFragment  = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.PENDING .ToString(), IsMyLeave);
-            var approvedFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.APPROVED.ToString(), IsMyLeave);
-            // The third tab is built from REJECTED requests and shown at the WITHDRAWN position.
-            var rejectedFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.REJECTED.ToString(), IsMyLeave);
+            var pendingFragment  = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Pending .ToString(), IsMyLeave);
+            var approvedFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Approved.ToString(), IsMyLeave);
+            // The third tab is built from Withdrawn requests.
+            var rejectedFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Withdrawn.ToString(), IsMyLeave);
             _viewPager.Adapter   = new LeaveFragmentPagerAdapter (ChildFragmentManager, pendingFragment, approvedFragment, rejectedFragment);
 
             TabLayout tabLayout  = _view.FindViewById<TabLayout> (Resource.Id.leave_sliding_tabs);

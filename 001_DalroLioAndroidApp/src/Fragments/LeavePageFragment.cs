@@ -182,11 +182,11 @@ namespace DalroLio.AndroidApp.Fragments
                     {
                         pendingValueShare.Add(x.GetLeaveDateShare());
                     }
-                    else if (_leaveRequestStatus.Equals(LeaveStatus.ApprovedByApprover.ToString()))
+                    else if (_leaveRequestStatus.Equals(LeaveStatus.Approved.ToString()))
                     {
                         approveValueShare.Add(x.GetLeaveDateShare());
                     }
-                    else if (_leaveRequestStatus.Equals(LeaveStatus.CancelledByApprover.ToString()))
+                    else if (_leaveRequestStatus.Equals(LeaveStatus.Withdrawn.ToString()))
                     {
                         withdrawValueShare.Add(x.GetLeaveDateShare());
                     }
@@ -196,11 +196,11 @@ namespace DalroLio.AndroidApp.Fragments
                 {
                     AddDataForListShare(data, pendingValueShare, PendingLeaveRequests);
                 }
-                else if (_leaveRequestStatus.Equals(LeaveStatus.ApprovedByApprover.ToString()))
+                else if (_leaveRequestStatus.Equals(LeaveStatus.Approved.ToString()))
                 {
                     AddDataForListShare(data, approveValueShare, ApprovedLeaveRequests);
                 }
-                else if (_leaveRequestStatus.Equals(LeaveStatus.CancelledByApprover.ToString()))
+                else if (_leaveRequestStatus.Equals(LeaveStatus.Withdrawn.ToString()))
                 {
                     AddDataForListShare(data, withdrawValueShare, WithdrawnLeaveRequests);                    
                 }
@@ -332,7 +332,7 @@ namespace DalroLio.AndroidApp.Fragments
                     .SetPositiveButton(balanceBelowZeroLeaveRequests.Count == 1 ? "Approve".ToUpper() : "APPROVE ALL",
                                        delegate
                                            {
-                                            ChangeLeaveRequestStatus(leaveRequestsToApprove, LeaveStatus.ApprovedByApprover);
+                                            ChangeLeaveRequestStatus(leaveRequestsToApprove, LeaveStatus.Approved);
                                            })
                     .Show();
             }
@@ -344,7 +344,7 @@ namespace DalroLio.AndroidApp.Fragments
                 // only confirmation.
                 if (noNegativeBalanceRequest == null)
                 {
-                    ChangeLeaveRequestStatus(leaveRequestsToApprove, LeaveStatus.ApprovedByApprover);
+                    ChangeLeaveRequestStatus(leaveRequestsToApprove, LeaveStatus.Approved);
                 }
                 else
                 {
@@ -365,7 +365,7 @@ namespace DalroLio.AndroidApp.Fragments
             BaseActivity.ShowPrompt("Withdraw Leave", "Are you sure you would like to withdraw the selected leave requests?",
                                     (a, b) =>
                                         {
-                                            ChangeLeaveRequestStatus(leaveRequestsToWithdraw, LeaveStatus.CancelledByApprover);
+                                            ChangeLeaveRequestStatus(leaveRequestsToWithdraw, LeaveStatus.Withdrawn);
                                         },
                                     (a, b) =>
                                         {
@@ -386,17 +386,17 @@ namespace DalroLio.AndroidApp.Fragments
 
             switch (status)
             {
-                case LeaveStatus.ApprovedByApprover:
+                case LeaveStatus.Approved:
                     action = "approve";
                     // Status is written as the enum's name string, matching how statuses are
                     // compared everywhere in this fragment.
-                    leaveRequestsToWithdraw.ForEach(x => x.Status = LeaveStatus.ApprovedByApprover.ToString());
+                    leaveRequestsToWithdraw.ForEach(x => x.Status = LeaveStatus.Approved.ToString());
                     callback = ApproveSuccess;
                     break;
 
-                case LeaveStatus.CancelledByApprover:
+                case LeaveStatus.Withdrawn:
                     action = "withdraw";
-                    leaveRequestsToWithdraw.ForEach(x => x.Status = LeaveStatus.CancelledByApprover.ToString());
+                    leaveRequestsToWithdraw.ForEach(x => x.Status = LeaveStatus.Withdrawn.ToString());
                     callback = WithdrawSuccess;
                     break;
 
@@ -465,7 +465,7 @@ namespace DalroLio.AndroidApp.Fragments
             var builder = new AlertDialog.Builder(Activity);
             builder.SetMessage("Approve all leave requests?");
             builder.SetPositiveButton("Approve", (a, b) => {
-                ChangeLeaveRequestStatus(leaveRequests, LeaveStatus.ApprovedByApprover);
+                ChangeLeaveRequestStatus(leaveRequests, LeaveStatus.Approved);
             });
             builder.SetNegativeButton(Resource.String.CancelButtonText, (a, b) => { });
             var dialog = builder.Create();

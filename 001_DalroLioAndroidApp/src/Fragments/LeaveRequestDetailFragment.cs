@@ -285,7 +285,7 @@ namespace DalroLio.AndroidApp.Fragments
                 _attachPhotoImageView.Visibility = ViewStates.Gone;
                 return;
             }
-            if (InitialLeaveRequest.Status == LeaveStatus.Cancelled.ToString())
+            if (InitialLeaveRequest.Status == LeaveStatus.Withdrawn.ToString())
             {
                 if (InitialLeaveRequest.HasLeaveDocument)
                 {
@@ -838,8 +838,8 @@ namespace DalroLio.AndroidApp.Fragments
         }
 
         /// <summary>
-        /// Pending can move to Cancelled, and to Approved only on a reportee's request. Approved
-        /// can move to Cancelled, and Cancelled is final. Any other status gives an empty list.
+        /// Pending can move to Withdrawn, and to Approved only on a reportee's request. Approved
+        /// can move to Withdrawn, and Withdrawn is final. Any other status gives an empty list.
         /// </summary>
         private string[] GetAvailableLeaveStatuses()
         {
@@ -849,7 +849,7 @@ namespace DalroLio.AndroidApp.Fragments
             if (leaveRequest.Status.Equals(LeaveStatus.Pending.ToString()))
             {
                 leaveStatusList.Add(LeaveStatus.Pending.ToString());
-                leaveStatusList.Add(LeaveStatus.Cancelled.ToString());
+                leaveStatusList.Add(LeaveStatus.Withdrawn.ToString());
                 if (!Arguments.GetBoolean("IsMyLeave"))
                 {
                     leaveStatusList.Add(LeaveStatus.Approved.ToString());
@@ -858,11 +858,11 @@ namespace DalroLio.AndroidApp.Fragments
             if (leaveRequest.Status.Equals(LeaveStatus.Approved.ToString()))
             {
                 leaveStatusList.Add(LeaveStatus.Approved.ToString());
-                leaveStatusList.Add(LeaveStatus.Cancelled.ToString());
+                leaveStatusList.Add(LeaveStatus.Withdrawn.ToString());
             }
-            if (leaveRequest.Status.Equals(LeaveStatus.Cancelled.ToString()))
+            if (leaveRequest.Status.Equals(LeaveStatus.Withdrawn.ToString()))
             {
-                leaveStatusList.Add(LeaveStatus.Cancelled.ToString());
+                leaveStatusList.Add(LeaveStatus.Withdrawn.ToString());
             }
             return leaveStatusList.ToArray();
         }
@@ -1275,13 +1275,13 @@ namespace DalroLio.AndroidApp.Fragments
                 _leaveReasonSpinner.Enabled = false;
                 _commentTextView.Enabled = false;
                 _balanceTextView.Enabled = false;
-                if (leaveRequest.Status.Equals(LeaveStatus.Cancelled.ToString()))
+                if (leaveRequest.Status.Equals(LeaveStatus.Withdrawn.ToString()))
                 {
                     _statusSpinner.Enabled = false;
                 }
                 else
                 {
-                    // An approved request can still change status (to Cancelled), so its status
+                    // An approved request can still change status (to Withdrawn), so its status
                     // spinner keeps the picker.
                     _statusSpinner.Touch += OnSpinnerTouch;
                 }
@@ -2061,9 +2061,9 @@ namespace DalroLio.AndroidApp.Fragments
         {
             var leaveStatus = _statusSpinner.GetItemAtPosition(e.Position).ToString();
 
-            // Choosing Cancelled enables the comment box. On an approved request, any other choice
+            // Choosing Withdrawn enables the comment box. On an approved request, any other choice
             // disables it and restores the original comment.
-            if ((!InitialLeaveRequest.Status.Equals(LeaveStatus.Cancelled.ToString()) && leaveStatus.Equals(LeaveStatus.Cancelled.ToString()))) { _commentTextView.Enabled = true; }
+            if ((!InitialLeaveRequest.Status.Equals(LeaveStatus.Withdrawn.ToString()) && leaveStatus.Equals(LeaveStatus.Withdrawn.ToString()))) { _commentTextView.Enabled = true; }
             else if (InitialLeaveRequest.Status.Equals(LeaveStatus.Approved.ToString()))
             {
                 _commentTextView.Enabled = false;

@@ -22,7 +22,7 @@ namespace DalroLio.AndroidApp.Receivers
         public override void OnReceive(Context context, Intent intent)
         {
             var notificationManager = context.GetSystemService(Context.NotificationService) as NotificationManager;
-            notificationManager?.Cancel(FcmService.GetNotificationId(PushNotificationType.Otp));
+            notificationManager?.Cancel(FcmService.GetNotificationId(PushNotificationType.TwoFactorAuthenticationRequest));
             var OTP = intent.GetStringExtra("OTP");
             var application = context.ApplicationContext as DalroLioApplication;
             // Nothing is sent unless the application object is DalroLioApplication.

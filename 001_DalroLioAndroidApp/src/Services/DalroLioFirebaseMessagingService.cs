@@ -126,7 +126,7 @@ namespace DalroLio.AndroidApp.Services
             Bundle argument = new Bundle();
             switch (type)
             {
-                case PushNotificationType.LeaveRequested:
+                case PushNotificationType.PendingLeave:
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "APPROVE LEAVE");
                     break;
                 case PushNotificationType.Payslip:
@@ -136,21 +136,21 @@ namespace DalroLio.AndroidApp.Services
                     argument.PutInt("LeaveDetailsTab", 1);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
-                case PushNotificationType.LeaveApproved:
+                case PushNotificationType.ApprovedLeave:
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
-                case PushNotificationType.LeaveWithdrawn:
+                case PushNotificationType.ApproverWithdrawLeave:
                     argument.PutInt("LeaveDetailsTab", 2);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
-                case PushNotificationType.LeaveResubmitted:
+                case PushNotificationType.EmployeeUpdateLeave:
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "APPROVE LEAVE");
                     break;
                 case PushNotificationType.AdHoc:
                     argument.PutInt("LeaveDetailsTab", 2);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "APPROVE LEAVE");
                     break;
-                case PushNotificationType.Otp:
+                case PushNotificationType.TwoFactorAuthenticationRequest:
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "NOTIFICATIONS");
                     break;
                 default:
@@ -180,7 +180,7 @@ namespace DalroLio.AndroidApp.Services
         // login receiver.
         private void AddActions(NotificationCompat.Builder builder, Context context, string data, PushNotificationType type)
         {
-            if (type == PushNotificationType.Otp)
+            if (type == PushNotificationType.TwoFactorAuthenticationRequest)
             {
                 var intent = new Intent(context, typeof(Receivers.LoginRequestBroadcastReceiver));
                 if (!string.IsNullOrEmpty(data))

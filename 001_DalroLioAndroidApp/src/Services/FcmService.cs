@@ -70,7 +70,7 @@ namespace DalroLio.AndroidApp.Services
 
         private static void OnBackendRegistered(string response)
         {
-            Log.Debug(nameof(MyBroadcastReceiver) + "-FCM", LogBackendRegistered);
+            Log.Debug(nameof(FcmService) + "-FCM", LogBackendRegistered);
 
             int deviceId;
             // The installation id is stored only when the response parses as an int; the callback
@@ -88,7 +88,7 @@ namespace DalroLio.AndroidApp.Services
 
         private static bool HandleRegistrationError(Exception exception, string message)
         {
-            Log.Error(nameof(MyBroadcastReceiver) + "-FCM", message);
+            Log.Error(nameof(FcmService) + "-FCM", message);
             InvokeRegisterCallback(PushRegistrationStatus.Failed, new Exception(message, exception));
             // Returning true tells the API layer the error has been handled.
             return true;

@@ -107,7 +107,7 @@ namespace DalroLio.AndroidApp.Controls.LeaveRequest
                 else
                 {
                     viewHolder.LeaveRequestEmployeeName.SetTypeface(null, TypefaceStyle.Bold);
-                    if (_leaveRequestStatus.Equals(LeaveStatus.PENDING.ToString()))
+                    if (_leaveRequestStatus.Equals(LeaveStatus.Pending.ToString()))
                     {
                         viewHolder.CheckBox.Visibility = ViewStates.Visible;
                         // Rows start unchecked. After each toggle the listener is told whether
@@ -166,7 +166,7 @@ namespace DalroLio.AndroidApp.Controls.LeaveRequest
                     : ViewStates.Gone;
                 // The checkbox is restored from the dictionary on every bind. Pairs never toggled
                 // count as unchecked.
-                if (_leaveRequestStatus.Equals(LeaveStatus.PENDING.ToString()))
+                if (_leaveRequestStatus.Equals(LeaveStatus.Pending.ToString()))
                 {
                     var pairInfo = new KeyValuePair<int, LeaveRequestInfo>(viewHolder.GroupPosition, viewHolder.ChildObject);
                     viewHolder.CheckBox.Checked = _leaveRequestsByChecked.ContainsKey(pairInfo) && _leaveRequestsByChecked[pairInfo];
