@@ -166,7 +166,7 @@ namespace DalroLio.AndroidApp
                             exceptionHandler(exception.InnerException ?? exception, exception.Message);
                         break;
 
-                    case PushRegistrationStatus.RegisterFailed:
+                    case PushRegistrationStatus.PushBackendFail:
                         if (args is Exception ex)
                             exceptionHandler(ex, ex.Message);
                         break;

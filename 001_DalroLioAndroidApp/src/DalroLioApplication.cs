@@ -56,7 +56,7 @@ namespace DalroLio.AndroidApp
         public override void OnCreate()
         {
             base.OnCreate();
-            UserRole = UserRoles.ESS;
+            UserRole = UserRoles.Main;
             AppCompatDelegate.CompatVectorFromResourcesEnabled = true;
         }
 
@@ -160,7 +160,7 @@ namespace DalroLio.AndroidApp
             // ignored.
             set
             {
-                if (UserRole == UserRoles.ESS)
+                if (UserRole == UserRoles.Main)
                 {
                     _usePin = value;
                     SharedPreferencesHelper.SaveBooleanValue(this, "UsePin", _usePin.Value);
@@ -182,7 +182,7 @@ namespace DalroLio.AndroidApp
 
             set
             {
-                if (UserRole == UserRoles.ESS)
+                if (UserRole == UserRoles.Main)
                 {
                     _rememberUsername = value;
                     SharedPreferencesHelper.SaveBooleanValue(this, "RememberUsername", _rememberUsername.Value);
@@ -198,7 +198,7 @@ namespace DalroLio.AndroidApp
         {
             get
             {
-                if (UserRole != UserRoles.ESS) return false;
+                if (UserRole != UserRoles.Main) return false;
 
                 if (_stayLoggedIn == null)
                 {
@@ -210,7 +210,7 @@ namespace DalroLio.AndroidApp
 
             set
             {
-                if (UserRole == UserRoles.ESS)
+                if (UserRole == UserRoles.Main)
                 {
                     _stayLoggedIn = value;
                     SharedPreferencesHelper.SaveBooleanValue(this, "StayLoggedIn", _stayLoggedIn.Value);
@@ -261,7 +261,7 @@ namespace DalroLio.AndroidApp
             get
             {
                 // Non-ESS roles always get the resource default, whatever is stored.
-                if (UserRole != UserRoles.ESS) return Resources.GetInteger(Resource.Integer.preferences_preferredLandingPage_default);
+                if (UserRole != UserRoles.Main) return Resources.GetInteger(Resource.Integer.preferences_preferredLandingPage_default);
 
                 if (_preferredLandingPage == null)
                 {
@@ -276,7 +276,7 @@ namespace DalroLio.AndroidApp
             // ahead of disk.
             set
             {
-                if (UserRole == UserRoles.ESS)
+                if (UserRole == UserRoles.Main)
                 {
                     var preferences = GetSharedPreferences(PreferencesFileName, FileCreationMode.Private);
                     var editor = preferences.Edit();

@@ -536,7 +536,7 @@ namespace DalroLio.AndroidApp
 
                 case "MY LEAVE":
                     gAEvent.Label = _pushBundle != null ? "My Leave Deep Link" : "My Leave Navigation Drawer";
-                    gAEvent.Category = GAEventCategory.LeaveRoster;
+                    gAEvent.Category = GAEventCategory.MyLeave;
                     fragment = new MyLeaveFragment();
                     break;
 

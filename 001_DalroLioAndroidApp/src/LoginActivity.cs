@@ -32,11 +32,11 @@ namespace DalroLio.AndroidApp
             ApiRequest.Token = string.Empty;
 
             // The caller decides the role through the "userRole" extra; without it the role falls
-            // back to Unknown, and LoginCallback then offers PIN setup.
+            // back to None, and LoginCallback then offers PIN setup.
             if (Intent.Extras != null && Intent.Extras.ContainsKey("userRole"))
                 DalroLioApplication.UserRole = (UserRoles)Intent.Extras.GetInt("userRole");
             else
-                DalroLioApplication.UserRole = UserRoles.Unknown;
+                DalroLioApplication.UserRole = UserRoles.None;
 
             _usernameTextbox = FindViewById<EditText>(Resource.Id.loginUsernameTextbox);
             _passwordTextbox = FindViewById<EditText>(Resource.Id.loginPasswordTextbox);
@@ -195,11 +195,11 @@ namespace DalroLio.AndroidApp
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
 
-            // The role picks the next step: Unknown is offered a new PIN, Staff is offered a PIN
+            // The role picks the next step: None is offered a new PIN, Staff is offered a PIN
             // reset, and Employee goes straight home. Any other value does nothing.
             switch (DalroLioApplication.UserRole)
             {
-                case UserRoles.Unknown:
+                case UserRoles.None:
                     ShowSetUpPinPrompt();
                     break;
                 case UserRoles.Staff:

@@ -107,8 +107,8 @@ public class ApproveLeaveFragment : BaseLeaveFragment, Toolbar.IOnMenuItemClickL
     {
         GAEvent gAEvent = new GAEvent()
         {
-            Action = GAEventAction.tap,
-            Category = GAEventCategory.Leave,
+            Action = GAEventAction.Click,
+            Category = GAEventCategory.ShareLeaveRequest,
             Label = "Share Leave Request"
         };
         BaseActivity.SendGAEvent(gAEvent);

@@ -252,8 +252,8 @@ namespace DalroLio.AndroidApp.Fragments
         {
             BaseActivity.SendGAEvent(new GAEvent
             {
-                Action = GAEventAction.Approve,
-                Category = GAEventCategory.Button,
+                Action = GAEventAction.ApproveTimsheet,
+                Category = GAEventCategory.ApproveTimesheet,
                 Label = "Approve Timesheet"
             });
             var approveTimesheetModel = new ApproveTimesheetModel();

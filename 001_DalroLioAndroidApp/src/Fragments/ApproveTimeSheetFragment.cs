@@ -624,8 +624,8 @@ namespace DalroLio.AndroidApp.Fragments
             {
                 BaseActivity.SendGAEvent(new GAEvent()
                 {
-                    Action = GAEventAction.ApproveAll,
-                    Category = GAEventCategory.People,
+                    Action = GAEventAction.ApproveAllTimesheets,
+                    Category = GAEventCategory.ApproveTimesheet,
                     Label = "Approve All Timesheets"
                 });
 
@@ -640,8 +640,8 @@ namespace DalroLio.AndroidApp.Fragments
             {
                 BaseActivity.SendGAEvent(new GAEvent()
                 {
-                    Action = GAEventAction.Approve,
-                    Category = GAEventCategory.People,
+                    Action = GAEventAction.ApproveTimsheet,
+                    Category = GAEventCategory.ApproveTimesheet,
                     Label = "Approve Timesheet"
                 });
 
@@ -701,8 +701,8 @@ namespace DalroLio.AndroidApp.Fragments
         {
             BaseActivity.SendGAEvent(new GAEvent()
             {
-                Action = GAEventAction.EmailNotifyTimesheets,
-                Category = GAEventCategory.People,
+                Action = GAEventAction.SendEmailNotifyTimesheets,
+                Category = GAEventCategory.ApproveTimesheet,
                 Label = "Send Email To Notify Timesheets"
             });
 

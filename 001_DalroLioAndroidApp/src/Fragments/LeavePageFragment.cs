@@ -95,7 +95,7 @@ namespace DalroLio.AndroidApp.Fragments
             _leaveRequestData = (Arguments.GetSerializable("LeaveRequests") as JavaObjectWrapper).Cast<Dictionary<int, LeaveRequestData>>();
             _gaEvent = new GAEvent
             {
-                Category = GAEventCategory.Leave
+                Category = GAEventCategory.ApproveLeave
             };
             // LayoutTransition animates the toolbar swap done in UpdateButtonVisibility. It is
             // only attached above API level 15.
@@ -281,7 +281,7 @@ namespace DalroLio.AndroidApp.Fragments
 
             // The analytics event is only filled in here. It is sent only from the success
             // callbacks, so a cancelled dialog or a failed call records nothing.
-            _gaEvent.Action = GAEventAction.Approve;
+            _gaEvent.Action = GAEventAction.ApproveLeave;
             _gaEvent.Label = _approveAllButton.Text;
 
             ApproveAll();
@@ -295,7 +295,7 @@ namespace DalroLio.AndroidApp.Fragments
             // alter what the dialog approves.
             var selectedLeaveRequests = _adapter.GetSelectedLeaveRequests();
 
-            _gaEvent.Action = GAEventAction.Approve;
+            _gaEvent.Action = GAEventAction.ApproveLeave;
             _gaEvent.Label = _approveButton.Text;
 
             ShowNegativeBalanceWarningDialog(selectedLeaveRequests);
@@ -359,7 +359,7 @@ namespace DalroLio.AndroidApp.Fragments
             // as it was at click time.
             var leaveRequestsToWithdraw = _adapter.GetSelectedLeaveRequests();
 
-            _gaEvent.Action = GAEventAction.Withdraw;
+            _gaEvent.Action = GAEventAction.WithdrawLeave;
             _gaEvent.Label = _withdrawButton.Text;
                 
             BaseActivity.ShowPrompt("Withdraw Leave", "Are you sure you would like to withdraw the selected leave requests?",

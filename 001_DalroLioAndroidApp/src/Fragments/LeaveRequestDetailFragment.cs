@@ -1666,8 +1666,8 @@ namespace DalroLio.AndroidApp.Fragments
 
             var gaEvent = new GAEvent
             {
-                Action = GAEventAction.Create,
-                Category = GAEventCategory.Leave,
+                Action = GAEventAction.Add,
+                Category = GAEventCategory.LeaveRequest,
                 Label = "New Leave"
             };
             BaseActivity.SendGAEvent(gaEvent);
@@ -1692,8 +1692,8 @@ namespace DalroLio.AndroidApp.Fragments
 
             var gaEvent = new GAEvent
             {
-                Action = GAEventAction.Create,
-                Category = GAEventCategory.Leave,
+                Action = GAEventAction.Save,
+                Category = GAEventCategory.LeaveRequest,
                 Label = _viewLeaveRequest.Status
             };
             BaseActivity.SendGAEvent(gaEvent);
@@ -2106,7 +2106,7 @@ namespace DalroLio.AndroidApp.Fragments
             var gaEvent = new GAEvent
             {
                 Action = GAEventAction.Share,
-                Category = GAEventCategory.Social,
+                Category = GAEventCategory.ShareLeaveRequest,
                 Label = "Share Leave Request"
             };
             BaseActivity.SendGAEvent(gaEvent);

@@ -207,7 +207,7 @@ namespace DalroLio.AndroidApp.Fragments
             var gaEvent = new GAEvent
             {
                 Action = GAEventAction.Select,
-                Category = GAEventCategory.Leave_Home,
+                Category = GAEventCategory.Balances,
             };
 
 
@@ -221,7 +221,7 @@ namespace DalroLio.AndroidApp.Fragments
                     // The details link is tracked as a list action under the My Leave category.
                     // The two leave shortcuts keep the Select/Leave_Home defaults.
                     gaEvent.Action =  GAEventAction.List;
-                    gaEvent.Category = GAEventCategory.Leave_MyLeave;
+                    gaEvent.Category = GAEventCategory.MyLeave;
                     gaEvent.Label = _viewDetailsView.Text;
                     NavigateToLeaveDetails();
                     break;
@@ -367,7 +367,7 @@ namespace DalroLio.AndroidApp.Fragments
                 this.BaseActivity.SendGAEvent(new GAEvent
                 {
                     Action = GAEventAction.List,
-                    Category = GAEventCategory.Payslip_PaySum,
+                    Category = GAEventCategory.Payslip,
                     Label = item.TitleFormatted.ToString()
                 });
                 LeaveBalanceHelper.ShowLeaveBalances(this, _summaryInfo);

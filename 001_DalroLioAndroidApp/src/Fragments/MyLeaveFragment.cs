@@ -108,7 +108,7 @@ namespace DalroLio.AndroidApp.Fragments
                 BaseActivity.SendGAEvent(new GAEvent
                 {
                     Action = GAEventAction.Select,
-                    Category = GAEventCategory.Leave_MyLeave,
+                    Category = GAEventCategory.MyLeave,
                     Label = "Add New Leave"
                 });
 
@@ -147,7 +147,7 @@ namespace DalroLio.AndroidApp.Fragments
             var gevent = new GAEvent
             {
                 Action = GAEventAction.List,
-                Category = GAEventCategory.Leave_ShareLeave,
+                Category = GAEventCategory.ShareLeaveRequest,
                 Label = "Share Leave Request"
             };
             this.BaseActivity.SendGAEvent(gevent);

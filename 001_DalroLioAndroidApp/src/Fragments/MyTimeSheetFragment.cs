@@ -812,7 +812,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             Button submitButton = sender as Button;
 
-            BaseActivity.SendGAEvent(new GAEvent { Action = GAEventAction.ButtonPress, Category = GAEventCategory.Timesheet, Label = "Submit Timesheet" });
+            BaseActivity.SendGAEvent(new GAEvent { Action = GAEventAction.SubmitTimesheet, Category = GAEventCategory.MyTimesheet, Label = "Submit Timesheet" });
 
             // Submits the whole period's data for this one employee, not only the visible rows.
             var submitTimesheetModel = new SubmitTimesheetModel(_dailyTimesheetData, new List<string> {_employeeCode});

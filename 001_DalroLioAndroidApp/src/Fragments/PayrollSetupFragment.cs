@@ -155,7 +155,7 @@ namespace DalroLio.AndroidApp.Fragments
             GAEvent gaEvent = new GAEvent()
             {
                 Action = GAEventAction.ChangeRequest,
-                Category = GAEventCategory.PersonalInformation,
+                Category = GAEventCategory.PayrollSetup,
                 Label = "Change Request PayrollSetup"
             };
             BaseActivity.SendGAEvent(gaEvent);

@@ -121,7 +121,7 @@ namespace DalroLio.AndroidApp.Fragments
             // they do not stack.
             viewLastPayslipButton.Click += (sender, e) =>
             {
-				BaseActivity.SendGAEvent(new GAEvent{Category = GAEventCategory.Pay,
+				BaseActivity.SendGAEvent(new GAEvent{Category = GAEventCategory.Payslip,
                                                      Action = GAEventAction.View,
                                                      Label = viewLastPayslipButton.Text});
                 GoToViewLastPayslip();
@@ -182,7 +182,7 @@ namespace DalroLio.AndroidApp.Fragments
 						this.BaseActivity.SendGAEvent(new GAEvent
                         {
                             Action = GAEventAction.View,
-							Category = GAEventCategory.Leave,
+							Category = GAEventCategory.Balances,
 				            Label = item.TitleFormatted.ToString()
 						});
                         LeaveBalanceHelper.ShowLeaveBalances(this, _serialisedSummaryInfo);

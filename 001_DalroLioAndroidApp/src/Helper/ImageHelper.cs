@@ -111,18 +111,18 @@ namespace DalroLio.AndroidApp.Helper
             }
 
             float scale;
-            // LargeImage uses 0.3 and SmallImage uses 0.7. Any other type uses 0.5.
+            // Large uses 0.3 and Small uses 0.7. Any other type uses 0.5.
             switch (scaleType)
             {
-                case DalroLioConstants.ScaleType.LargeImage:
+                case DalroLioConstants.ScaleType.Large:
                     scale = 0.3f;
                     break;
 
-                case DalroLioConstants.ScaleType.MediumImage:
+                case DalroLioConstants.ScaleType.Medium:
                     scale = 0.5f;
                     break;
 
-                case DalroLioConstants.ScaleType.SmallImage:
+                case DalroLioConstants.ScaleType.Small:
                     scale = 0.7f;
                     break;
 

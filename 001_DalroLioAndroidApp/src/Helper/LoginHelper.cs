@@ -89,7 +89,7 @@ namespace DalroLio.AndroidApp.Helper
             _activity.DalroLioApplication.HasMfaEnabled = setup.Requires2FA;
             if (setup.Requires2FA)
             {
-                if (_activity.DalroLioApplication.UserRole == UserRoles.GuestUser)
+                if (_activity.DalroLioApplication.UserRole == UserRoles.Guest)
                 {
                     if (setup.HasSetupAuthenticator)
                     {

@@ -83,13 +83,13 @@ namespace DalroLio.AndroidApp.Services
                 editor.Commit();
             }
 
-            InvokeRegisterCallback(PushRegistrationStatus.Succeeded, response);
+            InvokeRegisterCallback(PushRegistrationStatus.Success, response);
         }
 
         private static bool HandleRegistrationError(Exception exception, string message)
         {
             Log.Error(nameof(FcmService) + "-FCM", message);
-            InvokeRegisterCallback(PushRegistrationStatus.Failed, new Exception(message, exception));
+            InvokeRegisterCallback(PushRegistrationStatus.PushBackendFail, new Exception(message, exception));
             // Returning true tells the API layer the error has been handled.
             return true;
         }

@@ -17,7 +17,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
 
             foreach (var controller in newList)
             {
-                if (controller.Type.Equals(FormControlViewModel.ControlType.GROUP) && controller.Controls is not null)
+                if (controller.Type.Equals(FormControlViewModel.ControlType.Group) && controller.Controls is not null)
                 {
                     // Groups with the same name share one child list, so their children are
                     // merged. Each such group still takes its own position, so a later position

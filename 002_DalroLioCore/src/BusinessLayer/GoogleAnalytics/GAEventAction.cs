@@ -16,5 +16,11 @@ namespace DalroLio.Core.BusinessLayer.GoogleAnalytics
         ApproveAllTimesheets,
         ApproveTimsheet,
         SendEmailNotifyTimesheets,
+        View,
+        Select,
+        List,
+        Share,
+        ChangeRequest,
+        DalroLioApp,
     }
 }

@@ -7,6 +7,10 @@ namespace DalroLio.Core.BusinessLayer.Model
     {
         None,
         Main,
-        Guest
+        Guest,
+        Staff,
+        Employee,
+        Reportee,
+        Manager
     }
 }

@@ -5,6 +5,6 @@ namespace DalroLio.Core.BusinessLayer.Model.PushNotification
     /// </summary>
     public enum PushRegistrationStatus
     {
-        Success, PushPlatformFail, PushBackendFail
+        Success, PushPlatformFail, PushBackendFail, UnregisterFailed
     }
 }
