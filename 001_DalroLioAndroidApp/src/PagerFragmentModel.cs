@@ -1,3 +1,5 @@
+using DalroLio.AndroidApp.Helper;
+
 namespace DalroLio.AndroidApp
 {
     /// <summary>

@@ -3,6 +3,7 @@ using Android.OS;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using DalroLio.AndroidApp.Helper;
+using DalroLio.AndroidApp.Fragments;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace DalroLio.AndroidApp.Controls

@@ -11,10 +11,10 @@ using DalroLio.AndroidApp.Fragments;
 using DalroLio.AndroidApp.Helper;
 using DalroLio.Core.BusinessLayer;
 using DalroLio.Core.BusinessLayer.Constants;
-using DalroLio.Core.BusinessLayer.Enums;
 using DalroLio.Core.BusinessLayer.Model.MFA;
 using DalroLio.Core.BusinessLayer.Model.PushNotification;
 using DalroLio.Core.ServiceAccessLayer;
+using API = DalroLio.Core.ServiceAccessLayer.API;
 using Java.Lang;
 using Notification = DalroLio.Core.BusinessLayer.Model.PushNotification.Notification;
 

@@ -1,4 +1,3 @@
-using DalroLio.Core.BusinessLayer.Model.Login;
 
 namespace DalroLio.AndroidApp.Controls
 {

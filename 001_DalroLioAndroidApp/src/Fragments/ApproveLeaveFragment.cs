@@ -8,7 +8,7 @@ using DalroLio.AndroidApp.Controls.LeaveRequest;
 using DalroLio.Core.ServiceAccessLayer;
 using DalroLio.Core.BusinessLayer;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
-using DalroLio.AndroidApp.BusinessLayer.GoogleAnalytics;
+using API = DalroLio.Core.ServiceAccessLayer.API;
 
 namespace DalroLio.AndroidApp.Fragments;
 

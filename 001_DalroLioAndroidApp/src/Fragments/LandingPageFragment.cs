@@ -1,7 +1,7 @@
 using DalroLio.AndroidApp.Controls;
 using DalroLio.AndroidApp.Helper;
 using DalroLio.Core.BusinessLayer.Constants;
-using DalroLio.Core.BusinessLayer.Extensions;
+using static DalroLio.Core.BusinessLayer.Extensions;
 using DalroLio.Core.BusinessLayer.Model.LeaveBalance;
 using DalroLio.Core.BusinessLayer.Model.Summary;
 using DalroLio.Core.ServiceAccessLayer.API;
@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Timers;
+using API = DalroLio.Core.ServiceAccessLayer.API;
 namespace DalroLio.AndroidApp.Fragments
 {
     /// <summary>

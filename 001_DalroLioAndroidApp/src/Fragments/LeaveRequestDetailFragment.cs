@@ -25,10 +25,8 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using Android.Database;
 using DalroLio.AndroidApp.Controls;
-using DalroLio.Core.BusinessLayer.Auth;
 using DalroLio.Core.BusinessLayer.Model.LeaveRequest;
 using DalroLio.Core.BusinessLayer.Model.LeaveBalance;
-using DalroLio.Core.BusinessLayer.Exception;
 using DalroLio.Core.BusinessLayer.Constants;
 using DalroLio.Core.ServiceAccessLayer;
 using DalroLio.AndroidApp.Fragments.Dialogs;
@@ -36,6 +34,7 @@ using DalroLio.AndroidApp.Helper;
 using DalroLio.AndroidApp.Controls.MyProfile;
 using DalroLio.AndroidApp.Controls.LeaveRequest;
 using DalroLio.Core.BusinessLayer;
+using API = DalroLio.Core.ServiceAccessLayer.API;
 using DalroLio.Core.BusinessLayer.GoogleAnalytics;
 using DalroLio.Core.BusinessLayer.Model.AssignProxy;
 
@@ -266,7 +265,7 @@ namespace DalroLio.AndroidApp.Fragments
             _daysTextView.TextChanged += DaysTextChanged;
             _weeksTextView.TextChanged += WeeksTextChanged;
 
-            _leaveRequestLayout.SetupTouchListener(this);
+            EventHelper.SetupTouchListener(_leaveRequestLayout, this);
 
             UpdateSaveButtonEnabled();
             HideProgressDialog();

@@ -309,7 +309,7 @@ namespace DalroLio.AndroidApp.Fragments
                 return;
 
             _gaugeView.UpdateData(annualLeaveInfo);
-            _gaugeView.MoveGaugePointer();
+            _gaugeView.MoveGaugePointer(true);
 
         }
 

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using DalroLio.AndroidApp.Activities;
 using DalroLio.AndroidApp.Helper;
 using DalroLio.Core.BusinessLayer.Model.MFA;
 using DalroLio.Core.ServiceAccessLayer.API;

@@ -10,8 +10,6 @@ using Android.Views.InputMethods;
 using System.Collections.Generic;
 using AndroidX.AppCompat.Widget;
 using Google.Android.Material.TabLayout;
-using DalroLio.AndroidApp.Adapters;
-using DalroLio.AndroidApp.Adapters.LeaveRequestSummary;
 using DalroLio.AndroidApp.Controls.LeaveRequest;
 using AndroidX.AppCompat.App;
 using DalroLio.Core.BusinessLayer.GoogleAnalytics;

@@ -9,7 +9,7 @@ using Android.Views;
 using Android.Widget;
 using DalroLio.AndroidApp.Controls.TimeSheet;
 using DalroLio.Core.BusinessLayer;
-using DalroLio.Core.BusinessLayer.Extensions;
+using static DalroLio.Core.BusinessLayer.Extensions;
 using DalroLio.Core.BusinessLayer.GoogleAnalytics;
 using DalroLio.Core.BusinessLayer.Helper;
 using DalroLio.Core.BusinessLayer.Model.LeaveRequest;

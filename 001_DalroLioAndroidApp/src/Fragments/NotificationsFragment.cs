@@ -11,6 +11,7 @@ using DalroLio.AndroidApp.Controls;
 using DalroLio.AndroidApp.Helper.Notifications;
 using DalroLio.Core.BusinessLayer.Model.PushNotification;
 using DalroLio.Core.ServiceAccessLayer.API;
+using Notification = DalroLio.Core.BusinessLayer.Model.PushNotification.Notification;
 
 namespace DalroLio.AndroidApp.Fragments
 {
@@ -37,8 +38,8 @@ namespace DalroLio.AndroidApp.Fragments
             AppBadgeHelper.SetBadge(Activity, 0);
             ((Activity as HomeActivity).TextViewNotificationCounter as View).Visibility =
                 ViewStates.Gone; // hide unread notification before mark all read
-            Helper.SharedPreferencesHelper.SaveIntValue(Activity,
-                Helper.SharedNameWithNotificationCount.SharePrefNotificationBadgeNumber, 0);
+            SharedPreferencesHelper.SaveIntValue(Activity,
+                Helper.AndroidConstants.SharePrefNotificationBadgeNumber, 0);
             ShowProgressDialog("Loading data...");
             PushNotification.GetNotifications(GetNotificationSuccess, HandleException);
             return view;
@@ -94,8 +95,8 @@ namespace DalroLio.AndroidApp.Fragments
         /// </summary>
         public void OnReceivedNotification()
         {
-            Helper.SharedPreferencesHelper.SaveIntValue(Activity,
-                Helper.SharedNameWithNotificationCount.SharePrefNotificationBadgeNumber, 0);
+            SharedPreferencesHelper.SaveIntValue(Activity,
+                Helper.AndroidConstants.SharePrefNotificationBadgeNumber, 0);
             AppBadgeHelper.SetBadge(Activity, 0);
             ShowProgressDialog("Loading data...");
             PushNotification.GetNotifications(GetNotificationSuccess, HandleException);

@@ -7,8 +7,6 @@ using DalroLio.AndroidApp.Helper;
 using DalroLio.Core.BusinessLayer.Model;
 using DalroLio.Core.ServiceAccessLayer.API;
 using DalroLio.AndroidApp.Helper.Fingerprint;
-using DalroLio.AndroidApp.Helper.CustomDialogs;
-using DalroLio.Core.ServiceAccessLayer.API.Request;
 using DalroLio.Core.BusinessLayer.GoogleAnalytics;
 
 namespace DalroLio.AndroidApp.Fragments
@@ -125,10 +123,10 @@ namespace DalroLio.AndroidApp.Fragments
             {
 				// The switch and the stored setting both take the registration result; a false
 				// result unchecks the switch, which raises this handler again on the off branch.
-				DalroLioApplication.NotificationsEnabled = _notificationSwitch.Checked = BaseActivity.RegisterForPush(enableControl: () => { _notificationSwitch.Enabled = true; }, 
-                                                                                                                   onException: HandleException);
+				DalroLioApplication.NotificationsEnabled = _notificationSwitch.Checked = BaseActivity.RegisterForPush(callback: () => { _notificationSwitch.Enabled = true; }, 
+                                                                                                                   exceptionHandler: HandleException);
                 
-				// The switch stays disabled after a successful registration until enableControl
+				// The switch stays disabled after a successful registration until the callback
 				// runs.
 				_notificationSwitch.Enabled = !_notificationSwitch.Checked;            
 			}
@@ -138,8 +136,8 @@ namespace DalroLio.AndroidApp.Fragments
                 // mid-request.
                 _notificationSwitch.Enabled = false;
 				DalroLioApplication.NotificationsEnabled = false;
-                BaseActivity.UnregisterForPush (onSuccess: (s) => { _notificationSwitch.Enabled = true; },
-				                                onFailure: HandleException);
+                BaseActivity.UnregisterForPush (callback: (s) => { _notificationSwitch.Enabled = true; },
+				                                exceptionHandler: HandleException);
             }
         }
 

@@ -143,7 +143,7 @@ namespace DalroLio.AndroidApp.Fragments
 			var homeActivity = Activity as HomeActivity;
 			if (homeActivity!=null)
 			{
-				homeActivity.ShowPayrollSetupFragment();
+				homeActivity.ShowPayrollSetupFragment(null);
 			}
 
         }
@@ -153,7 +153,7 @@ namespace DalroLio.AndroidApp.Fragments
 			var homeActivity = Activity as HomeActivity;
 			if (homeActivity!=null)
 			{
-				homeActivity.ShowPayslipFragment();
+				homeActivity.ShowPayslipFragment(null);
          	}
         }
 

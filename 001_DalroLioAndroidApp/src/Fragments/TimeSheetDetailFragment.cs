@@ -143,12 +143,12 @@ namespace DalroLio.AndroidApp.Fragments
 
         private void GetTimesheetConfigSuccess(TimesheetConfig timesheetConfig)
         {
-            if (IsNotNullValue(timesheetConfig))
+            if (Extensions.IsNotNullValue(timesheetConfig))
             {
                 // With no pay types or no days the screen cannot be set up, so it stops here and
                 // leaves the spinners empty and the events unwired.
-                if (IsNullValue(timesheetConfig.PayComponents) || timesheetConfig.PayComponents.Count == 0 ||
-                    IsNullValue(timesheetConfig.Days) || timesheetConfig.Days.Count == 0)
+                if (Extensions.IsNullValue(timesheetConfig.PayComponents) || timesheetConfig.PayComponents.Count == 0 ||
+                    Extensions.IsNullValue(timesheetConfig.Days) || timesheetConfig.Days.Count == 0)
                 {
                     HideProgressDialog();
                     return;
@@ -173,7 +173,7 @@ namespace DalroLio.AndroidApp.Fragments
                 _startDayOfPayRun = timesheetConfig.Days.First().Day;
                 _endDayOfPayRun = timesheetConfig.Days.Last().Day;
 
-                if (IsNotNullValue(timesheetConfig.HomeCostBox))
+                if (Extensions.IsNotNullValue(timesheetConfig.HomeCostBox))
                 {
                     CostingHelper.FlattenAndFilterInactive(timesheetConfig.HomeCostBox.Children, ref _listDepartmentShow);
                 }
@@ -258,7 +258,7 @@ namespace DalroLio.AndroidApp.Fragments
 
             // A stored cost box id is parsed with int.Parse, so it must be numeric; if that
             // department is no longer listed, SetupCostingSpinner locks editing.
-            if (IsNotNullValue(_initialTimesheet.HomeCostBoxId))
+            if (Extensions.IsNotNullValue(_initialTimesheet.HomeCostBoxId))
             {
                 _originalIdDepartmentSelect = int.Parse(_initialTimesheet.HomeCostBoxId);
                 IdDepartmentSelect = _originalIdDepartmentSelect;
@@ -376,7 +376,7 @@ namespace DalroLio.AndroidApp.Fragments
 
         private void ShowDepartmentDialog()
         {
-            if (IsNotNullValue(_listDepartmentShow) && _listDepartmentShow.Count > 0)
+            if (Extensions.IsNotNullValue(_listDepartmentShow) && _listDepartmentShow.Count > 0)
             {
                 View alertLayout = Activity.LayoutInflater.Inflate(Resource.Layout.viewdepartmentlistpopup, null);
                 Button btnCancel = alertLayout.FindViewById<Button>(Resource.Id.btnCancelSelectDepartmentDialog);
@@ -546,7 +546,7 @@ namespace DalroLio.AndroidApp.Fragments
             {
                 AddDummyCosting(_homeCostBoxInfo.DisplayName + " (Home Costing)");
             }
-            else if (IsNotNullValue(_listDepartmentShow.FirstOrDefault(department => department.Id == IdDepartmentSelect)))
+            else if (Extensions.IsNotNullValue(_listDepartmentShow.FirstOrDefault(department => department.Id == IdDepartmentSelect)))
             {
                 _listCosting.Add(_listDepartmentShow.FirstOrDefault(department => department.Id == IdDepartmentSelect));
             }

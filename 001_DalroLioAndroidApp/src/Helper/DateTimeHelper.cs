@@ -5,7 +5,7 @@ namespace DalroLio.AndroidApp.Helper
 {
     public static class DateTimeHelper
     {
-        public static DateTime GetStartOfMonth(DateTime date)
+        public static DateTime GetStartOfMonth(this DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
         }
@@ -15,7 +15,7 @@ namespace DalroLio.AndroidApp.Helper
         /// day months and leap years. For example, 15 Feb 2024 gives 29 Feb 2024. The time of day
         /// is dropped.
         /// </summary>
-        public static DateTime GetEndOfMonth(DateTime date)
+        public static DateTime GetEndOfMonth(this DateTime date)
         {
             var currentMonth = new DateTime(date.Year, date.Month, 1);
             var currentMonthEnd = currentMonth.AddMonths(1);

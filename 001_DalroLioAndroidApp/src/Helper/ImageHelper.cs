@@ -6,7 +6,6 @@ using Android.Net;
 using Android.Provider;
 using DalroLio.Core.BusinessLayer.Constants;
 using DalroLio.Core.BusinessLayer.Model;
-using DalroLio.Core.BusinessLayer.Utils;
 using System;
 using System.Globalization;
 using System.IO;

@@ -39,7 +39,7 @@ namespace DalroLio.AndroidApp.Receivers
                 };
 
                 // Sets the API base URL for this user before the approval call goes out.
-                Authorize.GetEnvironment(application.Username, (url) => ApiRequest.BaseUrl = url);
+                Authorize.GetEnvironment(application.Username, (url) => ApiRequest.BaseUrl = url, (ex, message) => true);
 
                 var retryCounter = 0;
                 Action<MfaResponse> onApproveResponse = null;
@@ -54,7 +54,7 @@ namespace DalroLio.AndroidApp.Receivers
                         {
                             retryCounter++;
                             mfaRequest.DeviceCode = Auth.GetDeviceCode(mfaRequest.DeviceId, response.Token);
-                            MFA.ApproveAuth(mfaRequest, onApproveResponse);
+                            MFA.ApproveAuth(mfaRequest, onApproveResponse, (ex, message) => true);
                         }
                         return;
                     }
@@ -64,7 +64,7 @@ namespace DalroLio.AndroidApp.Receivers
                     application.SsaToken = response.Token;
 
                 };
-                MFA.ApproveAuth(mfaRequest, onApproveResponse);
+                MFA.ApproveAuth(mfaRequest, onApproveResponse, (ex, message) => true);
             }
         }
     }

@@ -111,7 +111,7 @@ namespace DalroLio.AndroidApp.Services
             builder.SetStyle(new NotificationCompat.BigTextStyle()
                                     .BigText(message));
             AddActions(builder, context, data, type);
-            Notification notification = builder.Build();
+            Android.App.Notification notification = builder.Build();
             // The id comes from the type, so a new message of the same type replaces the earlier
             // one rather than stacking.
             notificationManager.Notify(GetNotificationId(type), notification);

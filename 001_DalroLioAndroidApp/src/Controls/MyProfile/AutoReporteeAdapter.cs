@@ -3,7 +3,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using DalroLio.Core.BusinessLayer.Extensions;
+using static DalroLio.Core.BusinessLayer.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,7 @@ using Android.Views;
 using Android.Widget;
 using DalroLio.AndroidApp.Controls.MyProfile;
 using DalroLio.AndroidApp.CustomControls;
-using DalroLio.Core.BusinessLayer.Extensions;
+using static DalroLio.Core.BusinessLayer.Extensions;
 using DalroLio.Core.BusinessLayer.Model.HR;
 using static DalroLio.AndroidApp.Controls.MyProfile.MyProfileBaseItem;
 using Android.Text.Method;

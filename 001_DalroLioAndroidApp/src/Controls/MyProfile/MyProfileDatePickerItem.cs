@@ -4,7 +4,7 @@ using Android.Views;
 using AndroidX.Core.Content;
 using DalroLio.AndroidApp.Controls.MyProfile;
 using DalroLio.AndroidApp.CustomControls;
-using DalroLio.Core.BusinessLayer.Extensions;
+using static DalroLio.Core.BusinessLayer.Extensions;
 using DalroLio.Core.BusinessLayer.Model.HR;
 using System;
 

@@ -6,7 +6,7 @@ using Java.Lang;
 using DalroLio.AndroidApp.Controls.MyProfile;
 using DalroLio.AndroidApp.CustomControls;
 using DalroLio.AndroidApp.Helper;
-using DalroLio.Core.BusinessLayer.Extensions;
+using static DalroLio.Core.BusinessLayer.Extensions;
 using DalroLio.Core.BusinessLayer.Helper;
 using DalroLio.Core.BusinessLayer.Model.HR;
 using DalroLio.Core.BusinessLayer.Model.PayrollSetup;

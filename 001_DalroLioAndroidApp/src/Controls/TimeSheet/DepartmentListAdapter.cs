@@ -11,6 +11,7 @@ using Android.Widget;
 using DalroLio.AndroidApp.Helper;
 using DalroLio.AndroidApp.Fragments;
 using DalroLio.Core.BusinessLayer;
+using Extensions = DalroLio.Core.BusinessLayer.Extensions;
 using DalroLio.Core.BusinessLayer.Model.TimeSheet;
 using Android.Views.InputMethods;
 

@@ -9,7 +9,6 @@ using Android.Views;
 
 using DalroLio.AndroidApp.Helper;
 using DalroLio.Core.BusinessLayer;
-using DalroLio.Core.BusinessLayer.Enums.Api;
 using DalroLio.Core.BusinessLayer.Model.TimeSheet;
 
 

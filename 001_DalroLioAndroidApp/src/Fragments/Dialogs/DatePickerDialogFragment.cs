@@ -26,7 +26,7 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
 
         public DatePickerDialogFragment(Context context, DateTime date, string title, 
             EventHandler<DatePickerDialog.DateSetEventArgs> dateSetCallBack, 
-            CustomDatePickerDialog.DatePickerDialogType datePickerDialogType, DateTime startDate, DateTime endDate)
+            CustomDatePickerDialog.DatePickerDialogType datePickerDialogType, DateTime startDate = default, DateTime endDate = default)
         {
             _context = context;
             _date = date;

@@ -11,10 +11,8 @@ using AndroidX.Core.Content;
 using AndroidX.Core.Graphics.Drawable;
 using AndroidX.Fragment.App;
 using Java.Lang;
-using DalroLio.Core.BusinessLayer.Secrets;
 using DalroLio.AndroidApp.Helper.Fingerprint.UI;
 using DalroLio.Core.ServiceAccessLayer;
-using DalroLio.AndroidApp.Helper.Fingerprint.Getpolicy;
 
 namespace DalroLio.AndroidApp.Helper.Fingerprint;
 

@@ -10,7 +10,6 @@ using Android.Widget;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using Java.Lang;
-using DalroLio.AndroidApp.Helper.Fingerprint.Getpolicy;
 using Android.Hardware.Biometrics;
 
 namespace DalroLio.AndroidApp.Helper.Fingerprint.UI;
