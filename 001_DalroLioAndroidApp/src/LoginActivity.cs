@@ -68,9 +68,9 @@ namespace DalroLio.AndroidApp
             var rootView = FindViewById<Android.Views.View>(Resource.Id.loginRootView);
             EventHelper.SetupTouchListener(rootView, this);
 
-            // A Staff user reaching this screen from the PIN screen keeps the stored username,
+            // A Main user reaching this screen from the PIN screen keeps the stored username,
             // locked, so the password login cannot switch to another account.
-            if (DalroLioApplication.UserRole == UserRoles.Staff && !string.IsNullOrEmpty(DalroLioApplication.Username))
+            if (DalroLioApplication.UserRole == UserRoles.Main && !string.IsNullOrEmpty(DalroLioApplication.Username))
             {
                 _usernameTextbox.Text = DalroLioApplication.Username;
                 _usernameTextbox.Enabled = false;
@@ -158,9 +158,9 @@ namespace DalroLio.AndroidApp
 
             if (setupPin)
             {
-                // Choosing to set a PIN makes the user Staff, the role LoginPinActivity also sets,
+                // Choosing to set a PIN makes the user Main, the role LoginPinActivity also sets,
                 // so later logins take the PIN path.
-                DalroLioApplication.UserRole = UserRoles.Staff;
+                DalroLioApplication.UserRole = UserRoles.Main;
 
                 intent.PutExtra("SetupPin", true);
                 // The password is passed on so HomeActivity can complete PIN setup.
@@ -195,14 +195,14 @@ namespace DalroLio.AndroidApp
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
 
-            // The role picks the next step: None is offered a new PIN, Staff is offered a PIN
+            // The role picks the next step: None is offered a new PIN, Main is offered a PIN
             // reset, and Employee goes straight home. Any other value does nothing.
             switch (DalroLioApplication.UserRole)
             {
                 case UserRoles.None:
                     ShowSetUpPinPrompt();
                     break;
-                case UserRoles.Staff:
+                case UserRoles.Main:
                     ShowResetPinPrompt();
                     break;
                 case UserRoles.Employee:

@@ -88,9 +88,9 @@ namespace DalroLio.AndroidApp
         {
             base.OnResume();
 
-            // Reaching the PIN screen implies a PIN already exists, so the role is Staff;
+            // Reaching the PIN screen implies a PIN already exists, so the role is Main;
             // LoginActivity then shows the reset prompt, not setup.
-            DalroLioApplication.UserRole = UserRoles.Staff;
+            DalroLioApplication.UserRole = UserRoles.Main;
 
             // Digits typed before leaving the screen are dropped, so each return starts with all
             // four boxes empty.
@@ -217,9 +217,9 @@ namespace DalroLio.AndroidApp
             switch (v.Id)
             {
                 case Resource.Id.atmPageButton:
-                    // The ATM button opens password login as Staff, so the stored username is
+                    // The ATM button opens password login as Main, so the stored username is
                     // locked in.
-                    bundle.PutInt("userRole", (int)UserRoles.Staff);
+                    bundle.PutInt("userRole", (int)UserRoles.Main);
                     GoToMainLogin(bundle);
                     break;
                 case Resource.Id.helpTextView:

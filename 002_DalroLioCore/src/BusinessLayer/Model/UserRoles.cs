@@ -8,7 +8,6 @@ namespace DalroLio.Core.BusinessLayer.Model
         None,
         Main,
         Guest,
-        Staff,
         Employee,
         Reportee,
         Manager
