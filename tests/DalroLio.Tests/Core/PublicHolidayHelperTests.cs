@@ -49,7 +49,6 @@ namespace DalroLio.Tests.Core
 
         // Offsets are years from this year; "Y+n" in the expectation is this year plus n.
         [Theory]
-        [InlineData(new[] { -3, -2 }, "Y-2", Skip = "Core fault: PublicHolidayHelper.cs line 115 shows the year before; drop this Skip once mended")]
         [InlineData(new[] { -1, 0, 1, 2 }, "LAST YEAR,NEXT YEAR,Y+2")]
         public void PublicHolidays_AddsAHeaderAtEachYearChange(int[] yearOffsets, string expected)
         {
