@@ -28,6 +28,8 @@ namespace DalroLio.Server
 
         public static string BaseUrl(WebApplication app) => app.Urls.First() + ApiRoot;
 
+        public static State StateOf(WebApplication app) => app.Services.GetRequiredService<State>();
+
         public static WebApplication Create(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
@@ -35,8 +37,9 @@ namespace DalroLio.Server
                 builder.WebHost.UseUrls(DefaultUrl);
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
             builder.Services.Configure<JsonOptions>(o => Json.Configure(o.SerializerOptions));
-            var app = builder.Build();
             var state = State.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            builder.Services.AddSingleton(state);
+            var app = builder.Build();
             var gate = new SemaphoreSlim(1);
 
             // One request at a time over the shared state; the session token (x-token) is checked here,
@@ -56,7 +59,7 @@ namespace DalroLio.Server
                             await ctx.Response.WriteAsync("Your session has expired. Please log in again.");
                             return;
                         }
-                        if (session.User.Requires2FA && session.MfaToken != ctx.Request.Headers["x-mfa-token"] && !path.Contains("/mfa/") && !path.EndsWith("/logout.json"))
+                        if (session.User.Requires2FA && (session.MfaToken == null || session.MfaToken != ctx.Request.Headers["x-mfa-token"]) && !path.Contains("/mfa/") && !path.EndsWith("/logout.json"))
                         {
                             ctx.Response.StatusCode = 401;
                             await ctx.Response.WriteAsync("Two-factor authentication is required.");
