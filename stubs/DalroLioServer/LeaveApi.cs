@@ -95,7 +95,7 @@ namespace DalroLio.Server
                 s.LeaveRequests.Add(r);
                 var manager = s.PersonById(p.ManagerPersonId);
                 if (manager != null && manager != u)
-                    s.Notify(manager, "ApproveLeaveList", "Leave requested", $"{p.DisplayName} has requested {s.LeaveType(r.LeaveTypeId).Name} from {r.StartDate:d MMM yyyy} to {r.EndDate:d MMM yyyy}.");
+                    s.Notify(manager, "PendingLeave", "Leave requested", $"{p.DisplayName} has requested {s.LeaveType(r.LeaveTypeId).Name} from {r.StartDate:d MMM yyyy} to {r.EndDate:d MMM yyyy}.");
                 return Results.Json(Info(s, r));
             });
 
@@ -256,23 +256,28 @@ namespace DalroLio.Server
             return null;
         }
 
+        /// <summary>
+        /// Applies a status and tells the other side: the employee's manager of the employee's own
+        /// changes, the employee of an approver's.
+        /// </summary>
         static void SetStatus(State s, Person by, LeaveRequest r, string status)
         {
             var p = s.Employee(r.EmployeeId);
-            if (status == r.Status && status == LeaveStatus.Pending && p == by) return;
             var type = s.LeaveType(r.LeaveTypeId).Name;
+            var was = r.Status;
+            r.Status = status;
             if (p == by)
             {
-                r.Status = status;
                 var manager = s.PersonById(p.ManagerPersonId);
                 if (manager != null)
-                    s.Notify(manager, "ApproveLeaveDetails", "Leave request " + status.ToLowerInvariant(), $"{p.DisplayName} has {(status == LeaveStatus.Withdrawn ? "withdrawn" : "changed")} their {type} request from {r.StartDate:d MMM yyyy}.");
+                    s.Notify(manager, status == LeaveStatus.Withdrawn ? "EmployeeWithdrawLeave" : "EmployeeUpdateLeave", "Leave request " + (status == LeaveStatus.Withdrawn ? "withdrawn" : "changed"),
+                        $"{p.DisplayName} has {(status == LeaveStatus.Withdrawn ? "withdrawn" : "changed")} their {type} request from {r.StartDate:d MMM yyyy}.");
                 return;
             }
-            r.Status = status;
             r.ActionedBy = by.DisplayName;
-            s.Notify(p, status == LeaveStatus.Approved ? "MyLeaveApproved" : status == LeaveStatus.Withdrawn ? "MyLeaveRejected" : "MyLeaveNoRoute",
-                "Leave request " + status.ToLowerInvariant(), $"Your {type} request from {r.StartDate:d MMM yyyy} has been {status.ToLowerInvariant()} by {by.DisplayName}.");
+            var notice = status == LeaveStatus.Approved ? "ApprovedLeave" : status == LeaveStatus.Pending ? "ApproverUpdateLeave" : was == LeaveStatus.Approved ? "ApproverWithdrawLeave" : "LeaveDenied";
+            s.Notify(p, notice, "Leave request " + (status == LeaveStatus.Pending ? "changed" : status.ToLowerInvariant()),
+                $"Your {type} request from {r.StartDate:d MMM yyyy} has been {(status == LeaveStatus.Pending ? "changed" : status.ToLowerInvariant())} by {by.DisplayName}.");
         }
 
         static bool MaySee(State s, Person u, LeaveRequest r) => r.EmployeeId == u.EmployeeId || s.MayApprove(u, s.Employee(r.EmployeeId));

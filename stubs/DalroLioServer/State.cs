@@ -278,19 +278,12 @@ namespace DalroLio.Server
     }
 
     /// <summary>
-    /// Leave request status strings, the names of Core's LeaveStatus; Parse also takes the spellings the
-    /// app sends for an approver's approve and withdraw.
+    /// Leave request status strings: the names of Core's LeaveStatus.
     /// </summary>
     public static class LeaveStatus
     {
         public const string Pending = "Pending", Approved = "Approved", Withdrawn = "Withdrawn";
 
-        public static string Parse(string status) => status?.ToUpperInvariant() switch
-        {
-            "PENDING" => Pending,
-            "APPROVED" or "APPROVEDBYAPPROVER" => Approved,
-            "WITHDRAWN" or "CANCELLED" or "CANCELLEDBYAPPROVER" or "REJECTED" => Withdrawn,
-            _ => null
-        };
+        public static string Parse(string status) => new[] { Pending, Approved, Withdrawn }.FirstOrDefault(x => x == status);
     }
 }
