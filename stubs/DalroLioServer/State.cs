@@ -186,8 +186,7 @@ namespace DalroLio.Server
         public IEnumerable<Person> AllReportees(Person m) => DirectReportees(m).SelectMany(p => AllReportees(p).Prepend(p));
 
         /// <summary>
-        /// People whose leave this person may approve on the given day: their reportees, and the reportees
-        /// of anyone who made them proxy for that day.
+        /// The reportees of anyone who made this person their proxy for some of the given days.
         /// </summary>
         public IEnumerable<Person> ProxyReportees(Person m, DateTime from, DateTime to) =>
             Proxies.Where(x => x.ProxyPersonId == m.PersonId && x.StartDate <= to && x.EndDate >= from)
@@ -195,7 +194,10 @@ namespace DalroLio.Server
 
         public bool Manages(Person m, Person p) => AllReportees(m).Contains(p);
 
-        public bool MayApprove(Person m, Person p) => Manages(m, p) || ProxyReportees(m, Today, DateTime.MaxValue.AddDays(-1)).Contains(p);
+        /// <summary>
+        /// Whether this person may act on the other's leave: as their manager, or as proxy today.
+        /// </summary>
+        public bool MayApprove(Person m, Person p) => Manages(m, p) || ProxyReportees(m, Today, Today).Contains(p);
 
         // Pay periods run back to back from the anchor: 7 days (weekly) or 14 (fortnightly).
         public int PeriodIndex(PayGroup g, DateTime d) => (int)Math.Floor((d - PeriodAnchor).TotalDays / (g.Frequency == 1 ? 7 : 14));

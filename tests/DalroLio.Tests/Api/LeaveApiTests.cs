@@ -63,9 +63,14 @@ namespace DalroLio.Tests.Api
             Call<string>((ok, error) => AssignProxy.CallAssignProxy(new AssignProxyModel(DateTime.Today, DateTime.Today.AddDays(7), dana.PersonId), ok, error));
             _server.SignIn("dana");
             var groups = Call<IList<LeaveRequestData>>((ok, error) => Leave.GetReporteeLeaveRequests(ok, error));
+            var bob = groups.Single(g => g.EmployeeName == "Bob Smith");
+            var approval = DalroLioLeaveRequest.Create(bob.LeaveRequests.Single(r => r.Status == LeaveStatus.Pending.ToString()), bob);
+            approval.Status = LeaveStatus.Approved.ToString();
+            Call<string>((ok, error) => Leave.ApproveLeaveRequests(new List<DalroLioLeaveRequest> { approval }, ok, error));
 
             Assert.Equal(new[] { "Alice Brown", "Bob Smith" }, groups.Select(g => g.EmployeeName).OrderBy(n => n));
             Assert.All(groups, g => Assert.True(g.IsProxyReportee));
+            Assert.Equal("Approved", _server.State.LeaveRequests.Single(r => r.Id == approval.Id).Status);
         }
 
         [Fact]
