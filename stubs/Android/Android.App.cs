@@ -55,7 +55,7 @@ namespace Android.App
     {
         private static Application _instance;
 
-        public Application() { _instance ??= this; }
+        public Application() { _instance = this; }
         public Application(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : this() { }
 
         /// <summary>The application's context (the Application object once the runtime has created it).</summary>
@@ -69,11 +69,7 @@ namespace Android.App
 
     public class Service : ContextWrapper { }
 
-    public class ContextThemeWrapper : ContextWrapper
-    {
-        public int ThemeResId { get; private set; }
-        public virtual void SetTheme(int resid) { ThemeResId = resid; }
-    }
+    public class ContextThemeWrapper : ContextWrapper { }
 
     public class Activity : ContextThemeWrapper
     {
@@ -88,13 +84,12 @@ namespace Android.App
         public Window Window { get; }
         public IWindowManager WindowManager => (IWindowManager)Context.Services[WindowService];
         public LayoutInflater LayoutInflater => _inflater ??= new LayoutInflater(this);
-        public MenuInflater MenuInflater => new MenuInflater(this);
         public FragmentManager FragmentManager => _fragmentManager ??= new FragmentManager(this);
         public View CurrentFocus => Window.CurrentFocus;
         public string Title { get; set; }
         public bool IsFinishing { get; private set; }
-        public Result ResultCode { get; private set; } = Result.Canceled;
-        public Intent ResultData { get; private set; }
+        internal Result ResultCode { get; private set; } = Result.Canceled;
+        internal Intent ResultData { get; private set; }
 
         public void SetContentView(int layoutResID) => Window.SetContentView(LayoutInflater.Inflate(layoutResID, null));
         public void SetContentView(View view) => Window.SetContentView(view);
@@ -115,12 +110,10 @@ namespace Android.App
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnBackPressed() { Finish(); }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
-        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }
@@ -200,9 +193,6 @@ namespace Android.App
         public void SetMessage(string message) { Message = message; }
         public void SetView(View view) { View = view; }
 
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler) =>
-            Buttons[(DialogButtonType)whichButton] = new DialogButton { Text = text, Handler = handler };
-
         /// <summary>A tap on one of the dialog's buttons: its handler, then the dialog closes.</summary>
         internal void PerformButton(DialogButtonType which)
         {
@@ -212,13 +202,13 @@ namespace Android.App
             Dismiss();
         }
 
-        /// <summary>A tap on one of the dialog's list items.</summary>
+        /// <summary>A tap on one of the dialog's list items: a plain list closes, a single-choice list keeps the dialog open.</summary>
         internal void PerformItem(int position)
         {
             CheckedItem = position;
             ItemHandler?.Invoke(this, new DialogClickEventArgs(position));
             ItemListener?.OnClick(this, position);
-            if (Items == null || ItemListener == null && CheckedItem < 0) Dismiss();
+            if (Items == null) Dismiss();
         }
 
         public class Builder : Java.Lang.Object
@@ -286,8 +276,7 @@ namespace Android.App
         public ProgressDialog(Context context, int theme) : base(context, theme) { }
 
         public bool Indeterminate { get; set; }
-        public ProgressDialogStyle ProgressStyle { get; private set; }
-        public void SetProgressStyle(ProgressDialogStyle style) { ProgressStyle = style; }
+        public void SetProgressStyle(ProgressDialogStyle style) { }
     }
 
     public class DatePickerDialog : AlertDialog, DatePicker.IOnDateChangedListener
@@ -458,10 +447,8 @@ namespace Android.App
 
     public class NotificationChannel : Java.Lang.Object
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; Name = name; Importance = importance; }
+        public NotificationChannel(string id, string name, NotificationImportance importance) { Id = id; }
         public string Id { get; }
-        public string Name { get; }
-        public NotificationImportance Importance { get; }
     }
 
     public class NotificationManager : Java.Lang.Object
@@ -481,14 +468,11 @@ namespace Android.App
 
         public Context Context { get; }
         public Intent Intent { get; }
-        public bool IsBroadcast { get; }
+        internal bool IsBroadcast { get; }
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent, false);
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(context, intent, true);
     }
 
-    public class KeyguardManager : Java.Lang.Object
-    {
-        public bool IsKeyguardSecure { get; set; } = true;
-    }
+    public class KeyguardManager : Java.Lang.Object { }
 }

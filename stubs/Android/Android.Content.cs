@@ -61,7 +61,7 @@ namespace Android.Content
         };
 
         /// <summary>The folder that stands for the app's private storage on the device.</summary>
-        public static string DataDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "android-data");
+        internal static string DataDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "android-data");
 
         private static readonly Resources SharedResources = new Resources();
 
@@ -105,11 +105,9 @@ namespace Android.Content
         public const string ActionPick = "android.intent.action.PICK";
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
-        public const string ExtraIntent = "android.intent.extra.INTENT";
 
         private Bundle _extras;
 
@@ -125,14 +123,14 @@ namespace Android.Content
         public ActivityFlags Flags { get; set; }
         public IList<string> Categories { get; } = new List<string>();
         /// <summary>The activity, service or receiver class that the intent names.</summary>
-        public Type ComponentType { get; set; }
+        internal Type ComponentType { get; set; }
 
         public Bundle Extras => _extras == null ? null : new Bundle(_extras);
 
         public static Intent CreateChooser(Intent target, string title)
         {
-            var chooser = new Intent(ActionChooser);
-            chooser.PutExtra(ExtraIntent, target);
+            var chooser = new Intent("android.intent.action.CHOOSER");
+            chooser.PutExtra("android.intent.extra.INTENT", target);
             chooser.PutExtra(ExtraTitle, title);
             return chooser;
         }
@@ -146,8 +144,6 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) => Put(name, value);
         public Intent PutExtra(string name, bool value) => Put(name, value);
         public Intent PutExtra(string name, int value) => Put(name, value);
-        public Intent PutExtra(string name, long value) => Put(name, value);
-        public Intent PutExtra(string name, double value) => Put(name, value);
         public Intent PutExtra(string name, Bundle value) => Put(name, value);
         public Intent PutExtra(string name, IParcelable value) => Put(name, value);
         public Intent PutExtras(Bundle extras) { (_extras ??= new Bundle()).PutAll(extras); return this; }
@@ -155,7 +151,6 @@ namespace Android.Content
 
         public string GetStringExtra(string name) => _extras?.GetString(name);
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras == null ? defaultValue : _extras.GetBoolean(name, defaultValue);
-        public int GetIntExtra(string name, int defaultValue) => _extras == null ? defaultValue : _extras.GetInt(name, defaultValue);
         public Bundle GetBundleExtra(string name) => _extras?.GetBundle(name);
 
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
@@ -192,7 +187,6 @@ namespace Android.Content
         ISharedPreferencesEditor Edit();
         bool GetBoolean(string key, bool defValue);
         int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
         string GetString(string key, string defValue);
     }
 
@@ -200,10 +194,8 @@ namespace Android.Content
     {
         ISharedPreferencesEditor Clear();
         bool Commit();
-        void Apply();
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor Remove(string key);
     }
@@ -236,7 +228,6 @@ namespace Android.Content
         public ISharedPreferencesEditor Edit() => new Editor(this);
         public bool GetBoolean(string key, bool defValue) => Read(key, defValue);
         public int GetInt(string key, int defValue) => Read(key, defValue);
-        public long GetLong(string key, long defValue) => Read(key, defValue);
         public string GetString(string key, string defValue) => Read(key, defValue);
 
         private sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -252,10 +243,8 @@ namespace Android.Content
             public ISharedPreferencesEditor Clear() { _clear = true; return this; }
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) { _removed.Add(key); return this; }
-            public void Apply() => Commit();
 
             public bool Commit()
             {
@@ -331,7 +320,6 @@ namespace Android.Content
     {
         private readonly List<Item> _items = new List<Item>();
         public ClipData(string text) { _items.Add(new Item(text)); }
-        public int ItemCount => _items.Count;
         public Item GetItemAt(int index) => _items[index];
 
         public class Item : Java.Lang.Object
@@ -388,8 +376,8 @@ namespace Android.Content.PM
     public class PackageManager : Java.Lang.Object
     {
         /// <summary>The installed app's package name and version (the manifest's).</summary>
-        public static string AppPackageName { get; set; } = "com.selvavan.dalrolio";
-        public static string AppVersionName { get; set; } = "1.0";
+        internal static string AppPackageName { get; set; } = "com.selvavan.dalrolio";
+        internal static string AppVersionName { get; set; } = "1.0";
 
         /// <summary>The other apps on the device that answer intents.</summary>
         internal static readonly List<ResolveInfo> OtherActivities = new List<ResolveInfo>();
@@ -411,7 +399,7 @@ namespace Android.Content.Res
     public class AssetManager : Java.Lang.Object
     {
         /// <summary>The folder the app's Assets are copied to.</summary>
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
+        internal static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
 
         public Stream Open(string fileName) => File.OpenRead(Path.Combine(Root, fileName));
     }

@@ -69,8 +69,7 @@ namespace Android.Graphics
 
     public class ColorMatrix : Java.Lang.Object
     {
-        public float Saturation { get; private set; } = 1;
-        public void SetSaturation(float sat) { Saturation = sat; }
+        public void SetSaturation(float sat) { }
     }
 
     public class ColorMatrixColorFilter : Java.Lang.Object
@@ -148,7 +147,6 @@ namespace Android.Graphics
 
         public int Width { get; }
         public int Height { get; }
-        public bool IsRecycled { get; private set; }
         internal byte[] Bytes { get; }
 
         public static Bitmap CreateBitmap(int width, int height, Config config) => new Bitmap(width, height, Array.Empty<byte>());
@@ -159,7 +157,7 @@ namespace Android.Graphics
             return true;
         }
 
-        public void Recycle() { IsRecycled = true; }
+        public void Recycle() { }
     }
 
     public static class BitmapFactory
@@ -232,10 +230,9 @@ namespace Android.Graphics.Drawables
     public class Drawable : Java.Lang.Object
     {
         /// <summary>The drawable resource it was made from, if any.</summary>
-        public int ResourceId { get; internal set; }
-        public Rect Bounds { get; } = new Rect();
+        internal int ResourceId { get; set; }
         public Drawable Mutate() => this;
-        public void SetBounds(int left, int top, int right, int bottom) => Bounds.Set(left, top, right, bottom);
+        public void SetBounds(int left, int top, int right, int bottom) { }
         public virtual void Draw(Canvas canvas) { }
     }
 
@@ -260,8 +257,7 @@ namespace Android.Graphics.Drawables
 
     public class ShapeDrawable : Drawable
     {
-        public ShapeDrawable(Shapes.Shape shape) { Shape = shape; }
-        public Shapes.Shape Shape { get; }
+        public ShapeDrawable(Shapes.Shape shape) { }
         public Paint Paint { get; } = new Paint();
     }
 }
@@ -374,8 +370,7 @@ namespace Android.Text.Style
 
     public class TypefaceSpan : MetricAffectingSpan
     {
-        public TypefaceSpan(string family) { Family = family; }
-        public string Family { get; }
+        public TypefaceSpan(string family) { }
         public override void UpdateDrawState(TextPaint ds) { }
         public override void UpdateMeasureState(TextPaint paint) { }
     }

@@ -64,7 +64,6 @@ namespace Android.OS
         public Bundle() { }
         public Bundle(Bundle other) { if (other != null) foreach (var kv in other._values) _values[kv.Key] = kv.Value; }
 
-        public ICollection<string> KeySet() => _values.Keys;
         public bool ContainsKey(string key) => _values.ContainsKey(key);
         public void Remove(string key) => _values.Remove(key);
         public void PutAll(Bundle other) { foreach (var kv in other._values) _values[kv.Key] = kv.Value; }
@@ -75,26 +74,22 @@ namespace Android.OS
 
         public void PutBoolean(string key, bool value) => _values[key] = value;
         public void PutInt(string key, int value) => _values[key] = value;
-        public void PutLong(string key, long value) => _values[key] = value;
         public void PutDouble(string key, double value) => _values[key] = value;
         public void PutString(string key, string value) => _values[key] = value;
         public void PutStringArray(string key, string[] value) => _values[key] = value;
         public void PutBundle(string key, Bundle value) => _values[key] = value;
         public void PutSerializable(string key, Java.IO.ISerializable value) => _values[key] = value;
-        public void PutParcelable(string key, IParcelable value) => _values[key] = value;
 
         public bool GetBoolean(string key) => Get(key, false);
         public bool GetBoolean(string key, bool defaultValue) => Get(key, defaultValue);
         public int GetInt(string key) => Get(key, 0);
         public int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-        public long GetLong(string key, long defaultValue = 0) => Get(key, defaultValue);
         public double GetDouble(string key, double defaultValue) => Get(key, defaultValue);
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
         public Bundle GetBundle(string key) => Get<Bundle>(key, null);
         public Java.IO.ISerializable GetSerializable(string key) => Get<Java.IO.ISerializable>(key, null);
-        public IParcelable GetParcelable(string key) => Get<IParcelable>(key, null);
     }
 
     /// <summary>
@@ -106,7 +101,6 @@ namespace Android.OS
         private readonly List<CancellationTokenSource> _pending = new List<CancellationTokenSource>();
 
         public Handler() { }
-        public Handler(Looper looper) { }
 
         public bool Post(Action action) => PostDelayed(action, 0);
 
@@ -150,18 +144,13 @@ namespace Android.OS
         }
     }
 
-    public sealed class Looper : Java.Lang.Object
-    {
-        public static Looper MainLooper { get; } = new Looper();
-    }
-
     public static class Environment
     {
         public static string DirectoryDcim => "DCIM";
         public static string DirectoryPictures => "Pictures";
 
         /// <summary>The folder that stands for the device's shared storage.</summary>
-        public static string ExternalStorageRoot { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-storage");
+        internal static string ExternalStorageRoot { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-storage");
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {
@@ -209,7 +198,6 @@ namespace Android.Net
         public static Uri Parse(string uriString) => new Uri(uriString);
         public static Uri FromFile(Java.IO.File file) => new Uri("file://" + System.IO.Path.GetFullPath(file.Path));
 
-        public string Scheme => _uri.Contains(":") ? _uri.Substring(0, _uri.IndexOf(':')) : null;
         public string Path => System.Uri.TryCreate(_uri, UriKind.Absolute, out var u) ? System.Uri.UnescapeDataString(u.AbsolutePath) : _uri;
         public override string ToString() => _uri;
         public override bool Equals(object obj) => obj is Uri u && u._uri == _uri;
@@ -314,8 +302,7 @@ namespace Android.Security.Keystore
 
     public sealed class KeyGenParameterSpec : Java.Lang.Object
     {
-        public string KeystoreAlias { get; private set; }
-        public bool IsUserAuthenticationRequired { get; private set; }
+        internal string KeystoreAlias { get; private set; }
 
         public sealed class Builder : Java.Lang.Object
         {
@@ -323,7 +310,7 @@ namespace Android.Security.Keystore
             public Builder(string keystoreAlias, KeyStorePurpose purposes) { _spec.KeystoreAlias = keystoreAlias; }
             public Builder SetBlockModes(params string[] blockModes) => this;
             public Builder SetEncryptionPaddings(params string[] paddings) => this;
-            public Builder SetUserAuthenticationRequired(bool required) { _spec.IsUserAuthenticationRequired = required; return this; }
+            public Builder SetUserAuthenticationRequired(bool required) => this;
             public KeyGenParameterSpec Build() => _spec;
         }
     }

@@ -249,7 +249,6 @@ namespace Android.Views
         public class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public void SetMargins(int left, int top, int right, int bottom) { }
         }
 
         private readonly List<View> _children = new List<View>();
@@ -262,7 +261,7 @@ namespace Android.Views
 
         public int ChildCount => _children.Count;
         public Android.Animation.LayoutTransition LayoutTransition { get; set; }
-        public bool DisallowIntercept { get; private set; }
+        internal bool DisallowIntercept { get; private set; }
 
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 
@@ -372,7 +371,7 @@ namespace Android.Views
     }
 
     /// <summary>The items of an options, toolbar or popup menu.</summary>
-    public class Menu : Java.Lang.Object, IMenu
+    internal class Menu : Java.Lang.Object, IMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
 
@@ -391,7 +390,7 @@ namespace Android.Views
         public int Size() => Items.Count;
     }
 
-    public class MenuItem : Java.Lang.Object, IMenuItem
+    internal class MenuItem : Java.Lang.Object, IMenuItem
     {
         private string _title;
 
@@ -442,9 +441,7 @@ namespace Android.Views
 
         public Context Context { get; }
         public View DecorView { get; }
-        public View ContentView { get; private set; }
-        public WindowManagerFlags Flags { get; private set; }
-        public SoftInput SoftInputMode { get; private set; }
+        internal View ContentView { get; private set; }
         public View CurrentFocus => DecorView.FindFocus();
 
         public void SetContentView(View view)
@@ -457,12 +454,12 @@ namespace Android.Views
         }
 
         public View FindViewById(int id) => DecorView.FindViewById(id);
-        public void AddFlags(WindowManagerFlags flags) { Flags |= flags; }
-        public void ClearFlags(WindowManagerFlags flags) { Flags &= ~flags; }
+        public void AddFlags(WindowManagerFlags flags) { }
+        public void ClearFlags(WindowManagerFlags flags) { }
         public bool RequestFeature(WindowFeatures featureId) => true;
         public void SetBackgroundDrawableResource(int resId) { }
         public void SetLayout(int width, int height) { }
-        public void SetSoftInputMode(SoftInput mode) { SoftInputMode = mode; }
+        public void SetSoftInputMode(SoftInput mode) { }
         public void SetStatusBarColor(Color color) { }
         public void SetNavigationBarColor(Color color) { }
     }
@@ -473,7 +470,6 @@ namespace Android.Views
         internal ViewPropertyAnimator(View view) { _view = view; }
 
         public ViewPropertyAnimator SetInterpolator(Android.Animation.ITimeInterpolator interpolator) => this;
-        public ViewPropertyAnimator SetDuration(long duration) => this;
         public ViewPropertyAnimator TranslationY(float value) { _view.TranslationY = value; return this; }
     }
 }
@@ -505,7 +501,7 @@ namespace Android.Views.InputMethods
     public class InputMethodManager : Java.Lang.Object
     {
         /// <summary>Whether the soft keyboard is up.</summary>
-        public bool IsSoftInputShown { get; private set; }
+        internal bool IsSoftInputShown { get; private set; }
 
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags) { IsSoftInputShown = false; return true; }
         public bool ShowSoftInput(View view, ShowFlags flags) { IsSoftInputShown = true; return true; }
@@ -521,11 +517,9 @@ namespace Android.Animation
 
     public abstract class Animator : Java.Lang.Object
     {
-        public long Duration { get; protected set; }
-
         public event EventHandler AnimationEnd;
 
-        public virtual Animator SetDuration(long duration) { Duration = duration; return this; }
+        public virtual Animator SetDuration(long duration) => this;
         public virtual void Start() { }
         public void RemoveAllListeners() { AnimationEnd = null; }
         protected void OnEnd() => AnimationEnd?.Invoke(this, EventArgs.Empty);
@@ -546,8 +540,8 @@ namespace Android.Animation
 
         public event EventHandler<AnimatorUpdateEventArgs> Update;
 
-        public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { _values = values.Select(v => (Java.Lang.Object)v).ToArray() };
-        public static ValueAnimator OfInt(params int[] values) => new ValueAnimator { _values = values.Select(v => (Java.Lang.Object)v).ToArray() };
+        public static ValueAnimator OfFloat(params float[] values) => new ValueAnimator { _values = values.Select(v => (Java.Lang.Object)new Java.Lang.Boxed(v)).ToArray() };
+        public static ValueAnimator OfInt(params int[] values) => new ValueAnimator { _values = values.Select(v => (Java.Lang.Object)new Java.Lang.Boxed(v)).ToArray() };
 
         public new ValueAnimator SetDuration(long duration) { base.SetDuration(duration); return this; }
         public void SetInterpolator(ITimeInterpolator value) { }
@@ -572,7 +566,7 @@ namespace Android.Webkit
         public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public WebView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 
-        public string Data { get; private set; }
+        internal string Data { get; private set; }
         public int ContentHeight { get; private set; }
 
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)

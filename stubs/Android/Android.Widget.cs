@@ -18,7 +18,6 @@ namespace Android.Widget
     public enum Orientation { Horizontal = 0, Vertical = 1 }
     public enum ToastLength { Short = 0, Long = 1 }
     public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
     public class FrameLayout : ViewGroup
     {
@@ -40,8 +39,6 @@ namespace Android.Widget
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
-            public float Weight { get; set; }
         }
 
         public LinearLayout(Context context) : base(context) { }
@@ -69,10 +66,8 @@ namespace Android.Widget
         public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public int ScrollX { get; private set; }
-        public int ScrollY { get; private set; }
-        public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
+        internal int ScrollY { get; private set; }
+        public void SmoothScrollTo(int x, int y) { ScrollY = y; }
     }
 
     public class HorizontalScrollView : FrameLayout
@@ -145,17 +140,16 @@ namespace Android.Widget
         public bool LinksClickable { get; set; }
         public Android.Text.Util.MatchOptions AutoLinkMask { get; set; }
         public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
-        public int MaxLines { get; private set; } = int.MaxValue;
 
         public void SetText(string text) => Text = text;
         public void SetText(int resid) => Text = Context.GetString(resid);
         public void SetText(ICharSequence text, BufferType type) => TextFormatted = text;
         public void SetTextColor(Color color) { CurrentTextColor = color; }
         public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
-        public void SetLines(int lines) { MaxLines = lines; }
-        public void SetMaxLines(int maxLines) { MaxLines = maxLines; }
+        public void SetLines(int lines) { }
+        public void SetMaxLines(int maxLines) { }
         public void SetMaxHeight(int maxPixels) { }
-        public void SetSingleLine(bool singleLine) { MaxLines = singleLine ? 1 : int.MaxValue; }
+        public void SetSingleLine(bool singleLine) { }
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
         public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom) { }
 
@@ -298,7 +292,7 @@ namespace Android.Widget
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public Drawable Drawable { get; private set; }
-        public Android.Net.Uri ImageUri { get; private set; }
+        internal Android.Net.Uri ImageUri { get; private set; }
 
         public void SetImageBitmap(Bitmap bm) { Drawable = bm == null ? null : new BitmapDrawable(bm); }
         public void SetImageDrawable(Drawable drawable) { Drawable = drawable; }
@@ -351,8 +345,8 @@ namespace Android.Widget
         {
             internal TabSpec(string tag) { Tag = tag; }
             public string Tag { get; }
-            public string Indicator { get; private set; }
-            public int ContentId { get; private set; }
+            internal string Indicator { get; private set; }
+            internal int ContentId { get; private set; }
             public TabSpec SetIndicator(string label) { Indicator = label; return this; }
             public TabSpec SetContent(int viewId) { ContentId = viewId; return this; }
         }
@@ -473,7 +467,7 @@ namespace Android.Widget
         }
 
         public Context Context { get; }
-        public int DropDownViewResource { get; private set; }
+        internal int DropDownViewResource { get; private set; }
         public virtual Filter Filter => null;
         public override int Count => _objects.Count;
         internal object RawItem(int position) => _objects[position];
@@ -630,13 +624,11 @@ namespace Android.Widget
 
         public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
 
-        public ChoiceMode ChoiceMode { get; set; }
         public void ClearChoices() => _checked.Clear();
-        public bool IsItemChecked(int position) => _checked.Contains(position);
+        internal bool IsItemChecked(int position) => _checked.Contains(position);
 
         public void SetItemChecked(int position, bool value)
         {
-            if (ChoiceMode == ChoiceMode.Single && value) _checked.Clear();
             if (value) _checked.Add(position);
             else _checked.Remove(position);
         }

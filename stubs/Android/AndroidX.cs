@@ -15,10 +15,9 @@ namespace AndroidX.AppCompat.App
         public int Height => 56;
         public bool IsShowing { get; private set; } = true;
         public string Title { get; set; }
-        public bool DisplayHomeAsUpEnabled { get; private set; }
         public void Hide() { IsShowing = false; }
         public void Show() { IsShowing = true; }
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { DisplayHomeAsUpEnabled = showHomeAsUp; }
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
     }
 
     public static class AppCompatDelegate
@@ -29,7 +28,7 @@ namespace AndroidX.AppCompat.App
     public class AppCompatActivity : global::AndroidX.Fragment.App.FragmentActivity
     {
         public ActionBar SupportActionBar { get; private set; }
-        public AndroidX.AppCompat.Widget.Toolbar SupportToolbar { get; private set; }
+        internal AndroidX.AppCompat.Widget.Toolbar SupportToolbar { get; private set; }
 
         public void SetSupportActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar)
         {
@@ -85,22 +84,17 @@ namespace AndroidX.AppCompat.App
     {
         private readonly global::AndroidX.DrawerLayout.Widget.DrawerLayout _drawerLayout;
 
-        public ActionBarDrawerToggle(global::Android.App.Activity activity, global::AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, int openDrawerContentDescRes, int closeDrawerContentDescRes)
-            : this(activity, drawerLayout, null, openDrawerContentDescRes, closeDrawerContentDescRes) { }
-
         public ActionBarDrawerToggle(global::Android.App.Activity activity, global::AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout, AndroidX.AppCompat.Widget.Toolbar toolbar, int openDrawerContentDescRes, int closeDrawerContentDescRes)
         {
             _drawerLayout = drawerLayout;
         }
-
-        public bool DrawerIndicatorEnabled { get; set; } = true;
 
         public void SyncState() { }
         public void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig) { }
 
         public bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item == null || item.ItemId != global::Android.Resource.Id.Home || !DrawerIndicatorEnabled) return false;
+            if (item == null || item.ItemId != global::Android.Resource.Id.Home) return false;
             if (_drawerLayout.IsDrawerOpen(global::AndroidX.Core.View.GravityCompat.Start)) _drawerLayout.CloseDrawer(global::AndroidX.Core.View.GravityCompat.Start);
             else _drawerLayout.OpenDrawer(global::AndroidX.Core.View.GravityCompat.Start);
             return true;
@@ -132,20 +126,19 @@ namespace AndroidX.AppCompat.Widget
         public IMenu Menu { get; } = new global::Android.Views.Menu();
         public string Title { get; set; }
         public global::Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
-        public global::Android.Graphics.Color TitleTextColor { get; private set; }
 
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
 
         public void InflateMenu(int resId) => new MenuInflater(Context).Inflate(resId, Menu);
         public void SetNavigationIcon(int resId) { NavigationIcon = new global::Android.Graphics.Drawables.Drawable { ResourceId = resId }; }
-        public void SetTitleTextColor(global::Android.Graphics.Color color) { TitleTextColor = color; }
+        public void SetTitleTextColor(global::Android.Graphics.Color color) { }
         public void SetOnMenuItemClickListener(IOnMenuItemClickListener listener) { _menuItemClickListener = listener; }
 
         /// <summary>A tap on one of the toolbar's menu items.</summary>
-        public bool PerformMenuItemClick(IMenuItem item) => _menuItemClickListener?.OnMenuItemClick(item) ?? false;
+        internal bool PerformMenuItemClick(IMenuItem item) => _menuItemClickListener?.OnMenuItemClick(item) ?? false;
 
         /// <summary>A tap on the navigation (home) button.</summary>
-        public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
+        internal void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
     }
 
     public class PopupMenu : Java.Lang.Object
@@ -163,7 +156,7 @@ namespace AndroidX.AppCompat.Widget
         public PopupMenu(Context context, View anchor) { Context = context; Anchor = anchor; MenuInflater = new MenuInflater(context); }
 
         public Context Context { get; }
-        public View Anchor { get; }
+        internal View Anchor { get; }
         public IMenu Menu { get; } = new global::Android.Views.Menu();
         public MenuInflater MenuInflater { get; }
 
@@ -172,7 +165,7 @@ namespace AndroidX.AppCompat.Widget
         public void Dismiss() { if (Shown == this) Shown = null; }
 
         /// <summary>A tap on one of the popup's items: the popup closes, then the listener hears of it.</summary>
-        public bool PerformItemClick(IMenuItem item)
+        internal bool PerformItemClick(IMenuItem item)
         {
             Dismiss();
             return _listener?.OnMenuItemClick(item) ?? false;
@@ -192,8 +185,6 @@ namespace AndroidX.Core.App
 
     public static class NotificationCompat
     {
-        public const string CategoryMessage = "msg";
-
         public class Style : Java.Lang.Object { }
 
         public class BigTextStyle : Style
@@ -219,7 +210,6 @@ namespace AndroidX.Core.App
             public Builder SetColor(int argb) => this;
             public Builder SetSound(global::Android.Net.Uri sound) => this;
             public Builder SetStyle(Style style) => this;
-            public Builder SetCategory(string category) => this;
             public global::Android.App.Notification Build() => _notification;
         }
     }
@@ -235,8 +225,7 @@ namespace AndroidX.Core.Content
 
     public static class PermissionChecker
     {
-        public const int PermissionGranted = 0;
-        public static int CheckSelfPermission(Context context, string permission) => PermissionGranted;
+        public static int CheckSelfPermission(Context context, string permission) => 0;
     }
 
     public class FileProvider : Java.Lang.Object
@@ -310,8 +299,8 @@ namespace AndroidX.Core.Hardware.Fingerprint
         }
 
         /// <summary>The device's fingerprint sensor.</summary>
-        public static bool HardwareDetected { get; set; } = true;
-        public static bool FingerprintsEnrolled { get; set; } = true;
+        internal static bool HardwareDetected { get; set; } = true;
+        internal static bool FingerprintsEnrolled { get; set; } = true;
 
         /// <summary>The prompt waiting for a finger, if any: the crypto object, the callback and its cancel signal.</summary>
         internal static (CryptoObject Crypto, AuthenticationCallback Callback, CancellationSignal Cancel)? Pending;
@@ -354,7 +343,6 @@ namespace AndroidX.DrawerLayout.Widget
         public const int LockModeUnlocked = 0;
         public const int LockModeLockedClosed = 1;
         public const int StateIdle = 0;
-        public const int StateDragging = 1;
         public const int StateSettling = 2;
 
         private readonly List<IDrawerListener> _listeners = new List<IDrawerListener>();
@@ -363,15 +351,14 @@ namespace AndroidX.DrawerLayout.Widget
         public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public int DrawerLockMode { get; private set; }
-        public global::Android.Graphics.Color ScrimColor { get; private set; }
+        internal int DrawerLockMode { get; private set; }
 
         /// <summary>The drawer: the child after the main content.</summary>
         private global::Android.Views.View Drawer => GetChildAt(ChildCount - 1);
 
         public void AddDrawerListener(IDrawerListener listener) => _listeners.Add(listener);
         public void SetDrawerLockMode(int lockMode) { DrawerLockMode = lockMode; if (lockMode == LockModeLockedClosed) CloseDrawers(); }
-        public void SetScrimColor(global::Android.Graphics.Color color) { ScrimColor = color; }
+        public void SetScrimColor(global::Android.Graphics.Color color) { }
 
         public bool IsDrawerOpen(int gravity) => _open;
         public bool IsDrawerOpen(global::Android.Views.View drawer) => _open;
@@ -442,8 +429,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnResume() { }
         public virtual void OnPause() { }
         public virtual void OnStop() { }
-        public virtual void OnDestroyView() { }
-        public virtual void OnDestroy() { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
@@ -544,8 +529,6 @@ namespace AndroidX.Fragment.App
             _manager.Add(containerViewId, fragment, tag);
         });
 
-        public FragmentTransaction AddToBackStack(string name) => this;
-
         public int Commit()
         {
             foreach (var step in _steps) step();
@@ -553,7 +536,6 @@ namespace AndroidX.Fragment.App
             return 0;
         }
 
-        public int CommitAllowingStateLoss() => Commit();
     }
 
     public abstract class FragmentPagerAdapter : global::AndroidX.ViewPager.Widget.PagerAdapter

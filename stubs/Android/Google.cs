@@ -9,8 +9,6 @@ namespace Android.Gms.Tasks
     {
         internal Task(Java.Lang.Object result) { Result = result; }
         public Java.Lang.Object Result { get; }
-        public bool IsComplete => true;
-        public bool IsSuccessful => true;
     }
 }
 
@@ -72,7 +70,7 @@ namespace Firebase.Messaging
         public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
 
         /// <summary>This device's registration token.</summary>
-        public static string Token { get; set; } = "stand-in-fcm-token";
+        internal static string Token { get; set; } = "stand-in-fcm-token";
 
         public Android.Gms.Tasks.Task GetToken() => new Android.Gms.Tasks.Task(Token);
     }

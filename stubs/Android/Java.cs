@@ -26,19 +26,12 @@ namespace Java.Lang
 
         public static implicit operator Object(string value) => value == null ? null : new String(value);
         public static implicit operator Object(int value) => new Boxed(value);
-        public static implicit operator Object(long value) => new Boxed(value);
-        public static implicit operator Object(float value) => new Boxed(value);
-        public static implicit operator Object(double value) => new Boxed(value);
-        public static implicit operator Object(bool value) => new Boxed(value);
         public static implicit operator Object(string[] value) => value == null ? null : new Boxed(value);
         public static implicit operator Object(Object[] value) => value == null ? null : new Boxed(value);
 
         public static explicit operator string(Object value) => value?.ToString();
         public static explicit operator int(Object value) => Convert.ToInt32(Boxed.Unbox(value));
-        public static explicit operator long(Object value) => Convert.ToInt64(Boxed.Unbox(value));
         public static explicit operator float(Object value) => Convert.ToSingle(Boxed.Unbox(value));
-        public static explicit operator double(Object value) => Convert.ToDouble(Boxed.Unbox(value));
-        public static explicit operator bool(Object value) => Convert.ToBoolean(Boxed.Unbox(value));
     }
 
     /// <summary>A .NET value carried as a Java object (Integer, Float, Boolean, arrays).</summary>
@@ -76,7 +69,6 @@ namespace Java.Lang
         public Throwable() { }
         public Throwable(string message) : base(message) { }
         public Throwable(string message, System.Exception cause) : base(message, cause) { }
-        public Throwable Cause => InnerException as Throwable;
     }
 
     public class Exception : Throwable
@@ -121,7 +113,6 @@ namespace Java.IO
 
         public static string Separator => "/";
         public string Path { get; }
-        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
         public override string ToString() => Path;
@@ -186,17 +177,11 @@ namespace Javax.Crypto
 
     public class Cipher : Java.Lang.Object
     {
-        public string Transformation { get; private set; }
-        public CipherMode Mode { get; private set; }
-        public IKey Key { get; private set; }
-
-        public static Cipher GetInstance(string transformation) => new Cipher { Transformation = transformation };
+        public static Cipher GetInstance(string transformation) => new Cipher();
 
         public void Init(CipherMode mode, IKey key)
         {
             if (key == null) throw new InvalidKeyException();
-            Mode = mode;
-            Key = key;
         }
     }
 
