@@ -103,15 +103,15 @@ namespace Android.App
         public virtual void StartActivityForResult(Intent intent, int requestCode) { }
         public virtual void InvalidateOptionsMenu() { }
 
-        protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
-        protected virtual void OnResume() { }
-        protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnNewIntent(Intent intent) { }
-        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+        protected internal virtual void OnCreate(Bundle savedInstanceState) { }
+        protected internal virtual void OnPostCreate(Bundle savedInstanceState) { }
+        protected internal virtual void OnStart() { }
+        protected internal virtual void OnRestart() { }
+        protected internal virtual void OnResume() { }
+        protected internal virtual void OnPause() { }
+        protected internal virtual void OnStop() { }
+        protected internal virtual void OnNewIntent(Intent intent) { }
+        protected internal virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnBackPressed() { Finish(); }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
@@ -141,8 +141,6 @@ namespace Android.App
         public void SetCancelable(bool flag) { Cancelable = flag; }
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public virtual void SetTitle(string title) { Title = title; }
-
-        protected virtual void OnCreate(Bundle savedInstanceState) { }
 
         public virtual void Show()
         {

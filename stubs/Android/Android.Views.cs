@@ -120,8 +120,8 @@ namespace Android.Views
             }
         }
 
-        protected virtual int SuggestedMinimumHeight => 0;
-        protected virtual int SuggestedMinimumWidth => 0;
+        protected internal virtual int SuggestedMinimumHeight => 0;
+        protected internal virtual int SuggestedMinimumWidth => 0;
 
         public event EventHandler Click
         {
@@ -216,7 +216,7 @@ namespace Android.Views
         public ViewPropertyAnimator Animate() => _animator ??= new ViewPropertyAnimator(this);
 
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
-        protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
+        protected internal virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) =>
             SetMeasuredDimension(MeasureSpec.GetSize(widthMeasureSpec), MeasureSpec.GetSize(heightMeasureSpec));
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
 
@@ -228,10 +228,10 @@ namespace Android.Views
             if (oldW != Width || oldH != Height) OnSizeChanged(Width, Height, oldW, oldH);
         }
 
-        protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
-        protected virtual void OnDraw(Canvas canvas) { }
+        protected internal virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
+        protected internal virtual void OnDraw(Canvas canvas) { }
         public virtual void Draw(Canvas canvas) => OnDraw(canvas);
-        protected virtual void OnScrollChanged(int l, int t, int oldl, int oldt) { }
+        protected internal virtual void OnScrollChanged(int l, int t, int oldl, int oldt) { }
     }
 
     public class ViewGroup : View, IViewParent
@@ -318,7 +318,7 @@ namespace Android.Views
     /// <summary>Makes view trees from layout resources.</summary>
     public class LayoutInflater : Java.Lang.Object
     {
-        public LayoutInflater(Context context) { Context = context; }
+        internal LayoutInflater(Context context) { Context = context; }
 
         public Context Context { get; }
 

@@ -721,8 +721,8 @@ namespace Android.Widget
             public Java.Lang.Object Values { get; set; }
         }
 
-        protected abstract FilterResults PerformFiltering(ICharSequence constraint);
-        protected abstract void PublishResults(ICharSequence constraint, FilterResults results);
+        protected internal abstract FilterResults PerformFiltering(ICharSequence constraint);
+        protected internal abstract void PublishResults(ICharSequence constraint, FilterResults results);
 
         public void InvokeFilter(string constraint) => InvokeFilter(new Java.Lang.String(constraint));
 

@@ -390,7 +390,7 @@ namespace AndroidX.Fragment.App
 
         public FragmentManager SupportFragmentManager => _supportFragmentManager ??= new FragmentManager(this, null);
 
-        protected virtual void OnResumeFragments() { }
+        protected internal virtual void OnResumeFragments() { }
     }
 
     public class Fragment : Java.Lang.Object
