@@ -90,6 +90,10 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         internal Result ResultCode { get; private set; } = Result.Canceled;
         internal Intent ResultData { get; private set; }
+        /// <summary>Where the activity stands in the device's activity stack.</summary>
+        internal Activity Caller;
+        internal int RequestCode = -1;
+        internal bool Started, Resumed;
 
         public void SetContentView(int layoutResID) => Window.SetContentView(LayoutInflater.Inflate(layoutResID, null));
         public void SetContentView(View view) => Window.SetContentView(view);
@@ -99,8 +103,14 @@ namespace Android.App
         public void RunOnUiThread(Action action) => Handler.Dispatch(action, 0, true);
         public void SetResult(Result resultCode) => SetResult(resultCode, null);
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
-        public virtual void Finish() { IsFinishing = true; }
-        public virtual void StartActivityForResult(Intent intent, int requestCode) { }
+        public virtual void Finish()
+        {
+            if (IsFinishing) return;
+            IsFinishing = true;
+            ActivityThread.Finish(this);
+        }
+
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.StartActivity(this, intent, requestCode);
         public virtual void InvalidateOptionsMenu() { }
 
         protected internal virtual void OnCreate(Bundle savedInstanceState) { }
@@ -384,7 +394,7 @@ namespace Android.App
         }
     }
 
-    /// <summary>The activity's (framework) fragments; Commit applies a transaction's steps in order.</summary>
+    /// <summary>The activity's (framework) fragments; a committed transaction runs on the next turn of the UI thread.</summary>
     public class FragmentManager : Java.Lang.Object
     {
         internal readonly Activity Activity;
@@ -394,6 +404,38 @@ namespace Android.App
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => Fragments.Find(f => f.Tag == tag);
+
+        /// <summary>Adds the fragment and brings it up to the activity's state; a dialog fragment shows its dialog.</summary>
+        internal void Add(Fragment fragment, string tag)
+        {
+            fragment.Tag = tag;
+            fragment.Activity = Activity;
+            fragment.FragmentManager = this;
+            Fragments.Add(fragment);
+            fragment.OnCreate(null);
+            var dialog = fragment as DialogFragment;
+            if (dialog != null)
+            {
+                dialog.Dialog = dialog.OnCreateDialog(null);
+                dialog.Dialog.SetCancelable(dialog.Cancelable);
+                dialog.Dialog.DismissEvent += (s, e) => Remove(dialog);
+            }
+            fragment.View = fragment.OnCreateView(Activity.LayoutInflater, null, null);
+            if (dialog != null && fragment.View != null) dialog.Dialog.SetContentView(fragment.View);
+            if (!Activity.Started) return;
+            fragment.OnStart();
+            dialog?.Dialog.Show();
+            if (Activity.Resumed) fragment.OnResume();
+        }
+
+        internal void Remove(Fragment fragment)
+        {
+            if (!Fragments.Remove(fragment)) return;
+            if (Activity.Resumed) fragment.OnPause();
+            if (Activity.Started) fragment.OnStop();
+            (fragment as DialogFragment)?.Dialog?.Dismiss();
+            fragment.Activity = null;
+        }
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -403,32 +445,14 @@ namespace Android.App
 
         internal FragmentTransaction(FragmentManager manager) { _manager = manager; }
 
-        public FragmentTransaction Add(Fragment fragment, string tag)
-        {
-            _steps.Add(() =>
-            {
-                fragment.Tag = tag;
-                fragment.Activity = _manager.Activity;
-                fragment.FragmentManager = _manager;
-                _manager.Fragments.Add(fragment);
-            });
-            return this;
-        }
-
-        public FragmentTransaction Remove(Fragment fragment)
-        {
-            _steps.Add(() =>
-            {
-                _manager.Fragments.Remove(fragment);
-                fragment.Activity = null;
-            });
-            return this;
-        }
+        public FragmentTransaction Add(Fragment fragment, string tag) { _steps.Add(() => _manager.Add(fragment, tag)); return this; }
+        public FragmentTransaction Remove(Fragment fragment) { _steps.Add(() => _manager.Remove(fragment)); return this; }
 
         public int Commit()
         {
-            foreach (var step in _steps) step();
+            var steps = new List<Action>(_steps);
             _steps.Clear();
+            Handler.Dispatch(() => steps.ForEach(step => step()), 0, false);
             return 0;
         }
     }

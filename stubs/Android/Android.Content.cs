@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
@@ -89,7 +90,7 @@ namespace Android.Content
             return new Java.IO.File(path);
         }
 
-        public virtual void StartActivity(Intent intent) { }
+        public virtual void StartActivity(Intent intent) => Android.App.ActivityThread.StartActivity(this, intent, -1);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
         public virtual void SendBroadcast(Intent intent) { }
     }
@@ -210,13 +211,38 @@ namespace Android.Content
 
         private SharedPreferences(string name) { Name = name; }
 
+        /// <summary>The preferences file in the device's data folder, read on first use.</summary>
         public static SharedPreferences Get(string name)
         {
             lock (Files)
             {
-                if (!Files.TryGetValue(name, out var prefs)) Files[name] = prefs = new SharedPreferences(name);
+                if (Files.TryGetValue(name, out var prefs)) return prefs;
+                Files[name] = prefs = new SharedPreferences(name);
+                if (File.Exists(prefs.Path))
+                    foreach (var e in XDocument.Load(prefs.Path).Root.Elements())
+                    {
+                        var value = (string)e.Attribute("value") ?? e.Value;
+                        prefs.Values[(string)e.Attribute("name")] = e.Name.LocalName == "boolean" ? bool.Parse(value)
+                            : e.Name.LocalName == "int" ? int.Parse(value) : (object)value;
+                    }
                 return prefs;
             }
+        }
+
+        /// <summary>Forgets the files read, so the next Get reads the data folder again.</summary>
+        internal static void Reset() { lock (Files) Files.Clear(); }
+
+        private string Path => System.IO.Path.Combine(Context.DataDirectory, "shared_prefs", Name + ".xml");
+
+        private void Save()
+        {
+            XElement root;
+            lock (Values)
+                root = new XElement("map", Values.Select(kv => kv.Value is string s
+                    ? new XElement("string", new XAttribute("name", kv.Key), s)
+                    : new XElement(kv.Value is bool ? "boolean" : "int", new XAttribute("name", kv.Key), new XAttribute("value", kv.Value.ToString().ToLowerInvariant()))));
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Path));
+            root.Save(Path);
         }
 
         private T Read<T>(string key, T defValue)
@@ -261,6 +287,7 @@ namespace Android.Content
                 _changes.Clear();
                 _removed.Clear();
                 _clear = false;
+                _prefs.Save();
                 return true;
             }
         }
@@ -378,6 +405,7 @@ namespace Android.Content.PM
         /// <summary>The installed app's package name and version (the manifest's).</summary>
         internal static string AppPackageName { get; set; } = "com.selvavan.dalrolio";
         internal static string AppVersionName { get; set; } = "1.0";
+        internal static string AppLabel { get; set; }
 
         /// <summary>The other apps on the device that answer intents.</summary>
         internal static readonly List<ResolveInfo> OtherActivities = new List<ResolveInfo>();

@@ -131,7 +131,14 @@ namespace Android.OS
             var ui = Android.App.Application.SynchronizationContext;
             if (delayMillis > 0)
             {
-                Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => Dispatch(action, 0, true));
+                // The UI thread counts the delayed work as pending until it is posted.
+                var looper = ui as Android.App.Looper;
+                looper?.Hold(1);
+                Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ =>
+                {
+                    Dispatch(action, 0, true);
+                    looper?.Hold(-1);
+                });
             }
             else if (ui == null || (inlineOnUiThread && SynchronizationContext.Current == ui))
             {

@@ -330,7 +330,7 @@ namespace Android.Views
         /// <summary>Builds the tree that layout resource declares; attached to root (and root returned) when attachToRoot.</summary>
         public virtual View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            View view = new FrameLayout(Context);
+            var view = Android.Content.Res.ResourceTable.Inflate(Context, resource);
             if (root != null && attachToRoot)
             {
                 root.AddView(view);
@@ -346,7 +346,7 @@ namespace Android.Views
         public Context Context { get; }
 
         /// <summary>Adds the items that menu resource declares.</summary>
-        public virtual void Inflate(int menuRes, IMenu menu) { }
+        public virtual void Inflate(int menuRes, IMenu menu) => Android.Content.Res.ResourceTable.InflateMenu(menuRes, menu);
     }
 
     public interface IMenu
@@ -569,10 +569,15 @@ namespace Android.Webkit
         internal string Data { get; private set; }
         public int ContentHeight { get; private set; }
 
+        /// <summary>The page loads on the next turn of the UI thread; the redraw that follows shows it.</summary>
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
         {
             Data = data;
-            ContentHeight = (data ?? string.Empty).Split('\n').Length * 20;
+            Handler.Dispatch(() =>
+            {
+                ContentHeight = (data ?? string.Empty).Split('\n').Length * 20;
+                Invalidate();
+            }, 0, false);
         }
     }
 }

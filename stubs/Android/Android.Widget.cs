@@ -580,6 +580,43 @@ namespace Android.Widget
             set { _selectedListener = value; _itemSelected = null; }
         }
 
+        private bool _layoutPending;
+
+        /// <summary>Watches the adapter shown and lays the items out again when its data change.</summary>
+        internal void Watch(object old, object now)
+        {
+            if (old is BaseAdapter a) a.DataSetChanged -= RequestItems;
+            if (old is BaseExpandableListAdapter e) e.DataSetChanged -= RequestItems;
+            if (now is BaseAdapter b) b.DataSetChanged += RequestItems;
+            if (now is BaseExpandableListAdapter f) f.DataSetChanged += RequestItems;
+            RequestItems();
+        }
+
+        /// <summary>Builds the item views on the next turn of the UI thread, as a layout pass would.</summary>
+        internal void RequestItems()
+        {
+            if (_layoutPending) return;
+            _layoutPending = true;
+            Handler.Dispatch(() =>
+            {
+                _layoutPending = false;
+                RemoveAllViews();
+                LayoutItems();
+            }, 0, false);
+        }
+
+        /// <summary>The item views from the adapter's GetView, as the list's children.</summary>
+        internal virtual void LayoutItems()
+        {
+            for (int i = 0; i < Count; i++) AddItem(RawAdapter.GetView(i, null, this));
+        }
+
+        internal void AddItem(View item)
+        {
+            (item.Parent as ViewGroup)?.RemoveView(item);
+            AddView(item);
+        }
+
         public int Count => RawAdapter?.Count ?? 0;
         public int SelectedItemPosition { get; private set; } = -1;
         public Java.Lang.Object SelectedItem => SelectedItemPosition < 0 || SelectedItemPosition >= Count ? null : GetItemAtPosition(SelectedItemPosition);
@@ -598,6 +635,7 @@ namespace Android.Widget
         {
             if (position == SelectedItemPosition) return;
             SelectedItemPosition = position;
+            if (this is Spinner) RequestItems();
             if (!notify) return;
             Handler.Dispatch(() =>
             {
@@ -641,7 +679,14 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public virtual IListAdapter Adapter { get; set; }
+        private IListAdapter _adapter;
+
+        public virtual IListAdapter Adapter
+        {
+            get => _adapter;
+            set { Watch(_adapter, value); _adapter = value; }
+        }
+
         internal override IAdapter RawAdapter => Adapter;
         public Drawable Divider { get; set; }
         public int DividerHeight { get; set; } = 1;
@@ -662,7 +707,30 @@ namespace Android.Widget
 
         public IExpandableListAdapter ExpandableListAdapter { get; private set; }
 
-        public void SetAdapter(IExpandableListAdapter adapter) { ExpandableListAdapter = adapter; _expanded.Clear(); }
+        public void SetAdapter(IExpandableListAdapter adapter)
+        {
+            Watch(ExpandableListAdapter, adapter);
+            ExpandableListAdapter = adapter;
+            _expanded.Clear();
+        }
+
+        /// <summary>The group rows, each followed by its child rows while expanded; Groups maps a group row to its position.</summary>
+        internal readonly Dictionary<View, int> Groups = new Dictionary<View, int>();
+
+        internal override void LayoutItems()
+        {
+            Groups.Clear();
+            var adapter = ExpandableListAdapter;
+            for (int g = 0; adapter != null && g < adapter.GroupCount; g++)
+            {
+                var row = adapter.GetGroupView(g, IsGroupExpanded(g), null, this);
+                AddItem(row);
+                Groups[row] = g;
+                if (!IsGroupExpanded(g)) continue;
+                var children = adapter.GetChildrenCount(g);
+                for (int c = 0; c < children; c++) AddItem(adapter.GetChildView(g, c, c == children - 1, null, this));
+            }
+        }
         public void SetOnGroupExpandListener(IOnGroupExpandListener l) { _expandListener = l; }
         public void SetOnGroupCollapseListener(IOnGroupCollapseListener l) { _collapseListener = l; }
         public bool IsGroupExpanded(int groupPosition) => _expanded.Contains(groupPosition);
@@ -671,6 +739,7 @@ namespace Android.Widget
         {
             if (!_expanded.Add(groupPosition)) return false;
             _expandListener?.OnGroupExpand(groupPosition);
+            RequestItems();
             return true;
         }
 
@@ -678,6 +747,7 @@ namespace Android.Widget
         {
             if (!_expanded.Remove(groupPosition)) return false;
             _collapseListener?.OnGroupCollapse(groupPosition);
+            RequestItems();
             return true;
         }
     }
@@ -701,10 +771,17 @@ namespace Android.Widget
             get => _adapter;
             set
             {
+                Watch(_adapter, value);
                 _adapter = value;
                 SelectItem(-1, false);
                 if (value != null && value.Count > 0) SelectItem(0, true);
             }
+        }
+
+        /// <summary>A spinner shows the selected item's view only.</summary>
+        internal override void LayoutItems()
+        {
+            if (SelectedItemPosition >= 0 && SelectedItemPosition < Count) AddItem(_adapter.GetView(SelectedItemPosition, null, this));
         }
 
         internal override IAdapter RawAdapter => _adapter;

@@ -491,18 +491,45 @@ namespace AndroidX.Fragment.App
         public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.Id == id);
         public Fragment FindFragmentByTag(string tag) => Added.LastOrDefault(f => f.Tag == tag);
 
-        internal void Add(int containerViewId, Fragment fragment, string tag)
+        /// <summary>Adds the fragment and brings it up to the activity's state: its view goes into the
+        /// container view, a dialog fragment's into its dialog, which shows.</summary>
+        internal void Add(int containerViewId, Fragment fragment, string tag, ViewGroup container = null)
         {
             fragment.Id = containerViewId;
             fragment.Tag = tag;
             fragment.Activity = Activity;
             fragment.FragmentManager = this;
             Added.Add(fragment);
+            fragment.OnAttach(Activity);
+            fragment.OnCreate(null);
+            var dialog = fragment as DialogFragment;
+            if (dialog != null)
+            {
+                dialog.Dialog = dialog.OnCreateDialog(null);
+                dialog.Dialog.SetCancelable(dialog.Cancelable);
+                dialog.Dialog.DismissEvent += (s, e) => { Remove(dialog); dialog.OnDismiss(dialog); };
+            }
+            container ??= containerViewId == 0 ? null
+                : (ParentFragment?.View?.FindViewById(containerViewId) ?? Activity.FindViewById(containerViewId)) as ViewGroup;
+            fragment.View = fragment.OnCreateView(fragment.LayoutInflater, container, null);
+            if (fragment.View != null)
+            {
+                if (dialog != null) dialog.Dialog.SetContentView(fragment.View);
+                else if (fragment.View.Parent == null) container?.AddView(fragment.View);
+            }
+            if (!Activity.Started) return;
+            fragment.OnStart();
+            dialog?.Dialog.Show();
+            if (Activity.Resumed) fragment.OnResume();
         }
 
         internal void Remove(Fragment fragment)
         {
             if (!Added.Remove(fragment)) return;
+            if (Activity.Resumed) fragment.OnPause();
+            if (Activity.Started) fragment.OnStop();
+            (fragment as DialogFragment)?.Dialog?.Dismiss();
+            (fragment.View?.Parent as ViewGroup)?.RemoveView(fragment.View);
             fragment.Activity = null;
             fragment.View = null;
         }
@@ -531,11 +558,11 @@ namespace AndroidX.Fragment.App
 
         public int Commit()
         {
-            foreach (var step in _steps) step();
+            var steps = new List<Action>(_steps);
             _steps.Clear();
+            Handler.Dispatch(() => steps.ForEach(step => step()), 0, false);
             return 0;
         }
-
     }
 
     public abstract class FragmentPagerAdapter : global::AndroidX.ViewPager.Widget.PagerAdapter
@@ -562,6 +589,9 @@ namespace AndroidX.LocalBroadcastManager.Content
         private readonly List<(BroadcastReceiver Receiver, IntentFilter Filter)> _receivers = new List<(BroadcastReceiver, IntentFilter)>();
 
         public static LocalBroadcastManager GetInstance(Context context) => Instance;
+
+        /// <summary>A fresh device has no receivers registered.</summary>
+        internal static void Reset() { lock (Instance._receivers) Instance._receivers.Clear(); }
 
         public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { lock (_receivers) _receivers.Add((receiver, filter)); }
         public void UnregisterReceiver(BroadcastReceiver receiver) { lock (_receivers) _receivers.RemoveAll(r => r.Receiver == receiver); }
@@ -604,7 +634,25 @@ namespace AndroidX.ViewPager.Widget
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected ViewPager(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public PagerAdapter Adapter { get; set; }
+        private PagerAdapter _adapter;
+
+        /// <summary>The fragments made for the pages, by position.</summary>
+        internal readonly Dictionary<int, global::AndroidX.Fragment.App.Fragment> Pages = new Dictionary<int, global::AndroidX.Fragment.App.Fragment>();
+
+        public PagerAdapter Adapter
+        {
+            get => _adapter;
+            set
+            {
+                if (_adapter != null) _adapter.DataSetChanged -= RequestPages;
+                foreach (var page in Pages.Values) page.FragmentManager?.Remove(page);
+                Pages.Clear();
+                _adapter = value;
+                if (value != null) value.DataSetChanged += RequestPages;
+                RequestPages();
+            }
+        }
+
         public int OffscreenPageLimit { get; set; } = 1;
 
         public int CurrentItem
@@ -615,8 +663,27 @@ namespace AndroidX.ViewPager.Widget
                 if (_currentItem == value) return;
                 _currentItem = value;
                 foreach (var l in _listeners.ToList()) l.OnPageSelected(value);
+                RequestPages();
             }
         }
+
+        /// <summary>The current page and its neighbours get their fragments on the next layout pass.</summary>
+        private void RequestPages() => Handler.Dispatch(() =>
+        {
+            var (manager, getItem) = _adapter switch
+            {
+                global::AndroidX.Fragment.App.FragmentPagerAdapter a => (a.FragmentManager, (Func<int, global::AndroidX.Fragment.App.Fragment>)a.GetItem),
+                global::AndroidX.Fragment.App.FragmentStatePagerAdapter s => (s.FragmentManager, s.GetItem),
+                _ => (null, null)
+            };
+            if (manager == null) return;
+            for (int i = Math.Max(0, _currentItem - OffscreenPageLimit); i <= Math.Min(_adapter.Count - 1, _currentItem + OffscreenPageLimit); i++)
+            {
+                if (Pages.ContainsKey(i)) continue;
+                var page = Pages[i] = getItem(i);
+                if (!manager.Added.Contains(page)) manager.Add(Id, page, "android:switcher:" + Id + ":" + i, this);
+            }
+        }, 0, false);
 
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
     }
