@@ -218,19 +218,32 @@ namespace Android.Content
             {
                 if (Files.TryGetValue(name, out var prefs)) return prefs;
                 Files[name] = prefs = new SharedPreferences(name);
-                if (File.Exists(prefs.Path))
-                    foreach (var e in XDocument.Load(prefs.Path).Root.Elements())
-                    {
-                        var value = (string)e.Attribute("value") ?? e.Value;
-                        prefs.Values[(string)e.Attribute("name")] = e.Name.LocalName == "boolean" ? bool.Parse(value)
-                            : e.Name.LocalName == "int" ? int.Parse(value) : (object)value;
-                    }
+                prefs.Load();
                 return prefs;
             }
         }
 
-        /// <summary>Forgets the files read, so the next Get reads the data folder again.</summary>
-        internal static void Reset() { lock (Files) Files.Clear(); }
+        /// <summary>A new device (or process): every file is read again from the data folder. The objects
+        /// stay the same, as the app may hold them in static fields.</summary>
+        internal static void Reset()
+        {
+            lock (Files) foreach (var prefs in Files.Values) prefs.Load();
+        }
+
+        private void Load()
+        {
+            lock (Values)
+            {
+                Values.Clear();
+                if (!File.Exists(Path)) return;
+                foreach (var e in XDocument.Load(Path).Root.Elements())
+                {
+                    var value = (string)e.Attribute("value") ?? e.Value;
+                    Values[(string)e.Attribute("name")] = e.Name.LocalName == "boolean" ? bool.Parse(value)
+                        : e.Name.LocalName == "int" ? int.Parse(value) : (object)value;
+                }
+            }
+        }
 
         private string Path => System.IO.Path.Combine(Context.DataDirectory, "shared_prefs", Name + ".xml");
 

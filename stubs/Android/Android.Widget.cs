@@ -665,8 +665,10 @@ namespace Android.Widget
         public void ClearChoices() => _checked.Clear();
         internal bool IsItemChecked(int position) => _checked.Contains(position);
 
+        /// <summary>Lists choose one row at a time (the app's lists are single-choice).</summary>
         public void SetItemChecked(int position, bool value)
         {
+            if (value) _checked.Clear();
             if (value) _checked.Add(position);
             else _checked.Remove(position);
         }

@@ -667,8 +667,15 @@ namespace AndroidX.ViewPager.Widget
             }
         }
 
-        /// <summary>The current page and its neighbours get their fragments on the next layout pass.</summary>
-        private void RequestPages() => Handler.Dispatch(() =>
+        /// <summary>The current page and its neighbours get their fragments: at once (committed now, as
+        /// ViewPager does) once the pager is on the screen, else on its first layout pass.</summary>
+        private void RequestPages()
+        {
+            if (RootView is Window.DecorFrame) Populate();
+            else Handler.Dispatch(Populate, 0, false);
+        }
+
+        private void Populate()
         {
             var (manager, getItem) = _adapter switch
             {
@@ -683,7 +690,7 @@ namespace AndroidX.ViewPager.Widget
                 var page = Pages[i] = getItem(i);
                 if (!manager.Added.Contains(page)) manager.Add(Id, page, "android:switcher:" + Id + ":" + i, this);
             }
-        }, 0, false);
+        }
 
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => _listeners.Add(listener);
     }

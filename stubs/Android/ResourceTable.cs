@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Android.Graphics.Drawables;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
@@ -125,6 +126,7 @@ namespace Android.Content.Res
                 if (Attr("text") != null) text.Text = Text(Attr("text"));
                 if (Attr("hint") != null) text.Hint = Text(Attr("hint"));
             }
+            if (Attr("background") != null) view.Background = Background(Attr("background"));
             if (Attr("visibility") == "gone") view.Visibility = ViewStates.Gone;
             if (Attr("visibility") == "invisible") view.Visibility = ViewStates.Invisible;
             if (Attr("enabled") == "false") view.Enabled = false;
@@ -132,6 +134,15 @@ namespace Android.Content.Res
             if (view is ViewGroup group)
                 foreach (var child in e.Elements()) group.AddView(Build(context, child));
             return view;
+        }
+
+        /// <summary>A background: a colour, a shape (a GradientDrawable, as Android makes it) or another drawable.</summary>
+        private static Drawable Background(string value)
+        {
+            if (value.StartsWith("@color/")) return new ColorDrawable(new Android.Graphics.Color((int)Resources.Values[Id("Color", value.Substring(7))]));
+            var id = Id("Drawable", value.Substring(value.IndexOf('/') + 1));
+            var file = Path.Combine(Root, "drawable", Names[id] + ".xml");
+            return File.Exists(file) && XDocument.Load(file).Root.Name == "shape" ? new GradientDrawable { ResourceId = id } : new Drawable { ResourceId = id };
         }
 
         private static Type ViewType(string element, bool hasChildren)

@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using DalroLio.Tests.Api;
+using Xunit;
+
+namespace DalroLio.Tests.Device
+{
+    using Phone = Android.StandIn.Device;
+
+    /// <summary>
+    /// The first screens as a user meets them on the device, against the server replacement; each
+    /// test boots a fresh device with an empty data folder.
+    /// </summary>
+    public class SignInOnDeviceTests : IDisposable
+    {
+        private readonly ApiServer _server = new ApiServer();
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "dalrolio-device-" + Guid.NewGuid().ToString("N"));
+        private Phone _phone;
+
+        public SignInOnDeviceTests()
+        {
+            _phone = Boot();
+        }
+
+        public void Dispose()
+        {
+            _phone.Dispose();
+            _server.Dispose();
+            if (Directory.Exists(_data)) Directory.Delete(_data, true);
+        }
+
+        private Phone Boot()
+        {
+            var phone = new Phone(typeof(DalroLio.AndroidApp.DalroLioApplication).Assembly, _data);
+            phone.Start();
+            return phone;
+        }
+
+        private void AcceptTerms()
+        {
+            _phone.Tap("termofuse_acceptbutton");
+            _phone.Tap("termofuse_accept");
+        }
+
+        [Fact]
+        public void FirstLaunch_ShowsTheTerms_AcceptLeadsToPasswordLogin_AndIsRemembered()
+        {
+            Assert.Equal("TermOfUseStartActivity", _phone.Activity);
+            _phone.Tap("termofuse_acceptbutton");
+            Assert.Contains("termofuse_accept \"Accept\"", _phone.Screen());
+
+            _phone.Tap("termofuse_accept");
+            Assert.Equal("LoginActivity", _phone.Activity);
+
+            _phone.Dispose();
+            _phone = Boot();
+            Assert.Equal("LoginActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void PasswordLogin_AsSeededEmployee_ReachesHome()
+        {
+            AcceptTerms();
+            _phone.Type("loginUsernameTextbox", "alice");
+            _phone.Type("loginPasswordTextbox", ApiServer.Password);
+            _phone.Tap("loginPageLoginButton");
+            Assert.Contains("-- dialog: Set up PIN --", _phone.Screen());
+
+            _phone.Press("Set PIN now");
+            foreach (var digit in "12341234") _phone.Tap(digit.ToString());
+            Assert.Contains("PIN setup is successful.", _phone.Screen());
+            _phone.Press("OK");
+            _phone.Press("Don't Allow");
+
+            var home = _phone.Screen();
+            Assert.Contains("== HomeActivity ==", home);
+            Assert.Contains("textViewTitle \"Pay\"", home);
+            Assert.Contains("viewLastPayslipButton \"View last payslip\"", home);
+        }
+
+        [Fact]
+        public void PasswordLogin_WithEmptyPassword_SaysPasswordIsRequired()
+        {
+            AcceptTerms();
+            _phone.Type("loginUsernameTextbox", "alice");
+            _phone.Tap("loginPageLoginButton");
+
+            var screen = _phone.Screen();
+            Assert.Contains("toast: Password is required", screen);
+            Assert.Equal("LoginActivity", _phone.Activity);
+        }
+    }
+}
