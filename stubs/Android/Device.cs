@@ -426,7 +426,7 @@ namespace Android.StandIn
                     if (text is CompoundButton button) sb.Append(button.Checked ? " [x]" : " [ ]");
                     break;
                 case ViewGroup _ when !view.Clickable:
-                case View _ when id == null:
+                case View _ when id == null || (view.GetType() == typeof(View) && !view.Clickable):
                     return null;
             }
             if (!view.Enabled) sb.Append(" (disabled)");

@@ -113,13 +113,22 @@ namespace Android.Content.Res
                 || layout == Android.Resource.Layout.SimpleDropDownItem1Line)
                 return new TextView(context) { Id = Android.Resource.Id.Text1 };
             var name = Names.TryGetValue(layout, out var n) ? n : throw new Resources.NotFoundException("Resource ID #0x" + layout.ToString("x"));
-            return Build(context, XDocument.Load(Path.Combine(Root, "layout", name + ".xml")).Root);
+            return Build(context, XDocument.Load(Path.Combine(Root, "layout", name + ".xml")).Root, null);
         }
 
-        private static View Build(Context context, XElement e)
+        private static View Build(Context context, XElement e, ViewGroup parent)
         {
             var view = (View)Activator.CreateInstance(ViewType(e.Name.LocalName, e.HasElements), context, new AttributeSet(e));
             string Attr(string name) => (string)e.Attribute(AndroidNs + name);
+            int Size(string name) => Attr(name) switch
+            {
+                "match_parent" or "fill_parent" => ViewGroup.LayoutParams.MatchParent,
+                "wrap_content" or null => ViewGroup.LayoutParams.WrapContent,
+                var size => (int)float.Parse(Regex.Match(size, @"^[\d.]+").Value, CultureInfo.InvariantCulture),
+            };
+            int width = Size("layout_width"), height = Size("layout_height");
+            view.LayoutParameters = parent is LinearLayout ? new LinearLayout.LayoutParams(width, height)
+                : parent is RelativeLayout ? new RelativeLayout.LayoutParams(width, height) : new ViewGroup.MarginLayoutParams(width, height);
             if (Attr("id") != null) view.Id = ViewId(Attr("id"));
             if (view is TextView text)
             {
@@ -132,7 +141,7 @@ namespace Android.Content.Res
             if (Attr("enabled") == "false") view.Enabled = false;
             if (Attr("checked") == "true" && view is CompoundButton button) button.Checked = true;
             if (view is ViewGroup group)
-                foreach (var child in e.Elements()) group.AddView(Build(context, child));
+                foreach (var child in e.Elements()) group.AddView(Build(context, child, group));
             return view;
         }
 
