@@ -78,7 +78,9 @@ namespace Android.StandIn
                 tab.ViewPager.CurrentItem = tab.i;
                 return;
             }
-            var view = Find(target);
+            // Of the views with that text, the one that responds to a tap.
+            var view = Visible().OfType<TextView>().Where(t => IdName(t) != target && Same(t.Text, target))
+                .FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
             for (var v = view; v != null; v = v.Parent as View)
             {
                 if (v.Parent is AdapterView list && !(list is Spinner))
@@ -346,6 +348,11 @@ namespace Android.StandIn
                 ?? views.OfType<TextView>().FirstOrDefault(v => Same(v.Text, target))
                 ?? views.OfType<TextView>().FirstOrDefault(v => string.IsNullOrEmpty(v.Text) && Same(v.Hint, target));
             return found != null || !required ? found : throw new InvalidOperationException("no view " + target + " on the screen");
+        }
+
+        private static IEnumerable<View> Ancestors(View view)
+        {
+            for (var v = view; v != null; v = v.Parent as View) yield return v;
         }
 
         private static IEnumerable<View> Rows(AdapterView list) => Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt);
