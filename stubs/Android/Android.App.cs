@@ -201,6 +201,13 @@ namespace Android.App
         public void SetMessage(string message) { Message = message; }
         public void SetView(View view) { View = view; }
 
+        /// <summary>The dialog's own view goes into its window when it shows.</summary>
+        public override void Show()
+        {
+            if (View != null && View.Parent == null) Window.SetContentView(View);
+            base.Show();
+        }
+
         /// <summary>A tap on one of the dialog's buttons: its handler, then the dialog closes.</summary>
         internal void PerformButton(DialogButtonType which)
         {

@@ -109,6 +109,19 @@ namespace Android.StandIn
             field.Text = text;
         });
 
+        /// <summary>Sets a date picker (by id name, or the one of the dialog on top) or the time of a time picker dialog.</summary>
+        public void SetDate(string target, DateTime value) => Do(() =>
+        {
+            if (target == null && TopDialog() is TimePickerDialog time)
+            {
+                time.UpdateTime(value.Hour, value.Minute);
+                return;
+            }
+            var picker = (target == null ? Visible().OfType<DatePicker>().FirstOrDefault() : Find(target) as DatePicker)
+                ?? throw new InvalidOperationException("no date picker " + target);
+            picker.UpdateDate(value.Year, value.Month - 1, value.Day);
+        });
+
         /// <summary>Presses the keyboard's action key (Done) in a text field.</summary>
         public void Done(string target) => Do(() =>
             (Find(target) as TextView ?? throw new InvalidOperationException(target + " is not a text field")).OnEditorAction(Android.Views.InputMethods.ImeAction.Done));
@@ -268,6 +281,7 @@ namespace Android.StandIn
                     for (int i = 0; i < alert.Items.Length; i++) sb.AppendLine("  (" + (i == alert.CheckedItem ? "x" : " ") + ") " + alert.Items[i]);
                 if (alert?.Adapter != null)
                     for (int i = 0; i < alert.Adapter.Count; i++) sb.AppendLine("  - " + alert.Adapter.GetItem(i));
+                if (dialog is TimePickerDialog time) sb.AppendLine("  time: " + time.HourOfDay.ToString("00") + ":" + time.Minute.ToString("00"));
                 if (alert != null && alert.Buttons.Count > 0)
                     sb.AppendLine("  buttons: " + string.Join(" ", alert.Buttons.OrderBy(b => b.Key).Select(b => "[" + b.Value.Text + "]")));
             }
@@ -421,6 +435,9 @@ namespace Android.StandIn
                     var pager = tabs.ViewPager;
                     sb.Append(" tabs: ").Append(string.Join(" | ", Enumerable.Range(0, pager.Adapter.Count)
                         .Select(i => pager.Adapter.GetPageTitleFormatted(i)?.ToString()).Select((t, i) => i == pager.CurrentItem ? "[" + t + "]" : t)));
+                    break;
+                case DatePicker date:
+                    sb.Append(' ').Append(date.DateTime.ToString("yyyy-MM-dd"));
                     break;
                 case Android.Webkit.WebView web:
                     var page = Regex.Replace(Regex.Replace(web.Data ?? "", "<[^>]*>", " "), "\\s+", " ").Trim();

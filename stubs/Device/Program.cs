@@ -13,6 +13,7 @@ public static class Program
   type <id or hint> = <text>    type into a text field
   done <id or hint>             press the keyboard's Done key in a text field
   choose <list id> = <item>     choose a spinner or list item
+  date [<picker id> =] <date>   set a date picker (yyyy-mm-dd) or the time dialog (hh:mm)
   press <button or item>        press a button of the dialog on top
   menu <item>                   open a toolbar or popup menu item (""menu up"": the home button)
   back                          the Back key
@@ -69,6 +70,9 @@ public static class Program
             case "type" when parts.Length == 2: _device.Type(parts[0], parts[1]); break;
             case "done": _device.Done(rest); break;
             case "choose" when parts.Length == 2: _device.Choose(parts[0], parts[1]); break;
+            case "date":
+                _device.SetDate(parts.Length == 2 ? parts[0] : null, DateTime.Parse(parts[parts.Length - 1], System.Globalization.CultureInfo.InvariantCulture));
+                break;
             case "press": _device.Press(rest); break;
             case "menu": _device.Menu(rest); break;
             case "back": _device.Back(); break;
