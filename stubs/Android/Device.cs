@@ -68,7 +68,9 @@ namespace Android.StandIn
         public string Activity => OnUi(() => ActivityThread.Top?.GetType().Name);
 
         /// <summary>Taps a view, found by its id name or its text (a list row by its text, a tab by its title).</summary>
-        public void Tap(string target) => Do(() =>
+        public void Tap(string target) => Do(() => TapOnUi(target));
+
+        private static void TapOnUi(string target)
         {
             var tab = Visible().OfType<TabLayout>().Where(t => t.ViewPager?.Adapter != null)
                 .SelectMany(t => Enumerable.Range(0, t.ViewPager.Adapter.Count).Select(i => (t.ViewPager, i, Title: t.ViewPager.Adapter.GetPageTitleFormatted(i)?.ToString())))
@@ -80,7 +82,7 @@ namespace Android.StandIn
             }
             // Of the views with that text, the one that responds to a tap.
             var view = Visible().OfType<TextView>().Where(t => IdName(t) != target && Same(t.Text, target))
-                .FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
+                .OrderBy(t => t.Text.Trim() == target.Trim() ? 0 : 1).FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
             for (var v = view; v != null; v = v.Parent as View)
             {
                 if (v.Parent is AdapterView list && !(list is Spinner))
@@ -98,7 +100,7 @@ namespace Android.StandIn
                 }
             }
             throw new InvalidOperationException(target + " does not respond to a tap");
-        });
+        }
 
         /// <summary>Types text into a text field (found by id name, hint or text), replacing what it held.</summary>
         public void Type(string target, string text) => Do(() =>
@@ -153,7 +155,7 @@ namespace Android.StandIn
                     item = Enumerable.Range(0, alert.Adapter.Count).FirstOrDefault(i => Same(alert.Adapter.GetItem(i)?.ToString(), button), -1);
                 if (item >= 0) { alert.PerformItem(item); return; }
             }
-            Tap(button);
+            TapOnUi(button);
         });
 
         /// <summary>Opens an item of the toolbar's menu or of the popup menu, by its title; "up" is the toolbar's home button.</summary>
@@ -252,7 +254,7 @@ namespace Android.StandIn
             for (var quiet = 0; quiet < 4; Thread.Sleep(15))
             {
                 quiet = _looper.IsIdle && HttpWatch.Settled ? quiet + 1 : 0;
-                if (clock.ElapsedMilliseconds > timeoutMillis) throw new TimeoutException("the app is still busy");
+                if (clock.ElapsedMilliseconds > timeoutMillis) throw new TimeoutException("the app is still busy (UI thread idle: " + _looper.IsIdle + ", network settled: " + HttpWatch.Settled + ")");
             }
         }
 
@@ -349,7 +351,9 @@ namespace Android.StandIn
                 return pager.Pages.TryGetValue(pager.CurrentItem, out var page) && page.View != null ? new[] { page.View } : new View[0];
             if (!(view is ViewGroup group) || view is Spinner) return new View[0];
             var children = Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
-            if (view is AndroidX.DrawerLayout.Widget.DrawerLayout drawer && !drawer.IsDrawerOpen(0)) children = children.Take(group.ChildCount - 1);
+            // An open drawer covers the content.
+            if (view is AndroidX.DrawerLayout.Widget.DrawerLayout drawer)
+                children = drawer.IsDrawerOpen(0) ? children.Skip(group.ChildCount - 1) : children.Take(group.ChildCount - 1);
             return children.ToList();
         }
 
