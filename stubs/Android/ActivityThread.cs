@@ -99,15 +99,22 @@ namespace Android.App
         }
 
         /// <summary>startActivity: the launch runs on the UI thread once the caller's work is done.</summary>
-        internal static void StartActivity(Context caller, Intent intent, int requestCode) =>
-            Handler.Dispatch(() => Launch(caller as Activity, intent, requestCode), 0, false);
+        internal static void StartActivity(Context caller, Intent intent, int requestCode, AndroidX.Fragment.App.Fragment fragment = null) =>
+            Handler.Dispatch(() => Launch(caller as Activity, intent, requestCode, fragment), 0, false);
 
-        private static void Launch(Activity caller, Intent intent, int requestCode)
+        /// <summary>Another app's activity started for a result, covering the caller until it answers.</summary>
+        internal static (Activity Caller, AndroidX.Fragment.App.Fragment Fragment, int RequestCode, Intent Intent)? Waiting;
+
+        private static void Launch(Activity caller, Intent intent, int requestCode, AndroidX.Fragment.App.Fragment fragment)
         {
             var type = intent.ComponentType;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
                 lock (External) External.Add(intent);
+                if (requestCode < 0 || caller == null) return;
+                Waiting = (caller, fragment, requestCode, intent);
+                Pause(caller);
+                Stop(caller);
                 return;
             }
             var top = Top;
@@ -154,14 +161,25 @@ namespace Android.App
             foreach (var dialog in Dialog.Shown.Where(d => d.Context == activity).ToList()) dialog.Dismiss();
             var below = Top;
             if (wasTop && below != null)
-            {
-                if (activity.RequestCode >= 0 && activity.Caller == below)
-                    below.OnActivityResult(activity.RequestCode, activity.ResultCode, activity.ResultData);
-                if (!below.Started) below.OnRestart();
-                Start(below);
-                Resume(below);
-            }
+                Return(below, activity.Caller == below ? activity.RequestCode : -1, null, activity.ResultCode, activity.ResultData);
             Stop(activity);
+        }
+
+        /// <summary>The other app answers: the caller restarts, gets the result, then resumes.</summary>
+        internal static void Answer(Result result, Intent data)
+        {
+            var waiting = Waiting.Value;
+            Waiting = null;
+            Return(waiting.Caller, waiting.RequestCode, waiting.Fragment, result, data);
+        }
+
+        private static void Return(Activity activity, int requestCode, AndroidX.Fragment.App.Fragment fragment, Result result, Intent data)
+        {
+            if (!activity.Started) activity.OnRestart();
+            Start(activity);
+            if (fragment != null) fragment.OnActivityResult(requestCode, (int)result, data);
+            else if (requestCode >= 0) activity.OnActivityResult(requestCode, result, data);
+            Resume(activity);
         }
 
         private static void Start(Activity activity)

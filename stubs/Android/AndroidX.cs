@@ -443,7 +443,8 @@ namespace AndroidX.Fragment.App
                 permissions.Select(_ => global::Android.Content.PM.Permission.Granted).ToArray()), 0, false);
 
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
-        public void StartActivityForResult(Intent intent, int requestCode) => Activity.StartActivityForResult(intent, requestCode);
+        /// <summary>The result comes back to this fragment, as FragmentActivity routes it.</summary>
+        public void StartActivityForResult(Intent intent, int requestCode) => global::Android.App.ActivityThread.StartActivity(Activity, intent, requestCode, this);
     }
 
     public class DialogFragment : Fragment, IDialogInterface

@@ -36,6 +36,9 @@ namespace Android.StandIn
             HttpWatch.Start();
             Context.DataDirectory = dataDirectory;
             Android.OS.Environment.ExternalStorageRoot = Path.Combine(dataDirectory, "storage");
+            // The app's personal folder (Environment.SpecialFolder.MyDocuments) is in its data folder, as on Android.
+            System.Environment.SetEnvironmentVariable("HOME", Path.Combine(dataDirectory, "home"));
+            Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments, System.Environment.SpecialFolderOption.DoNotVerify));
             lock (Dialog.Shown) Dialog.Shown.Clear();
             lock (Toast.Shown) Toast.Shown.Clear();
             lock (ActivityThread.External) ActivityThread.External.Clear();
@@ -190,6 +193,7 @@ namespace Android.StandIn
         {
             var dialog = TopDialog();
             if (PopupMenu.Shown != null) PopupMenu.Shown.Dismiss();
+            else if (ActivityThread.Waiting != null) ActivityThread.Answer(Result.Canceled, null);
             else if (dialog != null) { if (dialog.Cancelable) dialog.Cancel(); }
             else if (Visible().OfType<AndroidX.DrawerLayout.Widget.DrawerLayout>().FirstOrDefault(d => d.IsDrawerOpen(0)) is var drawer && drawer != null)
                 drawer.CloseDrawers();
@@ -247,6 +251,24 @@ namespace Android.StandIn
             pending.Callback.OnAuthenticationSucceeded(new FingerprintManagerCompat.AuthenticationResult(pending.Crypto));
         });
 
+        /// <summary>The camera or gallery that the app opened for a result answers with this picture file.</summary>
+        public void Photo(string file) => Do(() =>
+        {
+            var waiting = ActivityThread.Waiting ?? throw new InvalidOperationException("no camera or gallery is open");
+            var intent = waiting.Intent.Extras?.Get("android.intent.extra.INTENT") as Intent ?? waiting.Intent;
+            if (intent.Action == Android.Provider.MediaStore.ActionImageCapture)
+            {
+                var output = (Android.Net.Uri)intent.Extras.Get(Android.Provider.MediaStore.ExtraOutput);
+                using (var target = new ContentResolver().OpenOutputStream(output))
+                using (var source = File.OpenRead(file)) source.CopyTo(target);
+                ActivityThread.Answer(Result.Ok, null);
+                return;
+            }
+            var picked = Android.Net.Uri.Parse(Android.Provider.MediaStore.Images.Media.ExternalContentUri + "/" + Guid.NewGuid().ToString("N"));
+            lock (ContentResolver.Files) ContentResolver.Files[picked.ToString()] = Path.GetFullPath(file);
+            ActivityThread.Answer(Result.Ok, new Intent().SetData(picked));
+        });
+
         /// <summary>Waits until the UI thread has nothing queued, running or delayed and no HTTP request is in flight.</summary>
         public void WaitIdle(int timeoutMillis = 30000)
         {
@@ -294,6 +316,8 @@ namespace Android.StandIn
             lock (Toast.Shown) foreach (var toast in Toast.Shown.Skip(_toasts)) sb.AppendLine("toast: " + toast.Text);
             lock (ActivityThread.External)
                 foreach (var intent in ActivityThread.External.Skip(_external)) sb.AppendLine("opened in another app: " + intent.Action + " " + intent.Data);
+            if (ActivityThread.Waiting is var waiting && waiting != null)
+                sb.AppendLine("another app is open for a result (" + waiting.Value.Intent.Extras?.GetString(Intent.ExtraTitle) + "): photo <file> answers, back cancels");
             lock (_looper.Crashes) foreach (var crash in _looper.Crashes.Skip(_crashes)) sb.AppendLine("APP CRASHED: " + crash);
             return sb.ToString();
         });
@@ -390,7 +414,9 @@ namespace Android.StandIn
         }
 
         private static string TextOf(View view) =>
-            string.Join(" | ", Visible(view).OfType<TextView>().Select(t => t.Text).Where(t => !string.IsNullOrWhiteSpace(t)));
+            string.Join(" | ", Visible(view).OfType<TextView>().Select(t => Flat(t.Text)).Where(t => t.Length > 0));
+
+        private static string Flat(string text) => Regex.Replace(text ?? "", "\\s+", " ").Trim();
 
         private static string ItemText(Spinner spinner, int position)
         {
@@ -449,7 +475,7 @@ namespace Android.StandIn
                     break;
                 case TextView text:
                     if (id == null && string.IsNullOrEmpty(text.Text)) return null;
-                    sb.Append(" \"").Append(text.Text).Append('"');
+                    sb.Append(" \"").Append(Flat(text.Text)).Append('"');
                     if (string.IsNullOrEmpty(text.Text) && !string.IsNullOrEmpty(text.Hint)) sb.Append(" hint \"").Append(text.Hint).Append('"');
                     if (text is CompoundButton button) sb.Append(button.Checked ? " [x]" : " [ ]");
                     break;

@@ -21,6 +21,7 @@ public static class Program
   push key=value; key=value     deliver a push message with this data
   notification <text>           tap a notification (or one of its buttons)
   finger ok|fail                answer the fingerprint prompt
+  photo <file>                  the camera or gallery the app opened answers with this picture
   screen | wait | restart | reset | quit";
 
     private static string _data;
@@ -82,6 +83,7 @@ public static class Program
                 break;
             case "notification": _device.OpenNotification(rest); break;
             case "finger": _device.Fingerprint(rest != "fail"); break;
+            case "photo": _device.Photo(rest); break;
             case "wait": _device.WaitIdle(); break;
             case "screen": break;
             case "restart": Boot(false); return true;
