@@ -88,17 +88,17 @@ namespace Android.StandIn
                 .OrderBy(t => t.Text.Trim() == target.Trim() ? 0 : 1).FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
             for (var v = view; v != null; v = v.Parent as View)
             {
-                if (v.Parent is AdapterView list && !(list is Spinner))
-                {
-                    Click(list, v);
-                    return;
-                }
                 if (v.Clickable || v is EditText)
                 {
                     if (!v.Enabled) throw new InvalidOperationException(target + " is disabled");
                     if (v is EditText) v.RequestFocus();
                     v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0));
                     v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 0, 0));
+                    return;
+                }
+                if (v.Parent is AdapterView list && !(list is Spinner))
+                {
+                    Click(list, v);
                     return;
                 }
             }
