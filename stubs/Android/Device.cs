@@ -112,6 +112,7 @@ namespace Android.StandIn
             if (!field.Enabled) throw new InvalidOperationException(target + " is disabled");
             field.RequestFocus();
             field.Text = text;
+            if (field is AutoCompleteTextView auto && auto.Adapter is IFilterable filterable) filterable.Filter?.InvokeFilter(text);
         });
 
         /// <summary>Sets a date picker (by id name, or the one of the dialog on top) or the time of a time picker dialog.</summary>
@@ -134,6 +135,11 @@ namespace Android.StandIn
         /// <summary>Chooses an item (by its text) of a spinner or list found by id name.</summary>
         public void Choose(string target, string item) => Do(() =>
         {
+            if (Find(target) is AutoCompleteTextView auto)
+            {
+                auto.Text = Suggestions(auto).FirstOrDefault(i => Same(i, item)) ?? throw new InvalidOperationException("no suggestion " + item);
+                return;
+            }
             var list = Find(target) as AdapterView ?? throw new InvalidOperationException(target + " is not a list or spinner");
             if (list is Spinner spinner)
             {
@@ -418,6 +424,17 @@ namespace Android.StandIn
 
         private static string Flat(string text) => Regex.Replace(text ?? "", "\\s+", " ").Trim();
 
+        /// <summary>The drop-down under a text field: its adapter's items (filtered by the adapter's own
+        /// filter, else those with a word that starts with the text typed).</summary>
+        private static IEnumerable<string> Suggestions(AutoCompleteTextView field)
+        {
+            var adapter = field.Adapter;
+            if (adapter == null || string.IsNullOrEmpty(field.Text)) return new string[0];
+            var items = Enumerable.Range(0, adapter.Count).Select(i => adapter.GetItem(i)?.ToString());
+            return (adapter as IFilterable)?.Filter != null ? items
+                : items.Where(i => i != null && i.Split(' ').Any(w => w.StartsWith(field.Text.Trim(), StringComparison.OrdinalIgnoreCase)));
+        }
+
         private static string ItemText(Spinner spinner, int position)
         {
             var adapter = (ISpinnerAdapter)spinner.Adapter;
@@ -478,6 +495,7 @@ namespace Android.StandIn
                     sb.Append(" \"").Append(Flat(text.Text)).Append('"');
                     if (string.IsNullOrEmpty(text.Text) && !string.IsNullOrEmpty(text.Hint)) sb.Append(" hint \"").Append(text.Hint).Append('"');
                     if (text is CompoundButton button) sb.Append(button.Checked ? " [x]" : " [ ]");
+                    if (text is AutoCompleteTextView auto && Suggestions(auto).Any()) sb.Append(" suggestions: ").Append(string.Join(" | ", Suggestions(auto)));
                     break;
                 case ViewGroup _ when !view.Clickable:
                 case View _ when id == null || (view.GetType() == typeof(View) && !view.Clickable):
