@@ -83,8 +83,8 @@ namespace Android.StandIn
                 tab.ViewPager.CurrentItem = tab.i;
                 return;
             }
-            // Of the views with that text, the one that responds to a tap.
-            var view = Visible().OfType<TextView>().Where(t => IdName(t) != target && Same(t.Text, target))
+            // By id name; else, of the views with that text, the one that responds to a tap.
+            var view = Visible().FirstOrDefault(v => IdName(v) == target) ?? Visible().OfType<TextView>().Where(t => Same(t.Text, target))
                 .OrderBy(t => t.Text.Trim() == target.Trim() ? 0 : 1).FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
             for (var v = view; v != null; v = v.Parent as View)
             {
