@@ -12,7 +12,7 @@ public static class Program
   tap <id or text>              tap a view, list row or tab
   type <id or hint> = <text>    type into a text field
   done <id or hint>             press the keyboard's Done key in a text field
-  choose <list id> = <item>     choose a spinner or list item
+  choose <id> = <item>          choose a spinner or list item, or a suggestion under a text field
   date [<picker id> =] <date>   set a date picker (yyyy-mm-dd) or the time dialog (hh:mm)
   press <button or item>        press a button of the dialog on top
   menu <item>                   open a toolbar or popup menu item (""menu up"": the home button)
