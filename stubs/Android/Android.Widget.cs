@@ -361,9 +361,14 @@ namespace Android.Widget
         public void Setup() { }
         public TabSpec NewTabSpec(string tag) => new TabSpec(tag);
 
+        /// <summary>Adds the tab with its indicator, which shows the tab when tapped.</summary>
         public void AddTab(TabSpec tabSpec)
         {
             Tabs.Add(tabSpec);
+            var index = Tabs.Count - 1;
+            var indicator = new TextView(Context) { Text = tabSpec.Indicator };
+            indicator.Click += (sender, e) => SetCurrentTab(index);
+            AddView(indicator, index);
             if (CurrentTab < 0) CurrentTab = 0;
             ShowTab(CurrentTab);
         }
