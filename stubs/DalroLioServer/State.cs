@@ -133,17 +133,17 @@ namespace DalroLio.Server
                 r.AmountTaken = s.LeaveType(r.LeaveTypeId).Unit == "Days" ? days.Count : days.Sum(d => d.Hours);
                 r.Unit = s.LeaveType(r.LeaveTypeId).Unit == "Days" ? "Days" : "Hours";
             }
-            // Pay runs: the current period is open, the one before is in progress, older ones are closed
+            // Pay runs: the current period is open, the one before is in progress and locked, older ones are closed
             // and paid, each with a payslip for everyone in the pay group.
             foreach (var g in s.PayGroups)
             {
                 var current = s.PeriodIndex(g, Today);
                 for (var i = current - 5; i <= current; i++)
                 {
-                    var run = new PayRun { Id = g.Id * 10000 + i, PayGroupId = g.Id, Index = i, Start = s.PeriodStart(g, i), Status = i == current ? "Pending" : i == current - 1 ? "In Progress" : "Closed", Locked = i < current - 1 };
+                    var run = new PayRun { Id = g.Id * 10000 + i, PayGroupId = g.Id, Index = i, Start = s.PeriodStart(g, i), Status = i == current ? "Pending" : i == current - 1 ? "In Progress" : "Closed", Locked = i < current };
                     run.End = s.PeriodStart(g, i + 1).AddDays(-1);
                     s.PayRuns.Add(run);
-                    if (run.Locked)
+                    if (run.Status == "Closed")
                         foreach (var p in s.People.Where(x => x.PayGroupId == g.Id))
                             s.Payslips.Add(new Payslip { PayPacketId = run.Id * 1000 + p.EmployeeId, EmployeeId = p.EmployeeId, Run = run, DCDate = run.End.AddDays(g.DcOffsetDays) });
                 }

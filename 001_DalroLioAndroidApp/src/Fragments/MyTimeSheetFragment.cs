@@ -246,7 +246,7 @@ namespace DalroLio.AndroidApp.Fragments
             // Hidden rows are read-only, so clicking them opens nothing.
             var dailyTimesheetInfo = _listDailyTimesheet[e.Position];
             if (!dailyTimesheetInfo.CheckHidden)
-                UpdateFragmentForTimesheet(dailyTimesheetInfo, e.Position, true, _isSalaried);
+                UpdateFragmentForTimesheet(dailyTimesheetInfo, _listWorkPattern.IndexOf(dailyTimesheetInfo), true, _isSalaried);
         }
 
 

@@ -107,8 +107,8 @@ namespace DalroLio.AndroidApp.Fragments
             _employeeCode = Arguments.GetString("EmployeeCode");
             _isNewTimesheet = Arguments.GetBoolean("IsNewTimesheet");
             _isSalaried = Arguments.GetBoolean("IsSalaried");
-            // Index of the edited entry inside the work pattern list; AddWorkPattern replaces the
-            // item at this index when saving an edit.
+            // Index of the edited entry inside the work pattern list (-1 for a saved entry);
+            // AddWorkPattern replaces the item at this index when saving an edit.
             _positionSelectTimesheet = Arguments.GetInt("SelectTimesheet");
             _initialTimesheet = (Arguments.GetSerializable("InitialTimesheet") as JavaObjectWrapper)
                 .Cast<DailyTimesheetInfo>();
@@ -714,7 +714,7 @@ namespace DalroLio.AndroidApp.Fragments
                 // The list is copied so the pattern passed in by the caller is not changed.
                 dailyTimesheet.EmployeeDailyTimesheetValues =
                     new List<DailyTimesheetInfo>(_listWorkPattern);
-                if (_isNewTimesheet)
+                if (_isNewTimesheet || _positionSelectTimesheet < 0)
                 {
                     dailyTimesheet.EmployeeDailyTimesheetValues.Add(dailyTimesheetInfo);
                 }
