@@ -769,8 +769,9 @@ namespace Android.Widget
     {
         private ISpinnerAdapter _adapter;
 
-        public Spinner(Context context) : base(context) { }
-        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        // A spinner takes taps, as Android's does.
+        public Spinner(Context context) : base(context) { Clickable = true; }
+        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { Clickable = true; }
 
         /// <summary>Setting an adapter selects its first item, reported as Android reports it on the next layout.</summary>
         public ISpinnerAdapter Adapter

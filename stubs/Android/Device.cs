@@ -70,7 +70,7 @@ namespace Android.StandIn
         /// <summary>The activity on top, or null when the app has closed.</summary>
         public string Activity => OnUi(() => ActivityThread.Top?.GetType().Name);
 
-        /// <summary>Taps a view, found by its id name or its text (a list row by its text, a tab by its title).</summary>
+        /// <summary>Taps a view, found by its id name or its text (a list row by its text, a tab by its title, "id @ row text" a view in a row).</summary>
         public void Tap(string target) => Do(() => TapOnUi(target));
 
         private static void TapOnUi(string target)
@@ -83,8 +83,13 @@ namespace Android.StandIn
                 tab.ViewPager.CurrentItem = tab.i;
                 return;
             }
-            // By id name; else, of the views with that text, the one that responds to a tap.
-            var view = Visible().FirstOrDefault(v => IdName(v) == target) ?? Visible().OfType<TextView>().Where(t => Same(t.Text, target))
+            // "<id> @ <row text>": that view in that list row; by id name; else, of the views with
+            // that text, the one that responds to a tap.
+            var inRow = target.Split(" @ ", 2);
+            var row = inRow.Length < 2 ? null : Visible().OfType<AdapterView>().SelectMany(Rows).FirstOrDefault(r => Same(TextOf(r), inRow[1]))
+                ?? throw new InvalidOperationException("no row " + inRow[1]);
+            var view = (row == null ? null : Visible(row).FirstOrDefault(v => IdName(v) == inRow[0]) ?? throw new InvalidOperationException("no view " + target))
+                ?? Visible().FirstOrDefault(v => IdName(v) == target) ?? Visible().OfType<TextView>().Where(t => Same(t.Text, target))
                 .OrderBy(t => t.Text.Trim() == target.Trim() ? 0 : 1).FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
             for (var v = view; v != null; v = v.Parent as View)
             {

@@ -9,7 +9,7 @@ using Android.StandIn;
 public static class Program
 {
     private const string Help = @"commands:
-  tap <id or text>              tap a view, list row or tab
+  tap <id or text>              tap a view, list row or tab (<id> @ <row text>: a view in that row)
   type <id or hint> = <text>    type into a text field
   done <id or hint>             press the keyboard's Done key in a text field
   choose <id> = <item>          choose a spinner or list item, or a suggestion under a text field
