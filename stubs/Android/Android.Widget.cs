@@ -635,7 +635,11 @@ namespace Android.Widget
             return true;
         }
 
-        /// <summary>Selects position; a change is reported to the listener (posted, as Android does during layout).</summary>
+        /// <summary>The position last reported to the listener; a new adapter reports afresh.</summary>
+        internal int Reported = -1;
+
+        /// <summary>Selects position; a change is reported to the listener (posted, as Android does during layout:
+        /// once, for the position then selected, if it differs from the one last reported).</summary>
         internal void SelectItem(int position, bool notify)
         {
             if (position == SelectedItemPosition) return;
@@ -644,6 +648,8 @@ namespace Android.Widget
             if (!notify) return;
             Handler.Dispatch(() =>
             {
+                if (SelectedItemPosition == Reported) return;
+                position = Reported = SelectedItemPosition;
                 if (position < 0) _selectedListener?.OnNothingSelected(this);
                 else if (_selectedListener != null) _selectedListener.OnItemSelected(this, null, position, position);
                 else _itemSelected?.Invoke(this, new ItemSelectedEventArgs(this, null, position, position));
@@ -781,6 +787,7 @@ namespace Android.Widget
             {
                 Watch(_adapter, value);
                 _adapter = value;
+                Reported = -1;
                 SelectItem(-1, false);
                 if (value != null && value.Count > 0) SelectItem(0, true);
             }

@@ -527,6 +527,8 @@ namespace AndroidX.Fragment.App
         internal void Remove(Fragment fragment)
         {
             if (!Added.Remove(fragment)) return;
+            // Its child fragments go down with it.
+            foreach (var child in fragment.ChildFragmentManager.Added.ToList()) fragment.ChildFragmentManager.Remove(child);
             if (Activity.Resumed) fragment.OnPause();
             if (Activity.Started) fragment.OnStop();
             (fragment as DialogFragment)?.Dialog?.Dismiss();

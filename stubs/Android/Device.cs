@@ -326,7 +326,13 @@ namespace Android.StandIn
                     sb.AppendLine("notification: " + n.ContentTitle + " - " + n.ContentText + string.Concat(n.Actions.Select(a => " [" + a.Title + "]")));
             lock (Toast.Shown) foreach (var toast in Toast.Shown.Skip(_toasts)) sb.AppendLine("toast: " + toast.Text);
             lock (ActivityThread.External)
-                foreach (var intent in ActivityThread.External.Skip(_external)) sb.AppendLine("opened in another app: " + intent.Action + " " + intent.Data);
+                foreach (var intent in ActivityThread.External.Skip(_external))
+                {
+                    sb.AppendLine("opened in another app: " + intent.Action + " " + intent.Data);
+                    var sent = intent.Extras?.Get("android.intent.extra.INTENT") as Intent ?? intent;
+                    if (sent.Extras?.GetString(Intent.ExtraText) is string text)
+                        sb.AppendLine("    subject: " + sent.Extras.GetString(Intent.ExtraSubject)).Append("    ").AppendLine(text.TrimEnd().Replace("\n", "\n    "));
+                }
             if (ActivityThread.Waiting is var waiting && waiting != null)
                 sb.AppendLine("another app is open for a result (" + waiting.Value.Intent.Extras?.GetString(Intent.ExtraTitle) + "): photo <file> answers, back cancels");
             lock (_looper.Crashes) foreach (var crash in _looper.Crashes.Skip(_crashes)) sb.AppendLine("APP CRASHED: " + crash);
@@ -487,6 +493,11 @@ namespace Android.StandIn
                     var pager = tabs.ViewPager;
                     sb.Append(" tabs: ").Append(string.Join(" | ", Enumerable.Range(0, pager.Adapter.Count)
                         .Select(i => pager.Adapter.GetPageTitleFormatted(i)?.ToString()).Select((t, i) => i == pager.CurrentItem ? "[" + t + "]" : t)));
+                    break;
+                case ImageView image when id != null:
+                    // A photo shown: its size, or the file it was read from.
+                    if (image.Drawable is Android.Graphics.Drawables.BitmapDrawable shown) sb.Append(" (photo ").Append(shown.Bitmap.Width).Append('x').Append(shown.Bitmap.Height).Append(')');
+                    else if (image.ImageUri != null) sb.Append(" (photo ").Append(Path.GetFileName(image.ImageUri.Path)).Append(')');
                     break;
                 case DatePicker date:
                     sb.Append(' ').Append(date.DateTime.ToString("yyyy-MM-dd"));
