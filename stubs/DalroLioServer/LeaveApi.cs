@@ -229,6 +229,8 @@ namespace DalroLio.Server
             var p = s.Employee(r.EmployeeId);
             var t = s.LeaveType(r.LeaveTypeId);
             var projected = s.Balance(p, t.Id, r.EndDate, true, r.Id);
+            // In the request's own unit, as the app reads it: hours for a Weeks type taken in hours.
+            if (t.Unit == "Weeks" && r.Unit == "Hours") projected = Math.Round(projected * p.HoursPerWeek, 2);
             var reason = t.Reasons?.FirstOrDefault(x => x.Value == r.ReasonValue);
             return new
             {
