@@ -74,9 +74,10 @@ namespace DalroLio.AndroidApp
 
             #endregion
 
-            // The country badge belongs to the activity layout, not this fragment's view, so
-            // OnStop hides it again when leaving.
+            // The country badge belongs to the activity layout, not this fragment's view, so it is
+            // shown here and OnStop hides it again when leaving.
             _tvCountry = Activity.FindViewById<TextView>(Resource.Id.tvCountry);
+            _tvCountry.Visibility = ViewStates.Visible;
             PublicHolidays.GetCountries(GetCountryDataSuccess, HandleException);
         }
 
