@@ -280,13 +280,14 @@ namespace Android.StandIn
             ActivityThread.Answer(Result.Ok, new Intent().SetData(picked));
         });
 
-        /// <summary>Waits until the UI thread has nothing queued, running or delayed and no HTTP request is in flight.</summary>
+        /// <summary>Waits until the UI thread has nothing queued, running or delayed, no HTTP request is in flight and no
+        /// work waits for a pool thread (a request not yet started when the pool is busy).</summary>
         public void WaitIdle(int timeoutMillis = 30000)
         {
             var clock = Stopwatch.StartNew();
             for (var quiet = 0; quiet < 4; Thread.Sleep(15))
             {
-                quiet = _looper.IsIdle && HttpWatch.Settled ? quiet + 1 : 0;
+                quiet = _looper.IsIdle && HttpWatch.Settled && ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
                 if (clock.ElapsedMilliseconds > timeoutMillis) throw new TimeoutException("the app is still busy (UI thread idle: " + _looper.IsIdle + ", network settled: " + HttpWatch.Settled + ")");
             }
         }
