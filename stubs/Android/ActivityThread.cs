@@ -39,10 +39,17 @@ namespace Android.App
 
         public override void Post(SendOrPostCallback d, object state)
         {
+            // Only a post from another thread can be an answer's callback (the UI's own posts are not).
+            if (!IsCurrent) Android.StandIn.HttpWatch.Posted();
+            Enqueue(() => d(state));
+        }
+
+        /// <summary>Queues work that is no answer's callback: the device's own actions, delayed posts.</summary>
+        public void Enqueue(Action work)
+        {
             Interlocked.Increment(ref _pending);
-            Android.StandIn.HttpWatch.Posted();
             if (_queue.IsAddingCompleted) return;
-            _queue.Add(() => d(state));
+            _queue.Add(work);
         }
 
         /// <summary>Runs d on the UI thread and waits; its exception comes back to the caller.</summary>
@@ -52,12 +59,12 @@ namespace Android.App
             ExceptionDispatchInfo error = null;
             using (var done = new ManualResetEventSlim())
             {
-                Post(_ =>
+                Enqueue(() =>
                 {
                     try { d(state); }
                     catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
                     finally { done.Set(); }
-                }, null);
+                });
                 done.Wait();
             }
             error?.Throw();
@@ -144,7 +151,10 @@ namespace Android.App
             foreach (var below in Stack.Where(a => a != activity).ToList())
             {
                 Stop(below);
-                if (clearTask || below.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true) Stack.Remove(below);
+                if (!clearTask && below.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory != true) continue;
+                Stack.Remove(below);
+                // A destroyed activity's windows go with it.
+                foreach (var dialog in Dialog.Shown.Where(d => d.Context == below).ToList()) dialog.Dismiss();
             }
             if (activity.IsFinishing) Remove(activity);
         }

@@ -136,7 +136,8 @@ namespace Android.OS
                 looper?.Hold(1);
                 Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ =>
                 {
-                    Dispatch(action, 0, true);
+                    if (looper != null) looper.Enqueue(action);
+                    else Dispatch(action, 0, true);
                     looper?.Hold(-1);
                 });
             }

@@ -524,8 +524,9 @@ namespace Android.StandIn
     }
 
     /// <summary>
-    /// Counts the HTTP requests in flight, from the HTTP stack's diagnostic events. An answer counts
-    /// until the next post to the UI thread (the callback's) or, for one that posts nothing, a second.
+    /// Counts the HTTP requests in flight, from the HTTP stack's diagnostic events. The answers so far
+    /// count until the next post to the UI thread from another thread (a callback's) or, for those that
+    /// post nothing (a synchronous call), a second.
     /// </summary>
     internal sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
@@ -542,7 +543,7 @@ namespace Android.StandIn
 
         public static void Posted()
         {
-            if (Volatile.Read(ref _unanswered) > 0) Interlocked.Decrement(ref _unanswered);
+            Interlocked.Exchange(ref _unanswered, 0);
         }
 
         public void OnNext(DiagnosticListener listener)
