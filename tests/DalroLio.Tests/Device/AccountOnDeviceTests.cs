@@ -1,0 +1,340 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using DalroLio.Server;
+using DalroLio.Tests.Api;
+using Xunit;
+
+namespace DalroLio.Tests.Device
+{
+    using Phone = Android.StandIn.Device;
+
+    /// <summary>
+    /// Signing in (PIN, fingerprint, two-factor), help, the first PIN, the version advisory, approving a
+    /// web login and the account settings, as a user does them on the device against the server replacement.
+    /// </summary>
+    public class AccountOnDeviceTests : IDisposable
+    {
+        private readonly ApiServer _server = new ApiServer();
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "dalrolio-device-" + Guid.NewGuid().ToString("N"));
+        private Phone _phone;
+
+        public AccountOnDeviceTests()
+        {
+            _phone = Boot();
+        }
+
+        public void Dispose()
+        {
+            _phone.Dispose();
+            _server.Dispose();
+            if (Directory.Exists(_data)) Directory.Delete(_data, true);
+        }
+
+        private Phone Boot()
+        {
+            var phone = new Phone(typeof(DalroLio.AndroidApp.DalroLioApplication).Assembly, _data);
+            phone.Start();
+            return phone;
+        }
+
+        private void Restart()
+        {
+            _phone.Dispose();
+            _phone = Boot();
+        }
+
+        private void Keys(string digits)
+        {
+            foreach (var digit in digits) _phone.Tap(digit.ToString());
+        }
+
+        /// <summary>mere's authenticator code now (offset by a number: a wrong one).</summary>
+        private string Code(int offset = 0) =>
+            ((int.Parse(Totp.Code(_server.State.User("mere").TotpSecret, DateTimeOffset.UtcNow)) + offset) % 1000000).ToString("000000");
+
+        private void PasswordLogin(string username)
+        {
+            _phone.Tap("termofuse_acceptbutton");
+            _phone.Tap("termofuse_accept");
+            _phone.Type("loginUsernameTextbox", username);
+            _phone.Type("loginPasswordTextbox", ApiServer.Password);
+            _phone.Tap("loginPageLoginButton");
+        }
+
+        /// <summary>Password login (with the authenticator's code or this device's registration where the
+        /// user needs two-factor), then the first PIN, push declined: ends on HOME.</summary>
+        private void SignIn(string username)
+        {
+            PasswordLogin(username);
+            if (_phone.Activity == "CodeAuthenticationActivity") Keys(Code());
+            if (_phone.Activity == "MfaDeclarationActivity")
+            {
+                _phone.Tap("mfaDredeclarationAccept");
+                _phone.Press("OK");
+            }
+            var pin = _server.State.User(username).Pin;
+            _phone.Press("Set PIN now");
+            Keys(pin + pin);
+            _phone.Press("OK");
+            _phone.Press("Don't Allow");
+            Assert.Equal("HomeActivity", _phone.Activity);
+        }
+
+        private void Open(string item)
+        {
+            _phone.Tap("menuIcon");
+            _phone.Tap(item);
+        }
+
+        [Fact]
+        public void Help_OnTheLoginScreen_OpensAndCloses()
+        {
+            _phone.Tap("termofuse_acceptbutton");
+            _phone.Tap("termofuse_accept");
+            _phone.Tap("loginPageHelpText");
+            Assert.Contains("exit_button \"Close\"", _phone.Screen());
+
+            _phone.Tap("exit_button");
+            Assert.DoesNotContain("-- dialog", _phone.Screen());
+        }
+
+        [Fact]
+        public void ForgotPassword_OpensAndCloses()
+        {
+            _phone.Tap("termofuse_acceptbutton");
+            _phone.Tap("termofuse_accept");
+            _phone.Tap("forgotPassword");
+            Assert.Contains("close_button \"Close\"", _phone.Screen());
+
+            _phone.Tap("close_button");
+            Assert.DoesNotContain("-- dialog", _phone.Screen());
+            Assert.Equal("LoginActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void PinLogin_AfterTheFirstPin_ReachesHome_AndAWrongPinIsRefused()
+        {
+            SignIn("alice");
+            Restart();
+            Assert.Equal("LoginPinActivity", _phone.Activity);
+
+            Keys("9999");
+            Assert.Contains("Incorrect PIN. Please try again.", _phone.Screen());
+            _phone.Press("OK");
+            for (var i = 0; i < 4; i++) _phone.Tap("backspace_button");
+            Keys("1234");
+            Assert.Equal("HomeActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void PinLogin_WithNoStoredUsername_SaysNoUsernameMatches()
+        {
+            _phone.Dispose();
+            Directory.CreateDirectory(Path.Combine(_data, "shared_prefs"));
+            new XElement("map", new XElement("boolean", new XAttribute("name", "IsFirstLaunch"), new XAttribute("value", "false")),
+                new XElement("boolean", new XAttribute("name", "UsePin"), new XAttribute("value", "true")))
+                .Save(Path.Combine(_data, "shared_prefs", "DalroLioPreferences.xml"));
+            _phone = Boot();
+
+            Keys("1234");
+            Assert.Contains("No username matches with the PIN.", _phone.Screen());
+            Assert.Equal("LoginPinActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void FingerprintLogin_OnceTurnedOn_ReachesHome()
+        {
+            SignIn("alice");
+            Open("SETTINGS");
+            _phone.Tap("settingsTouchId_switch");
+            Restart();
+            Assert.Contains("-- dialog: Fingerprint Authentication --", _phone.Screen());
+
+            _phone.Fingerprint(true);
+            Assert.Equal("HomeActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void AuthenticatorCode_WrongOneRefused_RightOnePassesTwoFactor()
+        {
+            PasswordLogin("mere");
+            Assert.Equal("CodeAuthenticationActivity", _phone.Activity);
+
+            Keys(Code(1));
+            Assert.Contains("The authentication code you provided is invalid. Please try again.", _phone.Screen());
+            _phone.Press("OK");
+            for (var i = 0; i < 6; i++) _phone.Tap("ButtonDelete");
+            Keys(Code());
+
+            Assert.Equal("LoginActivity", _phone.Activity);
+            Assert.Contains("-- dialog: Set up PIN --", _phone.Screen());
+        }
+
+        [Fact]
+        public void Declaration_Accepted_RegistersThisDevice()
+        {
+            PasswordLogin("hana");
+            Assert.Contains("tv_mfa_dredeclaration_4 \"Only one device can be registered at one time.\"", _phone.Screen());
+
+            _phone.Tap("mfaDredeclarationAccept");
+            _phone.Press("OK");
+
+            Assert.Contains("-- dialog: Set up PIN --", _phone.Screen());
+            Assert.NotNull(_server.State.User("hana").Device);
+        }
+
+        [Fact]
+        public void FirstPin_MismatchStartsAgain_ThenTheServerHasTheNewPin()
+        {
+            PasswordLogin("alice");
+            _phone.Press("Set PIN now");
+            Keys("24682460");
+            Assert.Contains("PIN doesn't match. Please try again.", _phone.Screen());
+            _phone.Press("OK");
+
+            Keys("24682468");
+            Assert.Contains("PIN setup is successful.", _phone.Screen());
+            Assert.Equal("2468", _server.State.User("alice").Pin);
+            Restart();
+            Assert.Equal("LoginPinActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void NewerVersionOnTheServer_HomeAdvisesAnUpdate()
+        {
+            SignIn("alice");
+            var current = (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root
+                .Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android"));
+            var parts = current.Split('.');
+            parts[parts.Length - 1] = (int.Parse(parts[parts.Length - 1]) + 1).ToString();
+            _server.State.LatestVersion = string.Join(".", parts);
+            Restart();
+            Keys("1234");
+
+            Assert.Contains("-- dialog: New Version Available --", _phone.Screen());
+            _phone.Press("Open Play Store");
+            Assert.Contains("market://details?id=com.selvavan.dalrolio", _phone.Screen());
+        }
+
+        [Fact]
+        public void LoginRequestNotification_Approved_ApprovesTheWebLogin()
+        {
+            SignIn("hana");
+            Open("NOTIFICATIONS");
+            _phone.Tap("A login to Employee Self Service is waiting for your approval.");
+            Assert.Contains("Browser: Chrome on macOS", _phone.Screen());
+
+            _phone.Press("APPROVE");
+            Assert.Contains("listView (0 items)", _phone.Screen());
+            Assert.Equal("Approved", _server.State.LoginRequests.Single(r => r.Username == "hana").Status);
+        }
+
+        [Fact]
+        public void LoginRequestPush_ApprovedFromTheNotification_ApprovesTheWebLogin()
+        {
+            SignIn("hana");
+            Open("SETTINGS");
+            _phone.Tap("notification_switch");
+            _phone.Push(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["targetUsername"] = "hana", ["type"] = "TwoFactorAuthenticationRequest", ["title"] = "Login request", ["id"] = "9",
+                ["message"] = "A login is waiting for your approval.", ["data"] = "{\"OTP\":\"731052\",\"Browser\":\"Chrome on macOS\"}"
+            });
+            Assert.Contains("[APPROVE]", _phone.Screen());
+
+            _phone.OpenNotification("APPROVE");
+            Assert.DoesNotContain("notification:", _phone.Screen());
+            Assert.Equal("Approved", _server.State.LoginRequests.Single(r => r.Username == "hana").Status);
+        }
+
+        [Fact]
+        public void Notifications_OnThenOff_RegistersAndDeletesThePushDevice()
+        {
+            SignIn("alice");
+            Open("SETTINGS");
+            _phone.Tap("notification_switch");
+            Assert.Contains("notification_switch \"Notifications\" [x]", _phone.Screen());
+            Assert.Contains(_server.State.PushDevices, d => d.Username == "alice");
+
+            _phone.Tap("notification_switch");
+            Assert.DoesNotContain(_server.State.PushDevices, d => d.Username == "alice");
+        }
+
+        [Fact]
+        public void Fingerprint_OnThenOff_SetsAndClearsTheServersToken()
+        {
+            SignIn("alice");
+            Open("SETTINGS");
+            _phone.Tap("settingsTouchId_switch");
+            Assert.NotNull(_server.State.User("alice").TouchIdToken);
+
+            _phone.Tap("settingsTouchId_switch");
+            Assert.Contains("settingsTouchId_switch \"Fingerprint login\" [ ]", _phone.Screen());
+            Assert.Null(_server.State.User("alice").TouchIdToken);
+        }
+
+        [Fact]
+        public void ChangePin_WrongPasswordRefused_RightOneSavesThePin()
+        {
+            SignIn("alice");
+            Open("SETTINGS");
+            _phone.Tap("settingsChangePin");
+            Keys("97539753");
+            _phone.Type("passwordTextbox", "wrong");
+            _phone.Tap("submitButton");
+            Assert.Contains("Incorrect password.", _phone.Screen());
+            _phone.Press("OK");
+
+            _phone.Type("passwordTextbox", ApiServer.Password);
+            _phone.Tap("submitButton");
+            Assert.Contains("You have successfully saved the PIN.", _phone.Screen());
+            Assert.Equal("9753", _server.State.User("alice").Pin);
+        }
+
+        [Fact]
+        public void ChangePassword_WrongOldPasswordRefused_RightOneChangesIt()
+        {
+            SignIn("alice");
+            Open("SETTINGS");
+            _phone.Tap("settingsChangePassword");
+            _phone.Type("existingPasswordTextbox", "nope");
+            _phone.Type("newPasswordTextbox", "NewPassw0rd1");
+            _phone.Type("confirmPasswordTextbox", "NewPassw0rd1");
+            _phone.Tap("submitButton");
+            Assert.Contains("Your current password is incorrect.", _phone.Screen());
+            _phone.Press("OK");
+
+            _phone.Type("existingPasswordTextbox", ApiServer.Password);
+            _phone.Tap("submitButton");
+            Assert.Contains("Your password has been changed.", _phone.Screen());
+            Assert.Equal("NewPassw0rd1", _server.State.User("alice").Password);
+        }
+
+        [Fact]
+        public void ManageDevices_Deregister_RemovesTheDeviceAndLogsOut()
+        {
+            SignIn("hana");
+            Open("SETTINGS");
+            _phone.Tap("settingsManageDevices");
+            Assert.Contains("manageDeviceButton \"Deregister this device\"", _phone.Screen());
+
+            _phone.Tap("manageDeviceButton");
+            _phone.Press("OK");
+            Assert.Equal("LoginPinActivity", _phone.Activity);
+            Assert.DoesNotContain("-- dialog", _phone.Screen());
+            Assert.Null(_server.State.User("hana").Device);
+        }
+
+        [Fact]
+        public void LogOut_EndsTheSession_AndReturnsToThePinScreen()
+        {
+            SignIn("alice");
+            Open("LOG OUT");
+
+            Assert.Equal("LoginPinActivity", _phone.Activity);
+            Assert.DoesNotContain(_server.State.Sessions.Values, s => s.User.Username == "alice");
+        }
+    }
+}
