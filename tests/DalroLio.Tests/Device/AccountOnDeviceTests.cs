@@ -8,85 +8,15 @@ using Xunit;
 
 namespace DalroLio.Tests.Device
 {
-    using Phone = Android.StandIn.Device;
-
     /// <summary>
     /// Signing in (PIN, fingerprint, two-factor), help, the first PIN, the version advisory, approving a
     /// web login and the account settings, as a user does them on the device against the server replacement.
     /// </summary>
-    public class AccountOnDeviceTests : IDisposable
+    public class AccountOnDeviceTests : DeviceTest
     {
-        private readonly ApiServer _server = new ApiServer();
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "dalrolio-device-" + Guid.NewGuid().ToString("N"));
-        private Phone _phone;
-
-        public AccountOnDeviceTests()
-        {
-            _phone = Boot();
-        }
-
-        public void Dispose()
-        {
-            _phone.Dispose();
-            _server.Dispose();
-            if (Directory.Exists(_data)) Directory.Delete(_data, true);
-        }
-
-        private Phone Boot()
-        {
-            var phone = new Phone(typeof(DalroLio.AndroidApp.DalroLioApplication).Assembly, _data);
-            phone.Start();
-            return phone;
-        }
-
-        private void Restart()
-        {
-            _phone.Dispose();
-            _phone = Boot();
-        }
-
-        private void Keys(string digits)
-        {
-            foreach (var digit in digits) _phone.Tap(digit.ToString());
-        }
-
         /// <summary>mere's authenticator code now (offset by a number: a wrong one).</summary>
         private string Code(int offset = 0) =>
             ((int.Parse(Totp.Code(_server.State.User("mere").TotpSecret, DateTimeOffset.UtcNow)) + offset) % 1000000).ToString("000000");
-
-        private void PasswordLogin(string username)
-        {
-            _phone.Tap("termofuse_acceptbutton");
-            _phone.Tap("termofuse_accept");
-            _phone.Type("loginUsernameTextbox", username);
-            _phone.Type("loginPasswordTextbox", ApiServer.Password);
-            _phone.Tap("loginPageLoginButton");
-        }
-
-        /// <summary>Password login (with the authenticator's code or this device's registration where the
-        /// user needs two-factor), then the first PIN, push declined: ends on HOME.</summary>
-        private void SignIn(string username)
-        {
-            PasswordLogin(username);
-            if (_phone.Activity == "CodeAuthenticationActivity") Keys(Code());
-            if (_phone.Activity == "MfaDeclarationActivity")
-            {
-                _phone.Tap("mfaDredeclarationAccept");
-                _phone.Press("OK");
-            }
-            var pin = _server.State.User(username).Pin;
-            _phone.Press("Set PIN now");
-            Keys(pin + pin);
-            _phone.Press("OK");
-            _phone.Press("Don't Allow");
-            Assert.Equal("HomeActivity", _phone.Activity);
-        }
-
-        private void Open(string item)
-        {
-            _phone.Tap("menuIcon");
-            _phone.Tap(item);
-        }
 
         [Fact]
         public void Help_OnTheLoginScreen_OpensAndCloses()

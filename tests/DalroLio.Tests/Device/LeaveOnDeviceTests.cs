@@ -2,59 +2,21 @@ using System;
 using System.IO;
 using System.Linq;
 using DalroLio.Server;
-using DalroLio.Tests.Api;
 using Xunit;
 
 namespace DalroLio.Tests.Device
 {
-    using Phone = Android.StandIn.Device;
-
     /// <summary>
     /// Leave jobs (home leave page, balances, public holidays, my leave, requests, photos, proxies,
     /// approval, sharing) as a user does them on the device, against the server replacement; each
     /// test boots a fresh device with an empty data folder.
     /// </summary>
-    public class LeaveOnDeviceTests : IDisposable
+    public class LeaveOnDeviceTests : DeviceTest
     {
-        private readonly ApiServer _server = new ApiServer();
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "dalrolio-device-" + Guid.NewGuid().ToString("N"));
-        private readonly Phone _phone;
-
-        public LeaveOnDeviceTests()
-        {
-            _phone = new Phone(typeof(DalroLio.AndroidApp.DalroLioApplication).Assembly, _data);
-            _phone.Start();
-        }
-
-        public void Dispose()
-        {
-            _phone.Dispose();
-            _server.Dispose();
-            if (Directory.Exists(_data)) Directory.Delete(_data, true);
-        }
-
-        /// <summary>Accepts the terms, logs in by password (and authenticator code), sets PIN 1234 and lands on HOME.</summary>
-        private void SignIn(string username)
-        {
-            _phone.Tap("termofuse_acceptbutton");
-            _phone.Tap("termofuse_accept");
-            _phone.Type("loginUsernameTextbox", username);
-            _phone.Type("loginPasswordTextbox", ApiServer.Password);
-            _phone.Tap("loginPageLoginButton");
-            var secret = _server.State.User(username).TotpSecret;
-            if (secret != null)
-                foreach (var digit in Totp.Code(secret, DateTimeOffset.UtcNow)) _phone.Tap("Number" + digit);
-            _phone.Press("Set PIN now");
-            foreach (var digit in "12341234") _phone.Tap(digit.ToString());
-            _phone.Press("OK");
-            _phone.Press("Don't Allow");
-        }
-
         /// <summary>Opens a drawer item; a leave list on its Pending tab (the app reopens the tab last shown).</summary>
-        private void Open(string drawerItem)
+        private new void Open(string drawerItem)
         {
-            _phone.Tap("menuIcon");
-            _phone.Tap(drawerItem);
+            base.Open(drawerItem);
             if (drawerItem.EndsWith("LEAVE")) _phone.Tap("Pending");
         }
 

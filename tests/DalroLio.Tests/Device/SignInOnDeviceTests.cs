@@ -1,47 +1,14 @@
-using System;
-using System.IO;
 using DalroLio.Tests.Api;
 using Xunit;
 
 namespace DalroLio.Tests.Device
 {
-    using Phone = Android.StandIn.Device;
-
     /// <summary>
     /// The first screens as a user meets them on the device, against the server replacement; each
     /// test boots a fresh device with an empty data folder.
     /// </summary>
-    public class SignInOnDeviceTests : IDisposable
+    public class SignInOnDeviceTests : DeviceTest
     {
-        private readonly ApiServer _server = new ApiServer();
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "dalrolio-device-" + Guid.NewGuid().ToString("N"));
-        private Phone _phone;
-
-        public SignInOnDeviceTests()
-        {
-            _phone = Boot();
-        }
-
-        public void Dispose()
-        {
-            _phone.Dispose();
-            _server.Dispose();
-            if (Directory.Exists(_data)) Directory.Delete(_data, true);
-        }
-
-        private Phone Boot()
-        {
-            var phone = new Phone(typeof(DalroLio.AndroidApp.DalroLioApplication).Assembly, _data);
-            phone.Start();
-            return phone;
-        }
-
-        private void AcceptTerms()
-        {
-            _phone.Tap("termofuse_acceptbutton");
-            _phone.Tap("termofuse_accept");
-        }
-
         [Fact]
         public void FirstLaunch_ShowsTheTerms_AcceptLeadsToPasswordLogin_AndIsRemembered()
         {

@@ -1,61 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DalroLio.Server;
-using DalroLio.Tests.Api;
 using Xunit;
 
 namespace DalroLio.Tests.Device
 {
-    using Phone = Android.StandIn.Device;
-
     /// <summary>
     /// Home, pay, timesheet, employee information and notification jobs as a user does them on the
     /// device, against the server replacement; each test boots a fresh device with an empty data folder.
     /// </summary>
-    public class WorkOnDeviceTests : IDisposable
+    public class WorkOnDeviceTests : DeviceTest
     {
-        private readonly ApiServer _server = new ApiServer();
-        private readonly string _data = Path.Combine(Path.GetTempPath(), "dalrolio-device-" + Guid.NewGuid().ToString("N"));
-        private readonly Phone _phone;
-
-        public WorkOnDeviceTests()
-        {
-            _phone = new Phone(typeof(DalroLio.AndroidApp.DalroLioApplication).Assembly, _data);
-            _phone.Start();
-        }
-
-        public void Dispose()
-        {
-            _phone.Dispose();
-            _server.Dispose();
-            if (Directory.Exists(_data)) Directory.Delete(_data, true);
-        }
-
-        /// <summary>Accepts the terms, logs in by password (and authenticator code), sets PIN 1234 and lands on HOME.</summary>
-        private void SignIn(string username, bool allowPush = false)
-        {
-            _phone.Tap("termofuse_acceptbutton");
-            _phone.Tap("termofuse_accept");
-            _phone.Type("loginUsernameTextbox", username);
-            _phone.Type("loginPasswordTextbox", ApiServer.Password);
-            _phone.Tap("loginPageLoginButton");
-            var secret = _server.State.User(username).TotpSecret;
-            if (secret != null)
-                foreach (var digit in Totp.Code(secret, DateTimeOffset.UtcNow)) _phone.Tap("Number" + digit);
-            _phone.Press("Set PIN now");
-            foreach (var digit in "12341234") _phone.Tap(digit.ToString());
-            _phone.Press("OK");
-            _phone.Press(allowPush ? "OK" : "Don't Allow");
-        }
-
-        private void Open(string drawerItem)
-        {
-            _phone.Tap("menuIcon");
-            _phone.Tap(drawerItem);
-        }
-
         private PayRun Run(string status) => _server.State.PayRuns.Single(r => r.PayGroupId == 1 && r.Status == status);
 
         private static string RunLabel(PayRun run) => $"PE {run.End:d MMM yyyy}, Pay Run {run.Id}";
