@@ -142,20 +142,8 @@ namespace DalroLio.Core.ServiceAccessLayer.API
         /// </summary>
         public static void ProcessTasks(Task[] tasks, Action<Task[]> onAllDone, Func<Exception, string, bool> errorHandler)
         {
-            var context = SynchronizationContext.Current;
-            Task.WhenAll(tasks).ContinueWith(all =>
-            {
-                var failed = tasks.FirstOrDefault(t => t.IsFaulted);
-                if (failed != null)
-                {
-                    var ex = failed.Exception.InnerException;
-                    Post(context, () => errorHandler(ex, ex.Message));
-                }
-                else if (!tasks.Any(t => t.IsCanceled))
-                {
-                    Post(context, () => onAllDone(tasks));
-                }
-            }, TaskScheduler.Default);
+            // WhenAll's first exception is the first failed task's, in array order.
+            Deliver(Task.WhenAll(tasks), () => onAllDone(tasks), errorHandler);
         }
 
         private static bool CheckReachable(Func<Exception, string, bool> errorHandler)
@@ -170,17 +158,28 @@ namespace DalroLio.Core.ServiceAccessLayer.API
             {
                 return;
             }
+            var task = SendAsync<T>(method, url, body, headers);
+            Deliver(task, () => callback(task.Result), errorHandler);
+        }
+
+        /// <summary>
+        /// Once the task is done, posts the error handler (on a failure) or onSuccess to the caller's
+        /// synchronization context. A cancelled task (an unreachable network, already reported)
+        /// calls neither.
+        /// </summary>
+        private static void Deliver(Task task, Action onSuccess, Func<Exception, string, bool> errorHandler)
+        {
             var context = SynchronizationContext.Current;
-            SendAsync<T>(method, url, body, headers).ContinueWith(task =>
+            task.ContinueWith(done =>
             {
-                if (task.IsFaulted)
+                if (done.IsFaulted)
                 {
-                    var ex = task.Exception.InnerException;
+                    var ex = done.Exception.InnerException;
                     Post(context, () => errorHandler(ex, ex.Message));
                 }
-                else
+                else if (!done.IsCanceled)
                 {
-                    Post(context, () => callback(task.Result));
+                    Post(context, onSuccess);
                 }
             }, TaskScheduler.Default);
         }
