@@ -70,9 +70,9 @@ namespace DalroLio.Server
         public int? JobCostBoxId;
         public DateTime Date;
         public TimeSpan StartTime, EndTime;
-        public decimal Hours;
         public string Comments;
         public long Version;
+        public decimal Hours => (decimal)(EndTime - StartTime).TotalHours;
     }
 
     public class Session { public string Token, MfaToken; public Person User; }
@@ -161,7 +161,6 @@ namespace DalroLio.Server
             {
                 e.Id = s.NextId();
                 e.Date = ThisMonday.AddDays(e.DayOffset);
-                e.Hours = (decimal)(e.EndTime - e.StartTime).TotalHours;
                 e.Version = 1;
             }
             foreach (var n in s.Notifications)

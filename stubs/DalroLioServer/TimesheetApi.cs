@@ -327,7 +327,6 @@ namespace DalroLio.Server
             if (s.SmartEntries.Any(x => x != e && x.EmployeeId == e.EmployeeId && x.Date == b.Date.Date && x.StartTime < b.EndTime && b.StartTime < x.EndTime))
                 return "This entry overlaps another entry on the same day.";
             (e.Date, e.StartTime, e.EndTime, e.JobCostBoxId, e.Comments) = (Day(b.Date), b.StartTime, b.EndTime, b.JobCostBoxId, b.Comments);
-            e.Hours = (decimal)(b.EndTime - b.StartTime).TotalHours;
             return null;
         }
 
