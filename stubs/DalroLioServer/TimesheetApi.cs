@@ -315,7 +315,8 @@ namespace DalroLio.Server
         static string[] JobPath(State s, int? id)
         {
             var names = new List<string>();
-            for (var box = s.JobCostBoxLevels.SelectMany(l => l.Boxes).FirstOrDefault(b => b.Id == id); box != null; box = s.JobCostBoxLevels.SelectMany(l => l.Boxes).FirstOrDefault(b => b.Id == box.ParentId))
+            var boxes = s.JobCostBoxLevels.SelectMany(l => l.Boxes).ToList();
+            for (var box = boxes.FirstOrDefault(b => b.Id == id); box != null; box = boxes.FirstOrDefault(b => b.Id == box.ParentId))
                 names.Insert(0, box.Name);
             return names.ToArray();
         }
