@@ -54,8 +54,8 @@ namespace DalroLio.Server
 
             api.MapGet("/1/leavetypes", (HttpContext c, int? employeeid) =>
             {
-                var p = employeeid is null or 0 ? User(c) : s.Employee(employeeid.Value);
-                if (p == null || p != User(c) && !s.MayApprove(User(c), p)) return Error("Access denied", 403);
+                var p = Subject(s, User(c), employeeid);
+                if (p == null) return Error("Access denied", 403);
                 return Results.Json(s.LeaveTypesOf(p).Select(t => s.LeaveTypeSummary(p, t)));
             });
 
@@ -86,8 +86,8 @@ namespace DalroLio.Server
             api.MapPost("/1/newleaverequest", (HttpContext c, LeaveBody b) =>
             {
                 var u = User(c);
-                var p = b.EmployeeId == 0 ? u : s.Employee(b.EmployeeId);
-                if (p == null || p != u && !s.MayApprove(u, p)) return Error("Access denied", 403);
+                var p = Subject(s, u, b.EmployeeId);
+                if (p == null) return Error("Access denied", 403);
                 var r = new LeaveRequest { EmployeeId = p.EmployeeId, Status = LeaveStatus.Pending, IsProxyRequest = p != u };
                 var error = Apply(s, r, p, b);
                 if (error != null) return Error(error);
@@ -170,8 +170,8 @@ namespace DalroLio.Server
 
             api.MapGet("/2/getprojectedleavebalance", (HttpContext c, string effectivedate, int leavetypeid, int leaverequestid, int employeeId) =>
             {
-                var p = employeeId == 0 ? User(c) : s.Employee(employeeId);
-                if (p == null || p != User(c) && !s.MayApprove(User(c), p)) return Error("Access denied", 403);
+                var p = Subject(s, User(c), employeeId);
+                if (p == null) return Error("Access denied", 403);
                 var t = s.LeaveType(leavetypeid);
                 var date = Date(effectivedate);
                 if (t == null || !t.ShowBalance) return Results.Json(Array.Empty<object>());
@@ -180,8 +180,8 @@ namespace DalroLio.Server
 
             api.MapGet("/1/workpattern", (HttpContext c, string startdate, string enddate, int? employeeid) =>
             {
-                var p = employeeid is null or 0 ? User(c) : s.Employee(employeeid.Value);
-                if (p == null || p != User(c) && !s.MayApprove(User(c), p)) return Error("Access denied", 403);
+                var p = Subject(s, User(c), employeeid);
+                if (p == null) return Error("Access denied", 403);
                 return Results.Json(s.WorkDays(p, Date(startdate), Date(enddate)).Select(d => new { AtDate = d.Date.ToString("yyyy-MM-dd"), Days = 1, d.Hours }));
             });
 
@@ -280,6 +280,15 @@ namespace DalroLio.Server
             var notice = status == LeaveStatus.Approved ? "ApprovedLeave" : status == LeaveStatus.Pending ? "ApproverUpdateLeave" : was == LeaveStatus.Approved ? "ApproverWithdrawLeave" : "LeaveDenied";
             s.Notify(p, notice, "Leave request " + (status == LeaveStatus.Pending ? "changed" : status.ToLowerInvariant()),
                 $"Your {type} request from {r.StartDate:d MMM yyyy} has been {(status == LeaveStatus.Pending ? "changed" : status.ToLowerInvariant())} by {by.DisplayName}.");
+        }
+
+        /// <summary>
+        /// The person a call is about: the user (no employee id), or someone the user may act for; null otherwise.
+        /// </summary>
+        static Person Subject(State s, Person u, int? employeeId)
+        {
+            var p = employeeId is null or 0 ? u : s.Employee(employeeId.Value);
+            return p == u || p != null && s.MayApprove(u, p) ? p : null;
         }
 
         static bool MaySee(State s, Person u, LeaveRequest r) => r.EmployeeId == u.EmployeeId || s.MayApprove(u, s.Employee(r.EmployeeId));
