@@ -2,6 +2,7 @@
 // ResourceConstant class, values from Resources/values/*.xml) and the inflation of layout and menu
 // resources into view trees and menus.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -27,6 +28,7 @@ namespace Android.Content.Res
         };
         private static readonly Dictionary<string, Type> StandInTypes =
             typeof(View).Assembly.GetTypes().Where(t => t.IsPublic && typeof(View).IsAssignableFrom(t)).ToDictionary(t => t.FullName.ToLowerInvariant());
+        private static readonly ConcurrentDictionary<string, XElement> Files = new ConcurrentDictionary<string, XElement>();
 
         /// <summary>The app's assembly and the folder its Resources were copied to.</summary>
         internal static Assembly App { get; private set; }
@@ -90,6 +92,9 @@ namespace Android.Content.Res
             }
         }
 
+        /// <summary>A layout, menu or drawable file's root element, read once.</summary>
+        private static XElement Xml(string file) => Files.GetOrAdd(file, f => XDocument.Load(f).Root);
+
         internal static int Id(string kind, string name) => Ids.TryGetValue((kind, name), out var id) ? id : 0;
 
         /// <summary>The name of a resource id (the Resource.Id field for a view's id), or null.</summary>
@@ -113,7 +118,7 @@ namespace Android.Content.Res
                 || layout == Android.Resource.Layout.SimpleDropDownItem1Line)
                 return new TextView(context) { Id = Android.Resource.Id.Text1 };
             var name = Names.TryGetValue(layout, out var n) ? n : throw new Resources.NotFoundException("Resource ID #0x" + layout.ToString("x"));
-            return Build(context, XDocument.Load(Path.Combine(Root, "layout", name + ".xml")).Root, null);
+            return Build(context, Xml(Path.Combine(Root, "layout", name + ".xml")), null);
         }
 
         private static View Build(Context context, XElement e, ViewGroup parent)
@@ -151,7 +156,7 @@ namespace Android.Content.Res
             if (value.StartsWith("@color/")) return new ColorDrawable(new Android.Graphics.Color((int)Resources.Values[Id("Color", value.Substring(7))]));
             var id = Id("Drawable", value.Substring(value.IndexOf('/') + 1));
             var file = Path.Combine(Root, "drawable", Names[id] + ".xml");
-            return File.Exists(file) && XDocument.Load(file).Root.Name == "shape" ? new GradientDrawable { ResourceId = id } : new Drawable { ResourceId = id };
+            return File.Exists(file) && Xml(file).Name == "shape" ? new GradientDrawable { ResourceId = id } : new Drawable { ResourceId = id };
         }
 
         private static Type ViewType(string element, bool hasChildren)
@@ -173,7 +178,7 @@ namespace Android.Content.Res
         internal static void InflateMenu(int menuRes, IMenu menu)
         {
             var file = Path.Combine(Root, "menu", Names[menuRes] + ".xml");
-            foreach (var item in XDocument.Load(file).Descendants("item"))
+            foreach (var item in Xml(file).Descendants("item"))
             {
                 var added = menu.Add(0, ViewId((string)item.Attribute(AndroidNs + "id")), menu.Size(), Text((string)item.Attribute(AndroidNs + "title")));
                 if ((string)item.Attribute(AndroidNs + "visible") == "false") added.SetVisible(false);
