@@ -21,8 +21,7 @@ namespace DalroLio.Tests.Device
         [Fact]
         public void Help_OnTheLoginScreen_OpensAndCloses()
         {
-            _phone.Tap("termofuse_acceptbutton");
-            _phone.Tap("termofuse_accept");
+            AcceptTerms();
             _phone.Tap("loginPageHelpText");
             Assert.Contains("exit_button \"Close\"", _phone.Screen());
 
@@ -33,8 +32,7 @@ namespace DalroLio.Tests.Device
         [Fact]
         public void ForgotPassword_OpensAndCloses()
         {
-            _phone.Tap("termofuse_acceptbutton");
-            _phone.Tap("termofuse_accept");
+            AcceptTerms();
             _phone.Tap("forgotPassword");
             Assert.Contains("close_button \"Close\"", _phone.Screen());
 

@@ -1,4 +1,3 @@
-using DalroLio.Tests.Api;
 using Xunit;
 
 namespace DalroLio.Tests.Device
@@ -19,22 +18,18 @@ namespace DalroLio.Tests.Device
             _phone.Tap("termofuse_accept");
             Assert.Equal("LoginActivity", _phone.Activity);
 
-            _phone.Dispose();
-            _phone = Boot();
+            Restart();
             Assert.Equal("LoginActivity", _phone.Activity);
         }
 
         [Fact]
         public void PasswordLogin_AsSeededEmployee_ReachesHome()
         {
-            AcceptTerms();
-            _phone.Type("loginUsernameTextbox", "alice");
-            _phone.Type("loginPasswordTextbox", ApiServer.Password);
-            _phone.Tap("loginPageLoginButton");
+            PasswordLogin("alice");
             Assert.Contains("-- dialog: Set up PIN --", _phone.Screen());
 
             _phone.Press("Set PIN now");
-            foreach (var digit in "12341234") _phone.Tap(digit.ToString());
+            Keys("12341234");
             Assert.Contains("PIN setup is successful.", _phone.Screen());
             _phone.Press("OK");
             _phone.Press("Don't Allow");
