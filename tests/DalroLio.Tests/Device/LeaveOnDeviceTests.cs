@@ -32,6 +32,9 @@ namespace DalroLio.Tests.Device
         private static string Dates(LeaveRequest r) =>
             r.StartDate.ToString("ddd, d MMM yy") + (r.EndDate == r.StartDate ? "" : " - " + r.EndDate.ToString("ddd, d MMM yy"));
 
+        /// <summary>An annual leave request as its list row shows it.</summary>
+        private static string AnnualRow(LeaveRequest r) => Dates(r) + " | Annual Leave | " + r.AmountTaken.ToString("0.##") + " Hours";
+
         private decimal Hours(string username, DateTime from, DateTime to) => _server.State.WorkDays(_server.State.User(username), from, to).Sum(d => d.Hours);
 
         /// <summary>A picture file the gallery answers with: a PNG header naming its size.</summary>
@@ -124,7 +127,7 @@ namespace DalroLio.Tests.Device
             Open("MY LEAVE");
             var pending = _phone.Screen();
             Assert.Contains("tabs: [Pending] | Approved | Withdrawn", pending);
-            Assert.Contains(Dates(Request(3)) + " | Annual Leave | " + Request(3).AmountTaken.ToString("0.##") + " Hours", pending);
+            Assert.Contains(AnnualRow(Request(3)), pending);
             Assert.DoesNotContain("Sick Leave", pending);
 
             _phone.Tap("Approved");
@@ -245,7 +248,7 @@ namespace DalroLio.Tests.Device
         public void ApproveLeave_TheSelectedReporteeRequestIsApproved()
         {
             var request = Request(4);
-            var row = "Bob Smith | " + Dates(request) + " | Annual Leave | " + request.AmountTaken.ToString("0.##") + " Hours";
+            var row = "Bob Smith | " + AnnualRow(request);
             SignIn("mere");
             Open("APPROVE LEAVE");
             Assert.Contains("approve_all_button \"Approve All\"", _phone.Screen());
@@ -265,7 +268,7 @@ namespace DalroLio.Tests.Device
             var request = Request(4);
             SignIn("mere");
             Open("APPROVE LEAVE");
-            _phone.Tap("viewSelectApproveLeave @ Bob Smith | " + Dates(request) + " | Annual Leave | " + request.AmountTaken.ToString("0.##") + " Hours");
+            _phone.Tap("viewSelectApproveLeave @ Bob Smith | " + AnnualRow(request));
             _phone.Tap("withdraw_button");
             Assert.Contains("Are you sure you would like to withdraw the selected leave requests?", _phone.Screen());
             _phone.Press("Yes");
@@ -282,7 +285,7 @@ namespace DalroLio.Tests.Device
             request.DocumentId = 900;
             SignIn("mere");
             Open("APPROVE LEAVE");
-            _phone.Tap("leaveRequestLineLayout @ Bob Smith | " + Dates(request) + " | Annual Leave | " + request.AmountTaken.ToString("0.##") + " Hours");
+            _phone.Tap("leaveRequestLineLayout @ Bob Smith | " + AnnualRow(request));
             var details = _phone.Screen();
             Assert.Contains("textViewTitle \"Bob Smith\"", details);
             Assert.Contains("LeaveReasonSpinner \"Family event\"", details);
