@@ -20,6 +20,15 @@ namespace DalroLio.Tests.Api
         private static decimal ProjectedBalance(DateTime date, int leaveTypeId) =>
             Call<IList<AccruedLeave>>((ok, error) => Leave.GetProjectedLeaveBalance(date, leaveTypeId, ok, error)).Single().LeaveBalance;
 
+        /// <summary>Approves the employee's one pending request as the approval list does; gives the request sent.</summary>
+        private static DalroLioLeaveRequest ApprovePending(LeaveRequestData employee)
+        {
+            var approval = DalroLioLeaveRequest.Create(employee.LeaveRequests.Single(r => r.Status == LeaveStatus.Pending.ToString()), employee);
+            approval.Status = LeaveStatus.Approved.ToString();
+            Call<string>((ok, error) => Leave.ApproveLeaveRequests(new List<DalroLioLeaveRequest> { approval }, ok, error));
+            return approval;
+        }
+
         [Fact]
         public void RequestLeave_IsListedAndTakenFromTheProjectedBalance()
         {
@@ -44,11 +53,8 @@ namespace DalroLio.Tests.Api
         {
             _server.SignIn("mere");
             LeaveRequestData Bob() => Call<IList<LeaveRequestData>>((ok, error) => Leave.GetReporteeLeaveRequests(ok, error)).Single(d => d.EmployeeName == "Bob Smith");
-            var bob = Bob();
-            var approval = DalroLioLeaveRequest.Create(bob.LeaveRequests.Single(r => r.Status == LeaveStatus.Pending.ToString()), bob);
-            approval.Status = LeaveStatus.Approved.ToString();
 
-            Call<string>((ok, error) => Leave.ApproveLeaveRequests(new List<DalroLioLeaveRequest> { approval }, ok, error));
+            var approval = ApprovePending(Bob());
 
             Assert.Equal(LeaveStatus.Approved.ToString(), Bob().LeaveRequests.Single(r => r.Id == approval.Id).Status);
         }
@@ -63,10 +69,7 @@ namespace DalroLio.Tests.Api
             Call<string>((ok, error) => AssignProxy.CallAssignProxy(new AssignProxyModel(DateTime.Today, DateTime.Today.AddDays(7), dana.PersonId), ok, error));
             _server.SignIn("dana");
             var groups = Call<IList<LeaveRequestData>>((ok, error) => Leave.GetReporteeLeaveRequests(ok, error));
-            var bob = groups.Single(g => g.EmployeeName == "Bob Smith");
-            var approval = DalroLioLeaveRequest.Create(bob.LeaveRequests.Single(r => r.Status == LeaveStatus.Pending.ToString()), bob);
-            approval.Status = LeaveStatus.Approved.ToString();
-            Call<string>((ok, error) => Leave.ApproveLeaveRequests(new List<DalroLioLeaveRequest> { approval }, ok, error));
+            var approval = ApprovePending(groups.Single(g => g.EmployeeName == "Bob Smith"));
 
             Assert.Equal(new[] { "Alice Brown", "Bob Smith" }, groups.Select(g => g.EmployeeName).OrderBy(n => n));
             Assert.All(groups, g => Assert.True(g.IsProxyReportee));
