@@ -13,7 +13,6 @@ namespace Android.Graphics
     {
         private readonly int _argb;
         public Color(int argb) { _argb = argb; }
-        public int ToArgb() => _argb;
 
         public static Color Transparent => new Color(0);
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));

@@ -103,7 +103,6 @@ namespace Android.Views
         public int PaddingBottom { get; private set; }
         public Matrix Matrix { get; } = new Matrix();
         public IBinder WindowToken => Token;
-        public bool IsFocused => _focused;
         public virtual bool HasFocus => _focused;
 
         /// <summary>Shown when it and every parent up the tree are visible and the tree is attached to a window.</summary>

@@ -123,7 +123,7 @@ namespace Android.Content.Res
 
         private static View Build(Context context, XElement e, ViewGroup parent)
         {
-            var view = (View)Activator.CreateInstance(ViewType(e.Name.LocalName, e.HasElements), context, new AttributeSet(e));
+            var view = (View)Activator.CreateInstance(ViewType(e.Name.LocalName, e.HasElements), context, new AttributeSet());
             string Attr(string name) => (string)e.Attribute(AndroidNs + name);
             int Size(string name) => Attr(name) switch
             {
@@ -186,10 +186,6 @@ namespace Android.Content.Res
         }
 
         /// <summary>A layout element's attributes, as the view's constructor gets them.</summary>
-        private sealed class AttributeSet : IAttributeSet
-        {
-            public AttributeSet(XElement element) { Element = element; }
-            public XElement Element { get; }
-        }
+        private sealed class AttributeSet : IAttributeSet { }
     }
 }
