@@ -466,7 +466,6 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
-        public string ChannelId { get; internal set; }
         public string ContentTitle { get; internal set; }
         public string ContentText { get; internal set; }
         public PendingIntent ContentIntent { get; internal set; }
@@ -484,9 +483,8 @@ namespace Android.App
     {
         /// <summary>The notifications posted and not cancelled, by id.</summary>
         internal readonly Dictionary<int, Notification> Active = new Dictionary<int, Notification>();
-        internal readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
 
-        public void CreateNotificationChannel(NotificationChannel channel) { lock (Channels) Channels[channel.Id] = channel; }
+        public void CreateNotificationChannel(NotificationChannel channel) { }
         public void Notify(int id, Notification notification) { lock (Active) Active[id] = notification; }
         public void Cancel(int id) { lock (Active) Active.Remove(id); }
     }

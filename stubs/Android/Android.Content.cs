@@ -122,7 +122,6 @@ namespace Android.Content
         public string Type { get; set; }
         public string Package { get; set; }
         public ActivityFlags Flags { get; set; }
-        public IList<string> Categories { get; } = new List<string>();
         /// <summary>The activity, service or receiver class that the intent names.</summary>
         internal Type ComponentType { get; set; }
 
@@ -154,7 +153,7 @@ namespace Android.Content
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras == null ? defaultValue : _extras.GetBoolean(name, defaultValue);
         public Bundle GetBundleExtra(string name) => _extras?.GetBundle(name);
 
-        public Intent AddCategory(string category) { Categories.Add(category); return this; }
+        public Intent AddCategory(string category) => this;
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }

@@ -260,7 +260,6 @@ namespace Android.Views
 
         public int ChildCount => _children.Count;
         public Android.Animation.LayoutTransition LayoutTransition { get; set; }
-        internal bool DisallowIntercept { get; private set; }
 
         public View GetChildAt(int index) => index >= 0 && index < _children.Count ? _children[index] : null;
 
@@ -297,7 +296,7 @@ namespace Android.Views
         }
 
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
-        public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { DisallowIntercept = disallowIntercept; }
+        public void RequestDisallowInterceptTouchEvent(bool disallowIntercept) { }
 
         internal override View FindViewTraversal(int id)
         {
@@ -440,7 +439,6 @@ namespace Android.Views
 
         public Context Context { get; }
         public View DecorView { get; }
-        internal View ContentView { get; private set; }
         public View CurrentFocus => DecorView.FindFocus();
 
         public void SetContentView(View view)
@@ -449,7 +447,6 @@ namespace Android.Views
             decor.RemoveAllViews();
             if (view.Parent is ViewGroup parent) parent.RemoveView(view);
             decor.AddView(view);
-            ContentView = view;
         }
 
         public View FindViewById(int id) => DecorView.FindViewById(id);

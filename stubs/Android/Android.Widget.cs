@@ -66,8 +66,7 @@ namespace Android.Widget
         public ScrollView(Context context) : base(context) { }
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        internal int ScrollY { get; private set; }
-        public void SmoothScrollTo(int x, int y) { ScrollY = y; }
+        public void SmoothScrollTo(int x, int y) { }
     }
 
     public class HorizontalScrollView : FrameLayout
@@ -130,7 +129,6 @@ namespace Android.Widget
         }
 
         public string Hint { get; set; }
-        public Color CurrentTextColor { get; private set; }
         public Typeface Typeface { get; set; }
         public TypefaceStyle TypefaceStyle { get; private set; }
         public GravityFlags Gravity { get; set; }
@@ -144,7 +142,7 @@ namespace Android.Widget
         public void SetText(string text) => Text = text;
         public void SetText(int resid) => Text = Context.GetString(resid);
         public void SetText(ICharSequence text, BufferType type) => TextFormatted = text;
-        public void SetTextColor(Color color) { CurrentTextColor = color; }
+        public void SetTextColor(Color color) { }
         public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
         public void SetLines(int lines) { }
         public void SetMaxLines(int maxLines) { }
@@ -272,8 +270,6 @@ namespace Android.Widget
         public RadioGroup(Context context) : base(context) { }
         public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public int CheckedRadioButtonId { get; private set; } = -1;
-
         public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) { _listener = l; }
 
         internal void OnChildChecked(CompoundButton button)
@@ -281,7 +277,6 @@ namespace Android.Widget
             if (!button.Checked) return;
             for (int i = 0; i < ChildCount; i++)
                 if (GetChildAt(i) is CompoundButton other && other != button) other.Checked = false;
-            CheckedRadioButtonId = button.Id;
             _listener?.OnCheckedChanged(this, button.Id);
         }
     }
@@ -394,14 +389,13 @@ namespace Android.Widget
         /// <summary>The toasts shown, newest last.</summary>
         internal static readonly List<Toast> Shown = new List<Toast>();
 
-        private Toast(Context context, string text, ToastLength duration) { Context = context; Text = text; Duration = duration; }
+        private Toast(Context context, string text) { Context = context; Text = text; }
 
         public Context Context { get; }
         public string Text { get; }
-        public ToastLength Duration { get; }
 
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text, duration);
-        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context, context.GetString(resId), duration);
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context, text);
+        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context, context.GetString(resId));
 
         public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
         public void Show() { lock (Shown) Shown.Add(this); }

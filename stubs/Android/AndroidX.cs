@@ -153,10 +153,9 @@ namespace AndroidX.AppCompat.Widget
 
         private IOnMenuItemClickListener _listener;
 
-        public PopupMenu(Context context, View anchor) { Context = context; Anchor = anchor; MenuInflater = new MenuInflater(context); }
+        public PopupMenu(Context context, View anchor) { Context = context; MenuInflater = new MenuInflater(context); }
 
         public Context Context { get; }
-        internal View Anchor { get; }
         public IMenu Menu { get; } = new global::Android.Views.Menu();
         public MenuInflater MenuInflater { get; }
 
@@ -198,9 +197,9 @@ namespace AndroidX.Core.App
             private readonly global::Android.App.Notification _notification = new global::Android.App.Notification();
 
             public Builder(Context context) { }
-            public Builder(Context context, string channelId) { _notification.ChannelId = channelId; }
+            public Builder(Context context, string channelId) { }
 
-            public Builder SetChannelId(string channelId) { _notification.ChannelId = channelId; return this; }
+            public Builder SetChannelId(string channelId) => this;
             public Builder SetContentTitle(string title) { _notification.ContentTitle = title; return this; }
             public Builder SetContentText(string text) { _notification.ContentText = text; return this; }
             public Builder SetContentIntent(global::Android.App.PendingIntent intent) { _notification.ContentIntent = intent; return this; }
@@ -351,13 +350,11 @@ namespace AndroidX.DrawerLayout.Widget
         public DrawerLayout(Context context) : base(context) { }
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        internal int DrawerLockMode { get; private set; }
-
         /// <summary>The drawer: the child after the main content.</summary>
         private global::Android.Views.View Drawer => GetChildAt(ChildCount - 1);
 
         public void AddDrawerListener(IDrawerListener listener) => _listeners.Add(listener);
-        public void SetDrawerLockMode(int lockMode) { DrawerLockMode = lockMode; if (lockMode == LockModeLockedClosed) CloseDrawers(); }
+        public void SetDrawerLockMode(int lockMode) { if (lockMode == LockModeLockedClosed) CloseDrawers(); }
         public void SetScrimColor(global::Android.Graphics.Color color) { }
 
         public bool IsDrawerOpen(int gravity) => _open;
