@@ -462,10 +462,10 @@ namespace Android.StandIn
             var inner = depth + (line != null ? 1 : 0);
             if (view is AdapterView list && !(list is Spinner))
             {
-                foreach (var row in Rows(list))
+                foreach (var (row, position) in Rows(list).Select((r, i) => (r, i)))
                 {
                     if (row.Visibility != ViewStates.Visible) continue;
-                    var checkedMark = list is AbsListView abs && abs.IsItemChecked(Rows(list).ToList().IndexOf(row)) ? "* " : "- ";
+                    var checkedMark = list is AbsListView abs && abs.IsItemChecked(position) ? "* " : "- ";
                     sb.Append(' ', inner * 2).AppendLine(checkedMark + TextOf(row));
                     foreach (var control in Visible(row).Where(v => v != row && (v.Clickable || v is EditText) && IdName(v) != null))
                         sb.Append(' ', inner * 2 + 2).AppendLine(Line(control) ?? control.GetType().Name + " " + IdName(control));
