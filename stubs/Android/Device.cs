@@ -91,7 +91,7 @@ namespace Android.StandIn
             var view = (row == null ? null : Visible(row).FirstOrDefault(v => IdName(v) == inRow[0]) ?? throw new InvalidOperationException("no view " + target))
                 ?? Visible().FirstOrDefault(v => IdName(v) == target) ?? Visible().OfType<TextView>().Where(t => Same(t.Text, target))
                 .OrderBy(t => t.Text.Trim() == target.Trim() ? 0 : 1).FirstOrDefault(t => Ancestors(t).Any(v => v.Clickable || v.Parent is AdapterView)) ?? Find(target);
-            for (var v = view; v != null; v = v.Parent as View)
+            foreach (var v in Ancestors(view))
             {
                 if (v.Clickable || v is EditText)
                 {
