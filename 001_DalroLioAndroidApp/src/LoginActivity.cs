@@ -47,8 +47,7 @@ namespace DalroLio.AndroidApp
             _loginButton.Click += delegate
             {
                 // The password is captured here because OnResume clears the box, while
-                // ShowHomeView still needs it for the PIN setup extra. The keyboard Done path does
-                // not refresh it.
+                // ShowHomeView still needs it for the PIN setup extra.
                 _password = _passwordTextbox.Text;
                 ExecuteLogin();
             };
@@ -95,6 +94,7 @@ namespace DalroLio.AndroidApp
         {
             if (e.ActionId.Equals(Android.Views.InputMethods.ImeAction.Done))
             {
+                _password = _passwordTextbox.Text;
                 ExecuteLogin();
             }
         }

@@ -1,3 +1,4 @@
+using DalroLio.Tests.Api;
 using Xunit;
 
 namespace DalroLio.Tests.Device
@@ -38,6 +39,17 @@ namespace DalroLio.Tests.Device
             Assert.Contains("== HomeActivity ==", home);
             Assert.Contains("textViewTitle \"Pay\"", home);
             Assert.Contains("viewLastPayslipButton \"View last payslip\"", home);
+        }
+
+        [Fact]
+        public void PasswordLogin_WithTheKeyboardsDoneKey_SendsTheTypedPassword()
+        {
+            AcceptTerms();
+            _phone.Type("loginUsernameTextbox", "alice");
+            _phone.Type("loginPasswordTextbox", ApiServer.Password);
+            _phone.Done("loginPasswordTextbox");
+
+            Assert.Contains("-- dialog: Set up PIN --", _phone.Screen());
         }
 
         [Fact]
