@@ -466,7 +466,7 @@ namespace DalroLio.AndroidApp
                 
                 TextView notificationTextView = _mDrawerList
                     .GetChildAt(_dalroLioMenu.GetMenuPosition("NOTIFICATIONS"))?
-                    .FindViewById<TextView>(Resource.Id.textViewNotificationCounter);
+                    .FindViewById<TextView>(Resource.Id.notificationCountTextView);
                 if(notificationTextView != null)
                 {
                     notificationTextView.Visibility = ViewStates.Visible;

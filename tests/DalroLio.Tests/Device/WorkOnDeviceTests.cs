@@ -314,6 +314,8 @@ namespace DalroLio.Tests.Device
             var home = _phone.Screen();
             Assert.Contains("textViewNotificationCounter \"1\"", home);
             Assert.Contains("notification: Leave approved - Your leave has been approved.", home);
+            _phone.Tap("menuIcon");
+            Assert.Contains("- NOTIFICATIONS | 1", _phone.Screen());
 
             _phone.OpenNotification("Leave approved");
 
