@@ -161,15 +161,15 @@ namespace DalroLio.AndroidApp.Controls
                     activity.UpdateContentFragment(new MyLeaveFragment(), "MY LEAVE");
                     return;
                 case PushNotificationType.ApprovedLeave:
-                    // The LeaveDetailsTab argument picks the tab the leave screen opens on: 2 for
-                    // approved and approve-details, 1 for rejected.
-                    bundle.PutInt("LeaveDetailsTab", 2);
+                    // The LeaveDetailsTab argument picks the tab the leave screen opens on: 1 for
+                    // approved, 2 (withdrawn) for rejected.
+                    bundle.PutInt("LeaveDetailsTab", 1);
                     var fragmentApproved = new MyLeaveFragment();
                     fragmentApproved.Arguments = bundle;
                     activity.UpdateContentFragment(fragmentApproved, "MY LEAVE");
                     return;
                 case PushNotificationType.LeaveDenied:
-                    bundle.PutInt("LeaveDetailsTab", 1);
+                    bundle.PutInt("LeaveDetailsTab", 2);
                     var fragmentRejected = new MyLeaveFragment();
                     fragmentRejected.Arguments = bundle;
                     activity.UpdateContentFragment(fragmentRejected, "MY LEAVE");

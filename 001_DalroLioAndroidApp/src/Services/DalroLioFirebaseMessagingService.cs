@@ -133,7 +133,7 @@ namespace DalroLio.AndroidApp.Services
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "PAYSLIP");
                     break;
                 case PushNotificationType.LeaveDenied:
-                    argument.PutInt("LeaveDetailsTab", 1);
+                    argument.PutInt("LeaveDetailsTab", 2);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
                 case PushNotificationType.ApprovedLeave:

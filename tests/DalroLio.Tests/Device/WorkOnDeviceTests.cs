@@ -304,6 +304,22 @@ namespace DalroLio.Tests.Device
         }
 
         [Fact]
+        public void LeaveNotifications_OpenMyLeaveOnTheirRequestsTab()
+        {
+            SignIn("alice", allowPush: true);
+            Open("NOTIFICATIONS");
+            _phone.Tap("Your Annual Leave request has been approved by Mere Tait.");
+            Assert.Contains("tabs: Pending | [Approved] | Withdrawn", _phone.Screen());
+
+            _phone.Push(new Dictionary<string, string>
+            {
+                ["targetUsername"] = "alice", ["type"] = "LeaveDenied", ["title"] = "Leave declined", ["message"] = "Your leave was declined.", ["id"] = "78"
+            });
+            _phone.OpenNotification("Leave declined");
+            Assert.Contains("tabs: Pending | Approved | [Withdrawn]", _phone.Screen());
+        }
+
+        [Fact]
         public void PushMessage_BecomesANotification_ThatOpensItsTarget()
         {
             SignIn("alice", allowPush: true);
