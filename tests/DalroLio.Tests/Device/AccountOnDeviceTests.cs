@@ -24,6 +24,7 @@ namespace DalroLio.Tests.Device
             AcceptTerms();
             _phone.Tap("loginPageHelpText");
             Assert.Contains("exit_button \"Close\"", _phone.Screen());
+            Assert.Contains("\"DalroLio is an HR and payroll self-service app", _phone.Screen());
 
             _phone.Tap("exit_button");
             Assert.DoesNotContain("-- dialog", _phone.Screen());
@@ -35,6 +36,7 @@ namespace DalroLio.Tests.Device
             AcceptTerms();
             _phone.Tap("forgotPassword");
             Assert.Contains("close_button \"Close\"", _phone.Screen());
+            Assert.Contains("\"Please ask your Payroll Administrator to reset your password.\"", _phone.Screen());
 
             _phone.Tap("close_button");
             Assert.DoesNotContain("-- dialog", _phone.Screen());
@@ -104,6 +106,7 @@ namespace DalroLio.Tests.Device
         public void Declaration_Accepted_RegistersThisDevice()
         {
             PasswordLogin("hana");
+            Assert.Contains("mfaDredeclarationPage_2Text \"Two-factor authentication\"", _phone.Screen());
             Assert.Contains("tv_mfa_dredeclaration_4 \"Only one device can be registered at one time.\"", _phone.Screen());
 
             _phone.Tap("mfaDredeclarationAccept");
