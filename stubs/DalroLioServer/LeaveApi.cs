@@ -108,9 +108,11 @@ namespace DalroLio.Server
                 var status = LeaveStatus.Parse(b.Status) ?? r.Status;
                 var approver = s.MayApprove(u, p);
                 if (p != u && !approver || status == LeaveStatus.Approved && r.Status != LeaveStatus.Approved && !approver) return Error("Access denied", 403);
-                if (status == LeaveStatus.Pending)
+                if (status == LeaveStatus.Pending && r.Status != LeaveStatus.Pending) return Error("Only a pending leave request can be changed.");
+                // The app sends the whole request with its status: a pending request's edits, or the
+                // comment typed with a new status, are stored with it.
+                if (r.Status == LeaveStatus.Pending || status != r.Status)
                 {
-                    if (r.Status != LeaveStatus.Pending) return Error("Only a pending leave request can be changed.");
                     var error = Apply(s, r, p, b);
                     if (error != null) return Error(error);
                 }

@@ -60,6 +60,20 @@ namespace DalroLio.Tests.Api
         }
 
         [Fact]
+        public void ApproveReporteeLeave_WithNewDates_StoresTheDatesWithTheStatus()
+        {
+            _server.SignIn("mere");
+            var bob = Call<IList<LeaveRequestData>>((ok, error) => Leave.GetReporteeLeaveRequests(ok, error)).Single(d => d.EmployeeName == "Bob Smith");
+            var request = DalroLioLeaveRequest.Create(bob.LeaveRequests.Single(r => r.Status == LeaveStatus.Pending.ToString()), bob);
+            (request.EndDate, request.AmountTaken, request.Status) = (request.EndDate.AddDays(1), request.AmountTaken + 7.5m, LeaveStatus.Approved.ToString());
+
+            Call<string>((ok, error) => Leave.UpdateLeaveRequest(request, ok, error));
+
+            var stored = _server.State.LeaveRequests.Single(r => r.Id == request.Id);
+            Assert.Equal((request.EndDate.Date, request.AmountTaken, "Approved"), (stored.EndDate, stored.AmountTaken, stored.Status));
+        }
+
+        [Fact]
         public void AssignProxy_LetsTheProxyApproveTheReportees()
         {
             _server.SignIn("mere");
