@@ -73,6 +73,17 @@ namespace DalroLio.Tests.Api
         }
 
         [Fact]
+        public void JobCostBoxes_ASavedJobSelectsItselfAndTheClientAboveIt()
+        {
+            var levels = Call<IList<JobCostBoxLevel>>((ok, error) => SmartJobCostBoxes.GetJobCostBoxes(ok, error)).ToList();
+
+            var selection = new JobCostBoxHelper(levels).GetJobCostBoxSelectionWithId(71);
+
+            Assert.Equal(new int?[] { 60, 71 }, selection.Select(l => l.SelectedJobCostBoxId));
+            Assert.Equal(new[] { -1, 70, 71 }, selection[1].JobCostBoxes.Select(b => b.Id));
+        }
+
+        [Fact]
         public void SmartTimesheet_EntryCreated_Summarised_AndSubmitted()
         {
             var monday = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
