@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Net;
+using System.Xml.Linq;
 using DalroLio.Core.BusinessLayer.Model.MFA;
 using DalroLio.Core.BusinessLayer.Model.Navigation;
 using DalroLio.Core.ServiceAccessLayer.API;
@@ -28,6 +30,18 @@ namespace DalroLio.Tests.Api
             Assert.False(access.HasApproveLeave);
             Assert.Equal(5, access.PersonalDetailsFormTemplateId);
             Assert.Equal(6, access.PayrollDetailsFormTemplatedId);
+        }
+
+        [Fact]
+        public void LatestVersion_AsSeeded_IsTheAppsOwnVersion()
+        {
+            _server.SignIn("alice");
+
+            var latest = Call<string>((ok, error) => Configuration.GetLatestDalroLioVersion(ok, error));
+
+            var current = (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml")).Root
+                .Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android"));
+            Assert.Equal(current, latest.Trim('"'));
         }
 
         [Fact]
