@@ -364,7 +364,8 @@ namespace Android.StandIn
 
         private static bool Same(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
 
-        private static List<Dialog> Dialogs() { lock (Dialog.Shown) return Dialog.Shown.Where(d => d.IsShowing).ToList(); }
+        /// <summary>The showing dialogs of the activity on top (and of its fragments); a covered activity's sit behind it.</summary>
+        private static List<Dialog> Dialogs() { lock (Dialog.Shown) return Dialog.Shown.Where(d => d.IsShowing && d.Context == ActivityThread.Top).ToList(); }
 
         private static Dialog TopDialog() => Dialogs().LastOrDefault();
 

@@ -46,7 +46,8 @@ namespace DalroLio.Tests.Device
         [Fact]
         public void PinLogin_AfterTheFirstPin_ReachesHome_AndAWrongPinIsRefused()
         {
-            SignIn("alice");
+            // hana's two-factor goes through this device's registration, with a progress dialog on the PIN screen.
+            SignIn("hana");
             Restart();
             Assert.Equal("LoginPinActivity", _phone.Activity);
 
@@ -54,8 +55,10 @@ namespace DalroLio.Tests.Device
             Assert.Contains("Incorrect PIN. Please try again.", _phone.Screen());
             _phone.Press("OK");
             for (var i = 0; i < 4; i++) _phone.Tap("backspace_button");
-            Keys("1234");
+            Keys("4567");
             Assert.Equal("HomeActivity", _phone.Activity);
+            _phone.Tap("menuIcon");
+            Assert.Contains("drawer_menu_list", _phone.Screen());
         }
 
         [Fact]
