@@ -419,16 +419,14 @@ namespace Android.Content.PM
         internal static string AppVersionName { get; set; } = "1.0";
         internal static string AppLabel { get; set; }
 
-        /// <summary>The other apps on the device that answer intents.</summary>
-        internal static readonly List<ResolveInfo> OtherActivities = new List<ResolveInfo>();
+        /// <summary>The device's mail app, the other app that answers a mail (message/rfc822) send.</summary>
+        private static readonly ResolveInfo MailApp = new ResolveInfo { ActivityInfo = new ActivityInfo { PackageName = "com.android.email", Name = "com.android.email.activity.ComposeActivityEmail" } };
 
         public PackageInfo GetPackageInfo(string packageName, int flags) =>
             new PackageInfo { PackageName = packageName, VersionName = AppVersionName };
 
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, int flags)
-        {
-            lock (OtherActivities) return OtherActivities.ToList();
-        }
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, int flags) =>
+            intent.Action == Intent.ActionSend && intent.Type == "message/rfc822" ? new List<ResolveInfo> { MailApp } : new List<ResolveInfo>();
     }
 }
 

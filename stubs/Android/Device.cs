@@ -329,10 +329,10 @@ namespace Android.StandIn
             lock (ActivityThread.External)
                 foreach (var intent in ActivityThread.External.Skip(_external))
                 {
-                    sb.AppendLine("opened in another app: " + intent.Action + " " + intent.Data);
                     var sent = intent.Extras?.Get("android.intent.extra.INTENT") as Intent ?? intent;
-                    if (sent.Extras?.GetString(Intent.ExtraText) is string text)
-                        sb.AppendLine("    subject: " + sent.Extras.GetString(Intent.ExtraSubject)).Append("    ").AppendLine(text.TrimEnd().Replace("\n", "\n    "));
+                    sb.AppendLine("opened in another app: " + intent.Action + " " + (intent.Data?.ToString() ?? sent.Package));
+                    if (sent.Extras?.GetString(Intent.ExtraSubject) is string subject) sb.AppendLine("    subject: " + subject);
+                    if (sent.Extras?.GetString(Intent.ExtraText) is string text) sb.Append("    ").AppendLine(text.TrimEnd().Replace("\n", "\n    "));
                 }
             if (ActivityThread.Waiting is var waiting && waiting != null)
                 sb.AppendLine("another app is open for a result (" + waiting.Value.Intent.Extras?.GetString(Intent.ExtraTitle) + "): photo <file> answers, back cancels");

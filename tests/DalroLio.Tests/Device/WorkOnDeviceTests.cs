@@ -127,6 +127,9 @@ namespace DalroLio.Tests.Device
             Assert.Contains("baseAccountDetailItem_txt_amount \"$100.00\"", screen);
             Assert.Contains("baseAccountDetailItem_txt_amount \"Balance\"", screen);
             Assert.Contains("controlsPayrollSetupDetailBaseItem_txt_value \"4%\"", screen);
+
+            _phone.Tap("Request change");
+            Assert.Contains("opened in another app: android.intent.action.CHOOSER com.android.email\n    subject: Request to change payroll setup information", _phone.Screen());
         }
 
         [Fact]
