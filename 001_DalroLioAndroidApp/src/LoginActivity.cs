@@ -46,9 +46,6 @@ namespace DalroLio.AndroidApp
             _loginButton = FindViewById<Button>(Resource.Id.loginPageLoginButton);
             _loginButton.Click += delegate
             {
-                // The password is captured here because OnResume clears the box, while
-                // ShowHomeView still needs it for the PIN setup extra.
-                _password = _passwordTextbox.Text;
                 ExecuteLogin();
             };
 
@@ -94,13 +91,16 @@ namespace DalroLio.AndroidApp
         {
             if (e.ActionId.Equals(Android.Views.InputMethods.ImeAction.Done))
             {
-                _password = _passwordTextbox.Text;
                 ExecuteLogin();
             }
         }
 
         private void ExecuteLogin()
         {
+            // The password is captured here, for the LOGIN button and the keyboard's Done key alike,
+            // because OnResume clears the box, while ShowHomeView still needs it for the PIN setup extra.
+            _password = _passwordTextbox.Text;
+
             if (string.IsNullOrEmpty(_usernameTextbox.Text))
             {
                 ShowToastMessage("Username is required", _usernameTextbox);
