@@ -109,7 +109,7 @@ namespace Android.App
         internal static void StartActivity(Context caller, Intent intent, int requestCode, AndroidX.Fragment.App.Fragment fragment = null) =>
             Handler.Dispatch(() => Launch(caller as Activity, intent, requestCode, fragment), 0, false);
 
-        /// <summary>Another app's activity started for a result, covering the caller until it answers.</summary>
+        /// <summary>Another app's activity (for a result when RequestCode >= 0), covering the caller until it answers or Back returns.</summary>
         internal static (Activity Caller, AndroidX.Fragment.App.Fragment Fragment, int RequestCode, Intent Intent)? Waiting;
 
         private static void Launch(Activity caller, Intent intent, int requestCode, AndroidX.Fragment.App.Fragment fragment)
@@ -118,7 +118,7 @@ namespace Android.App
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
                 lock (External) External.Add(intent);
-                if (requestCode < 0 || caller == null) return;
+                if (caller == null) return;
                 Waiting = (caller, fragment, requestCode, intent);
                 Pause(caller);
                 Stop(caller);
@@ -187,7 +187,7 @@ namespace Android.App
         {
             if (!activity.Started) activity.OnRestart();
             Start(activity);
-            if (fragment != null) fragment.OnActivityResult(requestCode, (int)result, data);
+            if (fragment != null && requestCode >= 0) fragment.OnActivityResult(requestCode, (int)result, data);
             else if (requestCode >= 0) activity.OnActivityResult(requestCode, result, data);
             Resume(activity);
         }

@@ -199,7 +199,7 @@ namespace Android.StandIn
             throw new InvalidOperationException("no menu item " + item);
         });
 
-        /// <summary>The Back key: closes a popup, a cancelable dialog or an open drawer, else the activity handles it.</summary>
+        /// <summary>The Back key: closes a popup, returns from another app, closes a cancelable dialog or an open drawer, else the activity handles it.</summary>
         public void Back() => Do(() =>
         {
             var dialog = TopDialog();
@@ -265,7 +265,7 @@ namespace Android.StandIn
         /// <summary>The camera or gallery that the app opened for a result answers with this picture file.</summary>
         public void Photo(string file) => Do(() =>
         {
-            var waiting = ActivityThread.Waiting ?? throw new InvalidOperationException("no camera or gallery is open");
+            var waiting = ActivityThread.Waiting is var open && open?.RequestCode >= 0 ? open.Value : throw new InvalidOperationException("no camera or gallery is open");
             var intent = waiting.Intent.Extras?.Get("android.intent.extra.INTENT") as Intent ?? waiting.Intent;
             if (intent.Action == Android.Provider.MediaStore.ActionImageCapture)
             {
@@ -335,7 +335,8 @@ namespace Android.StandIn
                     if (sent.Extras?.GetString(Intent.ExtraText) is string text) sb.Append("    ").AppendLine(text.TrimEnd().Replace("\n", "\n    "));
                 }
             if (ActivityThread.Waiting is var waiting && waiting != null)
-                sb.AppendLine("another app is open for a result (" + waiting.Value.Intent.Extras?.GetString(Intent.ExtraTitle) + "): photo <file> answers, back cancels");
+                sb.AppendLine(waiting.Value.RequestCode < 0 ? "another app is open: back returns to the app"
+                    : "another app is open for a result (" + waiting.Value.Intent.Extras?.GetString(Intent.ExtraTitle) + "): photo <file> answers, back cancels");
             lock (_looper.Crashes) foreach (var crash in _looper.Crashes.Skip(_crashes)) sb.AppendLine("APP CRASHED: " + crash);
             return sb.ToString();
         });

@@ -16,7 +16,7 @@ public static class Program
   date [<picker id> =] <date>   set a date picker (yyyy-mm-dd) or the time dialog (hh:mm)
   press <button or item>        press a button of the dialog on top
   menu <item>                   open a toolbar or popup menu item (""menu up"": the home button)
-  back                          the Back key
+  back                          the Back key (from another app: back to the app)
   swipe left|right              next or previous page of a pager
   push key=value; key=value     deliver a push message with this data
   notification <text>           tap a notification (or one of its buttons)

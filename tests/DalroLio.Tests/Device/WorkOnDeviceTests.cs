@@ -130,8 +130,8 @@ namespace DalroLio.Tests.Device
 
             _phone.Tap("Request change");
             Assert.Contains("opened in another app: android.intent.action.CHOOSER com.android.email\n    subject: Request to change payroll setup information", _phone.Screen());
-            // On a phone Home's return from the mail app clears this flag; here the app's statics outlive the device.
-            DalroLio.AndroidApp.HomeActivity.BackFromChangeRequest = false;
+            _phone.Back();
+            Assert.Contains("textViewTitle \"Payroll Setup\"", _phone.Screen());
         }
 
         [Fact]
