@@ -192,6 +192,14 @@ namespace Android.App
             Resume(activity);
         }
 
+        /// <summary>The app goes to the background (the Home key, or before its process ends): the activity on top is paused, then stopped.</summary>
+        internal static void Background()
+        {
+            if (Top == null) return;
+            Pause(Top);
+            Stop(Top);
+        }
+
         private static void Start(Activity activity)
         {
             if (activity.Started) return;

@@ -199,6 +199,9 @@ namespace Android.StandIn
             throw new InvalidOperationException("no menu item " + item);
         });
 
+        /// <summary>The app goes to the background, as on a phone before it is closed: the activity on top is paused and stopped.</summary>
+        public void Background() => Do(ActivityThread.Background);
+
         /// <summary>The Back key: closes a popup, returns from another app, closes a cancelable dialog or an open drawer, else the activity handles it.</summary>
         public void Back() => Do(() =>
         {

@@ -53,6 +53,7 @@ public static class Program
 
     private static void Boot(bool fresh)
     {
+        _device?.Background();
         _device?.Dispose();
         if (fresh && Directory.Exists(_data)) Directory.Delete(_data, true);
         _device = new Device(Assembly.Load("DalroLio.AndroidApp"), _data);

@@ -82,8 +82,6 @@ namespace DalroLio.Tests.Device
             SignIn("alice");
             Open("SETTINGS");
             _phone.Tap("settingsTouchId_switch");
-            // Leaving Settings releases the fingerprint helper, which the restarted app (in this same process) reuses.
-            _phone.Back();
             Restart();
             Assert.Contains("-- dialog: Fingerprint Authentication --", _phone.Screen());
 

@@ -39,6 +39,7 @@ namespace DalroLio.Tests.Device
 
         protected void Restart()
         {
+            _phone.Background();
             _phone.Dispose();
             _phone = Boot();
         }
