@@ -187,7 +187,7 @@ namespace Android.App
         {
             if (!activity.Started) activity.OnRestart();
             Start(activity);
-            if (fragment != null && requestCode >= 0) fragment.OnActivityResult(requestCode, (int)result, data);
+            if (fragment != null) fragment.OnActivityResult(requestCode, (int)result, data);
             else if (requestCode >= 0) activity.OnActivityResult(requestCode, result, data);
             Resume(activity);
         }

@@ -268,7 +268,7 @@ namespace Android.StandIn
         /// <summary>The camera or gallery that the app opened for a result answers with this picture file.</summary>
         public void Photo(string file) => Do(() =>
         {
-            var waiting = ActivityThread.Waiting is var open && open?.RequestCode >= 0 ? open.Value : throw new InvalidOperationException("no camera or gallery is open");
+            var waiting = ActivityThread.Waiting is { RequestCode: >= 0 } open ? open : throw new InvalidOperationException("no camera or gallery is open");
             var intent = waiting.Intent.Extras?.Get("android.intent.extra.INTENT") as Intent ?? waiting.Intent;
             if (intent.Action == Android.Provider.MediaStore.ActionImageCapture)
             {
