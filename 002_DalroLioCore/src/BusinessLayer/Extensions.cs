@@ -320,12 +320,12 @@ namespace DalroLio.Core.BusinessLayer
 
         public static DateTime? ToDateTime(this string input)
         {
-            // The IsDate pre-check is loose, so DateTime.Parse can still throw FormatException on
-            // text that passes it.
+            // The IsDate pre-check is loose, so text that passes it and still is no date gives null.
             if (input != null && input.IsDate())
             {
                 IFormatProvider culture = new CultureInfo("en-NZ", true);
-                return DateTime.Parse(input, culture, DateTimeStyles.AssumeLocal);
+                if (DateTime.TryParse(input, culture, DateTimeStyles.AssumeLocal, out var date))
+                    return date;
             }
             return null;
         }

@@ -107,12 +107,12 @@ namespace DalroLio.Core.BusinessLayer
                 if (prevYear != publicHoliday.Date.Year)
                 {
                     var strHeader = string.Empty;
-                    // Headers for years more than one away from the current year show the year
-                    // number. Example in 2024: the change from 2021 to 2022 shows "2022", and the
-                    // change from 2025 to 2026 shows "2026".
+                    // Headers for years more than one away from the current year show the number of
+                    // the year on the far side from the current year. Example in 2024: the change
+                    // from 2019 to 2022 shows "2019", and the change from 2025 to 2026 shows "2026".
                     if (prevYear < currentYear - 1)
                     {
-                        strHeader = (publicHoliday.Date.Year - 1).ToString();
+                        strHeader = prevYear.ToString();
                     }
                     else if (publicHoliday.Date.Year > currentYear + 1)
                     {

@@ -50,6 +50,7 @@ namespace DalroLio.Tests.Core
         // Offsets are years from this year; "Y+n" in the expectation is this year plus n.
         [Theory]
         [InlineData(new[] { -1, 0, 1, 2 }, "LAST YEAR,NEXT YEAR,Y+2")]
+        [InlineData(new[] { -4, -2, 0 }, "Y-4,Y-2")]
         public void PublicHolidays_AddsAHeaderAtEachYearChange(int[] yearOffsets, string expected)
         {
             var year = DateTime.Today.Year;

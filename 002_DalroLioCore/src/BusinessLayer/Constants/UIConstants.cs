@@ -209,10 +209,9 @@ namespace DalroLio.Core.BusinessLayer.Constants
         public const string RegisterThisDeviceText = "Register this device";
         public const string DeregisterThisDeviceText = "Deregister this device";
         /// <summary>
-        /// messageBody is joined into the format string itself. Any { or } in it is read as a
-        /// format item, and an unmatched one makes string.Format throw.
+        /// messageBody is passed as a format argument, so any { or } in it is kept as text.
         /// </summary>
-        public static string LoginRequestMessage(string messageBody, string browser) => string.Format(messageBody + "\n\nBrowser: {0}", browser);
+        public static string LoginRequestMessage(string messageBody, string browser) => string.Format("{0}\n\nBrowser: {1}", messageBody, browser);
 
 
         /// <summary>

@@ -34,9 +34,11 @@ namespace DalroLio.Core.ServiceAccessLayer.API
                 return;
             }
             // Path is relative to the current working directory.
-            var fileStream = File.OpenRead(AppConfigFileName);
-            var doc = XDocument.Load(fileStream);
-            ReadSettingsFromXml(doc);
+            using (var fileStream = File.OpenRead(AppConfigFileName))
+            {
+                var doc = XDocument.Load(fileStream);
+                ReadSettingsFromXml(doc);
+            }
         }
 
         public static void ReadSettingsFromXml(XDocument doc)

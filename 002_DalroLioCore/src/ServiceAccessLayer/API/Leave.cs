@@ -3,6 +3,7 @@ using DalroLio.Core.BusinessLayer.Model.LeaveBalance;
 using DalroLio.Core.BusinessLayer.Model.LeaveRequest;
 using DalroLio.Core.BusinessLayer.Model.Summary;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
@@ -93,9 +94,9 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 
             IList<string> paramList = new List<string> { string.Format("target={0}", (int)target) };
             if (startDate != null)
-                paramList.Add(string.Format("startdate={0}", startDate.Value.ToString("d/M/yyyy")));
+                paramList.Add(string.Format("startdate={0}", startDate.Value.ToString("d/M/yyyy", CultureInfo.InvariantCulture)));
             if (endDate != null)
-                paramList.Add(string.Format("enddate={0}", endDate.Value.ToString("d/M/yyyy")));
+                paramList.Add(string.Format("enddate={0}", endDate.Value.ToString("d/M/yyyy", CultureInfo.InvariantCulture)));
 
             address += string.Format("?{0}", string.Join("&", paramList));
 
@@ -187,7 +188,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
                 // callback fires. callback therefore runs there, e.g. on the UI thread if one is
                 // present. FromCurrentSynchronizationContext throws when there is no context.
                 uploadTask.ContinueWith(
-                    t => uploadTaskCompletedCallback(t.Result),
+                    t => { if (t.IsFaulted) errorHandler(t.Exception.GetBaseException(), t.Exception.GetBaseException().Message); else uploadTaskCompletedCallback(t.Result); },
                     TaskScheduler.FromCurrentSynchronizationContext());
             };
 
@@ -243,7 +244,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
                 };
 
                 uploadTask.ContinueWith(
-                    t => uploadTaskCompletedCallback(t.Result),
+                    t => { if (t.IsFaulted) errorHandler(t.Exception.GetBaseException(), t.Exception.GetBaseException().Message); else uploadTaskCompletedCallback(t.Result); },
                     TaskScheduler.FromCurrentSynchronizationContext());
             };
 
@@ -290,8 +291,8 @@ namespace DalroLio.Core.ServiceAccessLayer.API
             int employeeId = 0)
         {
             string url = string.Format(_workPatternUrl,
-                startDate.ToString("d/M/yyyy"),
-                endDate.ToString("d/M/yyyy"));
+                startDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture),
+                endDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture));
 
             // employeeid is added only when not 0, so 0 means the signed-in user.
             if (employeeId != 0)
@@ -348,7 +349,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
             Func<Exception, string, bool> errorHandler)
         {
             // personid is always sent as 0 here.
-            ApiRequest.GetAsync<StandardHoursPerWeek>(string.Format(_standardHoursPerWeekUrl, startDate.ToString("d/M/yyyy"), 0),
+            ApiRequest.GetAsync<StandardHoursPerWeek>(string.Format(_standardHoursPerWeekUrl, startDate.ToString("d/M/yyyy", CultureInfo.InvariantCulture), 0),
                 successfulCallback,
                 errorHandler, ApiRequest.ApiType.DalroLio);
         }

@@ -82,8 +82,8 @@ namespace DalroLio.Core.BusinessLayer.Model.SmartTimesheet
         /// <summary>
         /// Walks from the deepest level up. At each level it picks out the box with the given id,
         /// shows its siblings and selects it, then moves on to its parent id. Every level must
-        /// contain the id being looked for, and every box on the way up must have a ParentId;
-        /// otherwise a null reference or an invalid cast is thrown.
+        /// contain the id being looked for, or a null reference is thrown; a top-level box may
+        /// have no ParentId.
         /// </summary>
         public List<JobCostBoxLevel> GetJobCostBoxSelectionWithId(int jobCostBoxId)
         {
@@ -99,7 +99,7 @@ namespace DalroLio.Core.BusinessLayer.Model.SmartTimesheet
 
                 this.filteredJobCostBoxLevels[i].SelectedJobCostBoxId = tmpCostBox.Id;
 
-                jobCostBoxId = (int)tmpCostBox.ParentId;
+                jobCostBoxId = tmpCostBox.ParentId ?? 0;
             }
 
             return this.filteredJobCostBoxLevels;
