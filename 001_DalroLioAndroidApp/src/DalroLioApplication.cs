@@ -389,8 +389,9 @@ namespace DalroLio.AndroidApp
             editor.Clear();
             editor.Commit();
 
-            // Caches are dropped so the getters reload from the now-empty file; _touchIdToken and
-            // _preferredLandingPage are left as they are.
+            // Caches are dropped so the getters reload from the now-empty file; _preferredLandingPage
+            // is left as it is.
+            _touchIdToken = null;
             _usePin = null;
             _stayLoggedIn = null;
             _rememberUsername = null;

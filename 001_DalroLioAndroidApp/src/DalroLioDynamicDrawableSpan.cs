@@ -41,8 +41,8 @@ namespace DalroLio.AndroidApp
 
             // Draw text
             paint.StrokeWidth = 0;
-            // The paint is still in Stroke style here, so the text is drawn outlined in the same
-            // blue.
+            // The text is filled in the same blue.
+            paint.SetStyle(Paint.Style.Fill);
             canvas.DrawText(text, start, end, x, (float)y, paint);
         }
 

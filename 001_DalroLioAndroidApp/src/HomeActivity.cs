@@ -409,6 +409,9 @@ namespace DalroLio.AndroidApp
                     TextViewNotificationCounter.Visibility = ViewStates.Visible;
                 }
 
+                // A receiver that OnPause kept (a leave request was open) is replaced, not doubled.
+                if (_notificationBroadcastReceiver != null)
+                    LocalBroadcastManager.GetInstance(this).UnregisterReceiver(_notificationBroadcastReceiver);
                 _notificationBroadcastReceiver = new NotificationBroadcastReceiver(OnReceivedNotification);
                 var intentFilter = new IntentFilter("DalroLioIncomingNotification");
                 LocalBroadcastManager.GetInstance(this).RegisterReceiver(_notificationBroadcastReceiver, intentFilter);

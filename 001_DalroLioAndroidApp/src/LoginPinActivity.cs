@@ -217,18 +217,18 @@ namespace DalroLio.AndroidApp
             switch (v.Id)
             {
                 case Resource.Id.atmPageButton:
-                    // The ATM button opens password login as Main, so the stored username is
-                    // locked in.
-                    bundle.PutInt("userRole", (int)UserRoles.Main);
+                    // The ATM button opens password login as Employee, so after login the user goes
+                    // straight home.
+                    bundle.PutInt("userRole", (int)UserRoles.Employee);
                     GoToMainLogin(bundle);
                     break;
                 case Resource.Id.helpTextView:
                     ShowWhatIsDalroLioDialog();
                     break;
                 case Resource.Id.forgotPinPageButton:
-                    // Forgot PIN opens password login as Employee, so after login the user goes
-                    // straight home.
-                    bundle.PutInt("userRole", (int)UserRoles.Employee);
+                    // Forgot PIN opens password login as Main, so the stored username is locked in
+                    // and after login the user is offered a PIN reset.
+                    bundle.PutInt("userRole", (int)UserRoles.Main);
                     GoToMainLogin(bundle);
                     break;
             }

@@ -152,6 +152,18 @@ namespace DalroLio.AndroidApp
         }
 
         /// <summary>
+        /// Shows the shared country badge again when the screen comes back after OnStop hid it.
+        /// </summary>
+        public override void OnStart()
+        {
+            base.OnStart();
+            if (_tvCountry != null)
+            {
+                _tvCountry.Visibility = ViewStates.Visible;
+            }
+        }
+
+        /// <summary>
         /// Hides the shared country badge so other screens in the activity do not show it.
         /// </summary>
         public override void OnStop()

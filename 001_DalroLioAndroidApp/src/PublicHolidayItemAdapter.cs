@@ -30,8 +30,8 @@ namespace DalroLio.AndroidApp
         private const int ItemTypeRegional = 4;
 
         /// <summary>
-        /// A single separator view is cached and reused for every separator row, so each such row
-        /// returns this same view instance with the latest separator's text.
+        /// The separator view made for the latest separator row; each separator row gets its own
+        /// view with its own text.
         /// </summary>
         private View _separateItem;
         private TextView _tvNextYear;
@@ -68,14 +68,9 @@ namespace DalroLio.AndroidApp
 
             if (data.SeparateItem)
             {
-                // Inflated once without a parent and kept for the adapter's lifetime.
-                if (_separateItem == null)
-                    _separateItem = LayoutInflater.From(_baseActivity).Inflate(Resource.Layout.holiday_list_separate_item, null);
-
-                if (_tvNextYear == null)
-                {
-                    _tvNextYear = _separateItem.FindViewById<TextView>(Resource.Id.tvNextYear);
-                }
+                // Inflated without a parent for each separator row, so no two rows share a view.
+                _separateItem = LayoutInflater.From(_baseActivity).Inflate(Resource.Layout.holiday_list_separate_item, null);
+                _tvNextYear = _separateItem.FindViewById<TextView>(Resource.Id.tvNextYear);
 
                 _tvNextYear.Text = data.FormattedDate;
 

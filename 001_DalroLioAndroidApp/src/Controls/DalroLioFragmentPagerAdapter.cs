@@ -99,6 +99,6 @@ namespace DalroLio.AndroidApp.Controls
 		public int CurrentPosition { get { return _previousPagerPos; } }
 		public virtual void OnPageScrollStateChanged(int state) { }
 		public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
-		public virtual void OnPageSelected(int position) { }
+		public virtual void OnPageSelected(int position) { _previousPagerPos = position; }
 	}
 }

@@ -237,6 +237,11 @@ namespace DalroLio.AndroidApp.Controls
                     activity.ShowAlertDialog("Failed to approve login request.", null);
                     return;
                 }
+                if (!response.Result)
+                {
+                    activity.ShowAlertDialog("Failed to approve login request.", null);
+                    return;
+                }
                 // On success the returned token replaces the stored one, and the notification is
                 // removed from the list.
                 activity.DalroLioApplication.SsaToken = response.Token;

@@ -71,7 +71,9 @@ namespace DalroLio.AndroidApp.CustomControls
                 return;
             }
 
-            Rotate(ResolveAngle(balance));
+            var angle = ResolveAngle(balance);
+            Rotate(angle - _currentAngle);
+            _currentAngle = angle;
         }
 
         public void Rotate(float degrees)

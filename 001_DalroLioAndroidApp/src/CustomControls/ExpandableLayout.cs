@@ -104,11 +104,13 @@ namespace DalroLio.AndroidApp.CustomControls
                             ContextCompat.GetDrawable(_context, Resource.Drawable.arrow_down_orange), null);
 
                 // Gone is set only when the shrink ends, so the content stays drawn while it
-                // slides shut.
+                // slides shut, and before the end is reported, so it is reported as Closed.
+                mAnimator.AnimationEnd -= Animator_AnimationEnd;
                 mAnimator.AnimationEnd += (IntentSender, arg) =>
                 {
                     ContentLayout.Visibility = ViewStates.Gone;
                 };
+                mAnimator.AnimationEnd += Animator_AnimationEnd;
                 return;
             }
         }
@@ -128,8 +130,7 @@ namespace DalroLio.AndroidApp.CustomControls
                 layoutParams1.Height = value;
                 ContentLayout.LayoutParameters = layoutParams1;
             };
-            // This handler is attached before the caller's Gone handler, so a closing slide may
-            // still report Opened.
+            // A closing slide attaches this handler again after its Gone handler.
             animator.AnimationEnd += Animator_AnimationEnd;
 
             return animator;

@@ -58,7 +58,7 @@ namespace DalroLio.AndroidApp.CustomControls
             get
             {
                 if (_gaugeImage == null)
-                    return (int)GetPxFromDp(DefaultHeightDp + PaddingTop + PaddingBottom);
+                    return (int)GetPxFromDp(DefaultHeightDp) + PaddingTop + PaddingBottom;
                 return _gaugeImage.Height + PaddingTop + PaddingBottom;
             }
         }
@@ -68,7 +68,7 @@ namespace DalroLio.AndroidApp.CustomControls
             get
             {
                 if (_gaugeImage == null)
-                    return (int)GetPxFromDp(DefaultWidthDp + PaddingRight + PaddingLeft);
+                    return (int)GetPxFromDp(DefaultWidthDp) + PaddingRight + PaddingLeft;
                 return _gaugeImage.Width + PaddingRight + PaddingLeft;
             }
         }
@@ -233,13 +233,13 @@ namespace DalroLio.AndroidApp.CustomControls
             _gaugeWidth = w - (PaddingLeft + PaddingRight);
 
             //Find out how big our circle should be
-            var padding = Math.Max(_gaugeWidth, _gaugeHeight);
+            var padding = Math.Min(_gaugeWidth, _gaugeHeight);
 
             //Set the center of the circle
             _gaugeCenterX = PaddingLeft + padding / 2;
             _gaugeCenterY = PaddingTop + padding / 2;
 
-            // Labels sit on a circle of 0.6 times half the larger side.
+            // Labels sit on a circle of 0.6 times half the smaller side.
             _gaugeRadius = ((0.6f * padding) / 2);
 
             if(_annualLeaveSummary != null)
@@ -289,13 +289,13 @@ namespace DalroLio.AndroidApp.CustomControls
         }
 
         /// <summary>
-        /// Only Exactly specs use the given size plus padding; AtMost and Unspecified fall back to
-        /// the suggested minimum.
+        /// Only Exactly specs use the given size; AtMost and Unspecified fall back to the suggested
+        /// minimum.
         /// </summary>
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            var finalWidth = MeasureSpec.GetSize(widthMeasureSpec) + PaddingLeft + PaddingRight;
-            var finalHeight = MeasureSpec.GetSize(heightMeasureSpec) + PaddingBottom + PaddingTop;
+            var finalWidth = MeasureSpec.GetSize(widthMeasureSpec);
+            var finalHeight = MeasureSpec.GetSize(heightMeasureSpec);
 
             //must call this to save width and height attributes
             SetMeasuredDimension(

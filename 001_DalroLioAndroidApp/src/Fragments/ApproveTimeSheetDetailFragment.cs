@@ -147,13 +147,10 @@ namespace DalroLio.AndroidApp.Fragments
 
             foreach (var timeSheetInfo in _listDailyTimesheet)
             {
-                // Only rows without a home costing display name are resolved and checked for
-                // inactive costings. Other rows skip both checks.
-                if (string.IsNullOrEmpty(timeSheetInfo.HomeCostBoxDisplayName))
-                {
-                    GetPayComponentData(timeSheetInfo);
-                    CheckForInactiveCostBoxes(timeSheetInfo);
-                }
+                // Every row is resolved and checked for inactive costings, whether or not it has a
+                // home costing display name.
+                GetPayComponentData(timeSheetInfo);
+                CheckForInactiveCostBoxes(timeSheetInfo);
             }
 
             SortListTimesheet();

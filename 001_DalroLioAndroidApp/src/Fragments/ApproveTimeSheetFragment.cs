@@ -107,7 +107,9 @@ namespace DalroLio.AndroidApp.Fragments
             switch (item.ItemId)
             {
                 case Resource.Id.menuResend:
-                    ShowConfirmNotifyDialog("Are you sure you want to notify employees to enter their timesheets?");
+                    // Without a loaded pay run there is no one to notify.
+                    if (_payrunId != null)
+                        ShowConfirmNotifyDialog("Are you sure you want to notify employees to enter their timesheets?");
                     return true;
                 default:
                     return base.OnOptionsItemSelected(item);
@@ -234,6 +236,9 @@ namespace DalroLio.AndroidApp.Fragments
         /// </summary>
         private void GetListPayGroup(IList<OnlinePayRunInfo> listOnlinePayRun)
         {
+            // A reload on the same instance starts from no groups.
+            _dictionaryPayRunByGroup.Clear();
+            _listApprovePayGroup.Clear();
             var listPayGroupId = listOnlinePayRun.GroupBy(payrun => payrun.PayGroupId).ToList();
             foreach (var item in listPayGroupId)
             {
@@ -381,6 +386,9 @@ namespace DalroLio.AndroidApp.Fragments
 
         private void UpdateUISelectPayGroup()
         {
+            // A stored group that no longer exists falls back to the first group.
+            if (PositionPayGroupSelect >= _listApprovePayGroup.Count)
+                PositionPayGroupSelect = 0;
             _txtSelectPayGroupApprove.Text = string.Format("Pay Group: {0}", _listApprovePayGroup[PositionPayGroupSelect].PayGroupName);
             _paygroupId = _listApprovePayGroup[PositionPayGroupSelect].PayGroupId;
             UpdateListPayRunByPayGroup();
@@ -405,6 +413,9 @@ namespace DalroLio.AndroidApp.Fragments
 
         private void UpdateUISelectPayRun()
         {
+            // A stored run that is now past the end or a later header falls back to the first run.
+            if (PositionPayRunSelect >= _onlinePayRunsOrderedByStatus.Count || (PositionPayRunSelect != 0 && _onlinePayRunsOrderedByStatus[PositionPayRunSelect].Id == null))
+                PositionPayRunSelect = 1;
             // Position 0 is always a header with no Id or date, so it is never applied.
             if (PositionPayRunSelect != 0)
             {
@@ -438,6 +449,10 @@ namespace DalroLio.AndroidApp.Fragments
                 _companyCode = userInfo.CompanyCode;
                 // _payrunId must hold a numeric id here, because int.Parse throws otherwise.
                 TimeSheet.GetReporteeTimesheetSummary(int.Parse(_payrunId), _companyCode, GetListTimesheetApprove, GetListPayRunFailure);
+            }
+            else
+            {
+                GetListTimesheetApprove(null);
             }
         }
 

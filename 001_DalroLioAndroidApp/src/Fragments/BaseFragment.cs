@@ -130,8 +130,7 @@ namespace DalroLio.AndroidApp.Fragments
             var homeActivity = Activity as HomeActivity;
             if (resId == null)
             {
-                // Unlike the branch below, this path has no null check on the activity.
-                homeActivity.DalroLioSupportActionBar.Menu?.Clear();
+                homeActivity?.DalroLioSupportActionBar.Menu?.Clear();
                 return;
             }
             homeActivity?.DalroLioSupportActionBar.Menu?.Clear();

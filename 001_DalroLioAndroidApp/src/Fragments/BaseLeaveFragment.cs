@@ -110,9 +110,9 @@ namespace DalroLio.AndroidApp.Fragments
             // again.
             _viewPager.AddOnPageChangeListener (this);
             _viewPager.CurrentItem = _selectedTab;
-            // Uses the tab HomeActivity last recorded, which can differ from _selectedTab when it
-            // was taken from the arguments.
-            ChangeStatusShareButton(IsMyLeave, HomeActivity.CurrentTabPosition);
+            // Uses the tab shown, which the pager does not report when it is already its current
+            // page.
+            ChangeStatusShareButton(IsMyLeave, _selectedTab);
         }
 
         protected void SetupFirstLeavePageFragments(IList<LeaveRequestData> listLeaveRequestData)

@@ -171,9 +171,9 @@ namespace DalroLio.AndroidApp.Fragments
             // toggle previous landing page selection when screen gets recreated
             _pagerAdapter.SetCurrentItem(DalroLioApplication.PreferredLandingPage);
             // PreferredLandingPage is kept from an earlier visit. If that visit had the leave page
-            // and this one does not, the index can reach past the circle list, because this line
-            // has no bound check unlike UpdateOnPageSelected.
-            _pageControllerCircles[DalroLioApplication.PreferredLandingPage].Background = ContextCompat.GetDrawable(Activity, Resource.Drawable.main_list_control_box);
+            // and this one does not, SetCurrentItem ignores it, so the circle of the page actually
+            // shown is marked.
+            _pageControllerCircles[_pagerAdapter.CurrentPosition].Background = ContextCompat.GetDrawable(Activity, Resource.Drawable.main_list_control_box);
 
             // hide loading popup
             HideProgressDialog();

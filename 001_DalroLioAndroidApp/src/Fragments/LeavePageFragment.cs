@@ -212,9 +212,9 @@ namespace DalroLio.AndroidApp.Fragments
             if (_isMyLeave) {
                 dictionaryShare.Clear();
             }
-            // Dictionary.Add throws if the employee name is already a key. With _isMyLeave the
+            // An employee name that is already a key gets the new list. With _isMyLeave the
             // dictionary is cleared first, so it holds exactly one entry.
-            dictionaryShare.Add(data.EmployeeName, listValueShare);
+            dictionaryShare[data.EmployeeName] = listValueShare;
         }
 
         public static LeavePageFragment CreateLeavePageFragment(IList<LeaveRequestData> leaveRequestData, string leaveRequestStatus, bool isMyLeave)
@@ -324,12 +324,12 @@ namespace DalroLio.AndroidApp.Fragments
                     var employeeNames = string.Join("\n", balanceBelowZeroLeaveRequests.Select(x => string.Format("{0} ({1})",
                                                                                                                     _leaveRequestData[x.Key].EmployeeName,
                                                                                                                     _leaveRequestData[x.Key].EmployeeCode)).Distinct());
-                    msg = string.Format("Are you sure you want to approve all leave requests? \n\nThe following employee(s) have negative leave balance: \n\n{0}" +
-                                        "\nYou may withdraw or approve leave requests for an individual instead.", employeeNames);
+                    msg = string.Format("Are you sure you want to approve {1} leave requests? \n\nThe following employee(s) have negative leave balance: \n\n{0}" +
+                                        "\nYou may withdraw or approve leave requests for an individual instead.", employeeNames, noNegativeBalanceRequest == null ? "the selected" : "all");
                 }
 
                 new AndroidX.AppCompat.App.AlertDialog.Builder(Activity, Resource.Style.AlertDialogTheme).SetTitle ("Warning").SetMessage(msg).SetNegativeButton(Resources.GetString(Resource.String.CancelButtonText).ToUpper(), delegate { })
-                    .SetPositiveButton(balanceBelowZeroLeaveRequests.Count == 1 ? "Approve".ToUpper() : "APPROVE ALL",
+                    .SetPositiveButton(balanceBelowZeroLeaveRequests.Count == 1 || noNegativeBalanceRequest == null ? "Approve".ToUpper() : "APPROVE ALL",
                                        delegate
                                            {
                                             ChangeLeaveRequestStatus(leaveRequestsToApprove, LeaveStatus.Approved);

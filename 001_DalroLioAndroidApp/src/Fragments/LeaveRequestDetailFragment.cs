@@ -107,9 +107,9 @@ namespace DalroLio.AndroidApp.Fragments
         private Java.IO.File TempImageFile => new Java.IO.File(Context.GetExternalFilesDir(null), "SelvavanLeaveRequestAttachment.jpg");
 
         /// <summary>
-        /// Each access deserializes the request again from the fragment arguments, so changes made
-        /// through one read (such as in SetInitialLeaveHours) are not guaranteed to show up in a
-        /// later read. It is the baseline that HasLeaveRequestDetailsChanged compares against.
+        /// Each access unwraps the request held in the fragment arguments; the wrapper hands back the
+        /// same object, so changes made through one read (such as in SetInitialLeaveHours) show up
+        /// in later reads. It is the baseline that HasLeaveRequestDetailsChanged compares against.
         /// </summary>
         private DalroLioLeaveRequest InitialLeaveRequest => (Arguments.GetSerializable("InitialLeaveRequest") as JavaObjectWrapper)
                 .Cast<DalroLioLeaveRequest>();

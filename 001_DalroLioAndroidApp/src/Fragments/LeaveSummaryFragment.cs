@@ -146,7 +146,10 @@ namespace DalroLio.AndroidApp.Fragments
                 outState.PutString(DalroLioArgument.AnnualLeaveInfo, JsonConvert.SerializeObject(_annualLeaveInfo));
 
             if (_summaryInfo != null)
-                outState.PutString(DalroLioArgument.SummaryInfo, JsonConvert.SerializeObject(_summaryInfo));
+                outState.PutString(DalroLioArgument.SummaryInfo, _summaryInfo);
+
+            if (_availableLeaveTypes != null)
+                outState.PutString(DalroLioArgument.AvailableLeaveTypes, JsonConvert.SerializeObject(_availableLeaveTypes));
 
         }
 

@@ -103,12 +103,13 @@ namespace DalroLio.AndroidApp.Fragments
         }
 
         /// <summary>
-        /// Adds the handler rather than replacing it. Calling this again on the same button would
-        /// make one click fire every handler added so far.
+        /// Replaces the register or deregister handler that an earlier call set on the same button.
         /// </summary>
         private void SetUpManageDeviceButton(EventHandler onClickHandler, string text, int backgroundResourceId, ViewStates viewState)
         {
             var button = _view.FindViewById<Button>(Resource.Id.manageDeviceButton);
+            button.Click -= OnRegisterClick;
+            button.Click -= OnDeregisterClick;
             button.Click += onClickHandler;
             button.Text = text;
             button.SetBackgroundResource(backgroundResourceId);

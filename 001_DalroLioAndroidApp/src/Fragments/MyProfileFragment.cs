@@ -35,6 +35,8 @@ namespace DalroLio.AndroidApp.Fragments
         private bool _hasChange;
         private string _personId;
         private string _nameReportee;
+        // The exit that waits for a save chosen in the exit dialog.
+        private Action<bool> _exitAfterSave;
         ReporteeShowDialog _reporteeShow;
 
         /// <summary>
@@ -205,6 +207,8 @@ namespace DalroLio.AndroidApp.Fragments
             _profileExpandableLayout.SaveViewModel = new SaveViewModel();
             HideProgressDialog();
             Toast.MakeText(Activity, "Saved successfully", ToastLength.Long).Show();
+            _exitAfterSave?.Invoke(true);
+            _exitAfterSave = null;
 
         }
 
@@ -251,10 +255,23 @@ namespace DalroLio.AndroidApp.Fragments
                         })
                     .SetPositiveButton(Resource.String.btnSave, (e, w) =>
                         {
-                            // The save request is only started here, and the callback continues
-                            // the exit at once without waiting for it to finish.
-                            SaveProfileData();
-                            callback.Invoke(true);
+                            // The form is validated as the menu save does, and the exit continues
+                            // once the save succeeds.
+                            OnSaveButtonPressed(result =>
+                            {
+                                if (result)
+                                {
+                                    _exitAfterSave = callback;
+                                    ShowProgressDialog("Saving ...");
+                                    SaveProfileData();
+                                }
+                                else
+                                {
+                                    new AlertDialog.Builder(Activity).SetMessage("There were validation errors when attempting to save your profile.  Please correct them and try again")
+                                        .SetNegativeButton(Resource.String.btnOk, (d, a) => { }).Create().Show();
+                                    callback.Invoke(false);
+                                }
+                            });
                         })
                     .SetCancelable(false)
                     .Create().Show();

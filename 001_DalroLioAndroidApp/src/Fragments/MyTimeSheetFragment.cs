@@ -128,8 +128,11 @@ namespace DalroLio.AndroidApp.Fragments
                 SetupMenuForToolbar(Resource.Menu.main);
 
                 // The add item starts enabled here. ShowNewButton narrows it once the selected pay
-                // run's status and lock are known.
-                _actionBarMenu.FindItem(Resource.Id.menu_add).SetEnabled(true);
+                // run's status and lock are known, and again on resume when they already are.
+                if (_statusPayrun != null)
+                    ShowNewButton(_statusPayrun, _isLockedPayrun);
+                else
+                    _actionBarMenu.FindItem(Resource.Id.menu_add).SetEnabled(true);
             }
         }
 
@@ -287,6 +290,9 @@ namespace DalroLio.AndroidApp.Fragments
             ShowProgressDialog("Loading data...");
 
             _payrunId = payrunId.ToString();
+            // Warnings are collected again for this pay run.
+            _inactivePayComponents.Clear();
+            _inactiveCostBoxes.Clear();
 
             // Uses _statusPayrun and _isLockedPayrun, which the caller must already have set for
             // the new pay run.
@@ -554,8 +560,9 @@ namespace DalroLio.AndroidApp.Fragments
                 }
             }
 
-            // When every daily value is zero, the blank view is also shown, even if leave exists.
-            if (dailyTimesheetData.EmployeeDailyTimesheetValues.All(timesheet => timesheet.Value == 0))
+            // When there are daily values and every one is zero, the blank view is also shown, even
+            // if leave exists.
+            if (dailyTimesheetData.EmployeeDailyTimesheetValues.Count > 0 && dailyTimesheetData.EmployeeDailyTimesheetValues.All(timesheet => timesheet.Value == 0))
             {
                 ShowTimesheetBlankView();
 
@@ -687,8 +694,8 @@ namespace DalroLio.AndroidApp.Fragments
             if (timeSheetInfo.HomeCostBoxId.IsNotNullValue())
             {
                 // Scans the raw config JSON instead of parsing it. It matches a DisplayName that
-                // comes just before the given Id, and the name may not contain '}'.
-                string regexTemplate = "\"DisplayName\":\"(((?!}).)*)\",\"Id\":" + timeSheetInfo.HomeCostBoxId;
+                // comes just before the given whole Id, and the name may not contain '}'.
+                string regexTemplate = "\"DisplayName\":\"(((?!}).)*)\",\"Id\":" + timeSheetInfo.HomeCostBoxId + "\\b";
                 Regex regex = new Regex(regexTemplate, RegexOptions.IgnoreCase);
 
                 Match match = regex.Match(_jsonTimesheetInfo.ToString());

@@ -47,6 +47,9 @@ namespace DalroLio.AndroidApp.Fragments
 
         private void GetNotificationSuccess(IList<Notification> notifications)
         {
+            // The user may have left the screen before the list arrived.
+            if (Activity == null)
+                return;
             HideProgressDialog();
             var notificationAdapter = new DalroLioNotificationsAdapter(Activity, notifications, a => { });
             _listView.Divider = null;
@@ -72,6 +75,21 @@ namespace DalroLio.AndroidApp.Fragments
         private void ListViewOnItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             ((_listView.Adapter) as DalroLioNotificationsAdapter).OnItemClick(e.Position);
+        }
+
+        /// <summary>
+        /// Shows the shared Clear All view again, with its listener, when the screen comes back
+        /// after OnStop hid it.
+        /// </summary>
+        public override void OnStart()
+        {
+            base.OnStart();
+
+            if (_clearAll != null)
+            {
+                _clearAll.SetOnClickListener(this);
+                _clearAll.Visibility = ViewStates.Visible;
+            }
         }
 
         /// <summary>

@@ -37,6 +37,8 @@ namespace DalroLio.AndroidApp.Fragments
         private KiwiSaverDetailsModel _kiwiSaverDetails;
         private SuperannuationDetailsModel _superannuationDetails;
         private FormViewModel _payrollDetailData = new FormViewModel();
+        // Goes on without the data of the step being loaded when the server does not permit it.
+        private Action _skipNotPermittedStep;
 
         public PayrollSetupFragment()
         {
@@ -57,8 +59,8 @@ namespace DalroLio.AndroidApp.Fragments
 
         /// <summary>
         /// The country flagged Default decides the branch: "NZ" for New Zealand, "OZ" for
-        /// Australia. If neither matches, _currentCountry stays null and GetGivingDetailsSuccess
-        /// throws on Equals.
+        /// Australia. If neither matches, _currentCountry stays null and the view is built without
+        /// KiwiSaver or superannuation.
         /// </summary>
         private void GetCountryDataSuccess(IList<CountryInfo> countries)
         {
@@ -87,12 +89,14 @@ namespace DalroLio.AndroidApp.Fragments
         private void GetPayrollDetailsSuccess(FormViewModel formViewModel)
         {
             _payrollDetailData = formViewModel;
+            _skipNotPermittedStep = () => GetBankAccountDetailsSuccess(null);
             PayrollSetup.GetBankAccountDetail(GetBankAccountDetailsSuccess, LoadPayrollSetupFailure);
         }
 
         private void GetBankAccountDetailsSuccess(IList<AccountBankDetailsModel> listAccountBankDetails)
         {
             _listAccountBankDetails = listAccountBankDetails;
+            _skipNotPermittedStep = () => GetGivingDetailsSuccess(null);
             PayrollSetup.GetGivingDetails(GetGivingDetailsSuccess, LoadPayrollSetupFailure);
         }
 
@@ -103,15 +107,21 @@ namespace DalroLio.AndroidApp.Fragments
         private void GetGivingDetailsSuccess(IList<GivingDetailsModel> listGivingDetails)
         {
             _listGivingDetails = listGivingDetails;
-            if (_currentCountry.Equals("NZ"))
+            if (_currentCountry == "NZ")
             {
+                _skipNotPermittedStep = () => GetKiwisaverDetailsSuccess(null);
                 PayrollSetup.GetKiwisaverDetails(GetKiwisaverDetailsSuccess, LoadPayrollSetupFailure);
                 return;
 
             }
-            else if (_currentCountry.Equals("OZ"))
+            else if (_currentCountry == "OZ")
             {
+                _skipNotPermittedStep = () => GetSuperannuationDetailsSuccess(null);
                 PayrollSetup.GetSuperannuationDetails(GetSuperannuationDetailsSuccess, LoadPayrollSetupFailure);
+            }
+            else
+            {
+                CreatePayrollSetupView();
             }
         } 
 
@@ -179,6 +189,7 @@ namespace DalroLio.AndroidApp.Fragments
                     {
                         emailIntent.SetPackage(activity.ActivityInfo.PackageName);
                         StartActivity(Intent.CreateChooser(emailIntent, "Send mail..."));
+                        break;
                     }
                 }
             }
@@ -186,15 +197,17 @@ namespace DalroLio.AndroidApp.Fragments
 
         /// <summary>
         /// A "not permitted" message means the user cannot read this data; the chain goes on as if
-        /// the profile were empty. Because the same handler serves every step, a later step failing
-        /// with this message restarts the chain from the bank accounts. Returns true to mark the
-        /// error as handled.
+        /// the profile, or the later step that failed, were empty. Returns true to mark the error
+        /// as handled.
         /// </summary>
         public bool LoadPayrollSetupFailure(Exception ex, string result)
         {
             if (ex.Message.Contains("The current operation is not permitted"))
             {
-                GetPayrollDetailsSuccess(null);
+                if (_skipNotPermittedStep != null)
+                    _skipNotPermittedStep();
+                else
+                    GetPayrollDetailsSuccess(null);
             }
             else
             {

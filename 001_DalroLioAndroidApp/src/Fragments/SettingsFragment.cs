@@ -81,10 +81,11 @@ namespace DalroLio.AndroidApp.Fragments
                     _touchIdSwitch.Enabled = FingerprintHelper.GetInstance ().CurrentInstance.IsSupportedTouchId ();
                     if (_touchIdSwitch.Enabled) 
                     {
-                        // Setting Checked here runs after the CheckedChange handler is attached in
-                        // OnCreateView, so a stored true value also runs TouchIdSwitchCheckChange
-                        // and submits again.
+                        // The stored value is shown without running TouchIdSwitchCheckChange, which
+                        // OnCreateView attached, so nothing is submitted again.
+                        _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
                         _touchIdSwitch.Checked = DalroLioApplication.UseFingerprint;
+                        _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
                     }
                 }));
         }
@@ -152,9 +153,11 @@ namespace DalroLio.AndroidApp.Fragments
                         var intent = new Intent(Android.Provider.Settings.ActionSecuritySettings);
                         Activity.StartActivityForResult(intent, 0);
                     });
-                    // Reverting the switch raises this handler again with IsChecked false, which
-                    // clears the token and submits a disable request.
+                    // The switch is reverted without running this handler again, so nothing is
+                    // cleared or submitted.
+                    _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
                     _touchIdSwitch.Checked = !e.IsChecked;
+                    _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
                     return;
                 }
             } 
@@ -170,8 +173,8 @@ namespace DalroLio.AndroidApp.Fragments
                 HideProgressDialog ();
                 DalroLioApplication.TouchIdToken = token;
             }, SubmitFailed);
-            // Saved straight away, before the server replies; SubmitFailed flips the switch back,
-            // which raises this handler again and saves the opposite value.
+            // Saved straight away, before the server replies; SubmitFailed flips the switch back
+            // and saves the opposite value.
             DalroLioApplication.UseFingerprint = e.IsChecked;
         }
 
@@ -191,9 +194,12 @@ namespace DalroLio.AndroidApp.Fragments
         private bool SubmitFailed (Exception ex, string message)
         {
             bool toggleValue = _touchIdSwitch.Checked;
-            // Flipping the switch raises TouchIdSwitchCheckChange again, so a failed submit
-            // triggers a second request for the opposite state.
+            // The switch flips back without running TouchIdSwitchCheckChange, so no request is
+            // sent for the opposite state.
+            _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
             _touchIdSwitch.Checked = !toggleValue;
+            _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
+            DalroLioApplication.UseFingerprint = !toggleValue;
             HideProgressDialog ();
             return base.HandleException (ex, "Error. Please try again later!");
         }

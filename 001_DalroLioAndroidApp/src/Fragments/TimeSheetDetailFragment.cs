@@ -674,7 +674,7 @@ namespace DalroLio.AndroidApp.Fragments
             {
                 Id = _isNewTimesheet ? null : _initialTimesheet.Id,
                 PayComponentId = _spPayType.SelectedItem.Cast<PayComponent>().Id,
-                Value = string.IsNullOrEmpty(_txtAmount.Text) ? 0 : decimal.Parse(_txtAmount.Text, CultureInfo.InvariantCulture),
+                Value = string.IsNullOrEmpty(_txtAmount.Text) ? 0 : decimal.Parse(_txtAmount.Text),
                 Day = _selectDateValue,
                 Status = _isNewTimesheet ? "0" : _initialTimesheet.Status,
                 EmployeeId = int.Parse(_employeeId),

@@ -197,21 +197,21 @@ namespace DalroLio.AndroidApp.Fragments
         
         private void SaveImageToGallery(Bitmap bitmap)
         {
-            // Saving happens from a background task; the bitmap is recycled afterwards, so it must
-            // not be drawn again once this returns.
+            // Saving happens from a background task; the bitmap is recycled afterwards on the UI
+            // thread, once the ImageView no longer shows it.
             string filepath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures) + "/" + string.Format(DocumentFileName, DateTime.Now.Ticks);
 
             Task.Factory.StartNew(() => ImageHelper.MakeImageFile(filepath, bitmap)).ContinueWith(task =>
             {
                 ImageHelper.SaveImageToGallery(Activity, filepath);
-                // Recycle runs off the UI thread; the fragment is removed right after so the
-                // ImageView does not draw the recycled bitmap again.
-                bitmap.Recycle();
-                bitmap.Dispose();
 
-                // Fragment removal and the toast must run on the UI thread.
+                // The ImageView lets go of the bitmap before it is recycled, and fragment removal
+                // and the toast must run on the UI thread.
                 Activity.RunOnUiThread(() =>
                 {
+                    _imageView.SetImageBitmap(null);
+                    bitmap.Recycle();
+                    bitmap.Dispose();
                     SelfDestroy();
                     ShowToastMessage("Image saved.");
                 });

@@ -10,8 +10,8 @@ namespace DalroLio.AndroidApp.Helper
     /// </summary>
     public class AndroidConstants
     {
-        public const string MyriadFontRegularFilePath = "fonts/MyriadProBold.ttf";
-        public const string MyriadFontBoldFilePath = "fonts/MyriadProRegular.ttf";
+        public const string MyriadFontRegularFilePath = "fonts/MyriadProRegular.ttf";
+        public const string MyriadFontBoldFilePath = "fonts/MyriadProBold.ttf";
 
         /// <summary>
         /// Example: "05 March 2024"; LongDateFormat gives "Tue, 05 Mar 2024".

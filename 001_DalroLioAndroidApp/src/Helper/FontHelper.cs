@@ -28,7 +28,7 @@ namespace DalroLio.AndroidApp.Helper
             GetTypeface(assets, "fonts/Roboto-Medium.ttf");
 
         public static Typeface RobotoLight(AssetManager assets) =>
-            GetTypeface(assets, "fonts/Roboto-Regular.ttf");
+            GetTypeface(assets, "fonts/Roboto-Light.ttf");
 
         public static Typeface HaloHandletter(AssetManager assets) =>
             GetTypeface(assets, "fonts/HaloHandletter.otf");

@@ -183,7 +183,8 @@ namespace DalroLio.AndroidApp.Helper
                 options.InSampleSize = CalculateInSampleSize(options);
                 options.InJustDecodeBounds = false;
             }
-            bitmap = BitmapFactory.DecodeStream(new FileStream(filePath, FileMode.Open), null, options);
+            using (var stream = new FileStream(filePath, FileMode.Open))
+                bitmap = BitmapFactory.DecodeStream(stream, null, options);
             return bitmap;
         }
 

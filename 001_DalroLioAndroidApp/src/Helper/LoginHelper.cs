@@ -137,8 +137,8 @@ namespace DalroLio.AndroidApp.Helper
 
             void OnMfaAuthResponse(MfaResponse response)
             {
-                // A response is retried only when it fails and carries a token. Every other
-                // response goes to OnAuthenticated.
+                // A response is retried only when it fails and carries a token. A successful
+                // response goes to OnAuthenticated; a failure without a token is shown as failed.
                 if (!response.Result && !string.IsNullOrEmpty(response.Token))
                 {
                     if (retryCounter < 3)
@@ -152,9 +152,13 @@ namespace DalroLio.AndroidApp.Helper
                         _activity.ShowAlertDialog("Failed to approve login request.");
                     }
                 }
-                else
+                else if (response.Result)
                 {
                     OnAuthenticated(response);
+                }
+                else
+                {
+                    _activity.ShowAlertDialog("Failed to approve login request.");
                 }
             }
 

@@ -59,8 +59,10 @@ namespace DalroLio.AndroidApp.Receivers
                         return;
                     }
 
-                    // Reached on success, or on a failure with no token; the stored SsaToken is
-                    // then replaced by response.Token.
+                    // Reached on success, or on a failure with no token, which keeps the stored
+                    // SsaToken; on success it is replaced by response.Token.
+                    if (!response.Result)
+                        return;
                     application.SsaToken = response.Token;
 
                 };

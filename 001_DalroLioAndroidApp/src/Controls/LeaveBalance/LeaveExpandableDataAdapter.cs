@@ -31,11 +31,15 @@ namespace DalroLio.AndroidApp.Controls.LeaveBalance
             view.FindViewById<TextView>(Resource.Id.leaveName).Text = _helper.GetGroupName(groupPosition).ToUpper();
             view.FindViewById<TextView>(Resource.Id.leaveBalanceValue).Text = _helper.GetGroupBalanceText(groupPosition);
 
-            // The header row is hidden only when there are no children and no header leave type. A
-            // hidden recycled view is never made visible again.
+            // The header row is hidden only when there are no children and no header leave type;
+            // otherwise a recycled hidden view is shown again.
             if (GetChildrenCount(groupPosition) == 0 && !_helper.HasHeaderLeaveType())
             {
                 view.Visibility = ViewStates.Gone;
+            }
+            else
+            {
+                view.Visibility = ViewStates.Visible;
             }
 
             return view;

@@ -93,11 +93,9 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
                     var autoReporteeFilter = _customeAdapter._allEmployeeReportee.
                         Where(i => i.ToLower().Contains(searchFor.Trim().ToLower()));
 
-                    // Replaces the adapter's match list directly from the filtering call; Count
-                    // and GetItem read it as soon as it is set.
-                    _customeAdapter._matchEmployeeReportee = autoReporteeFilter.ToList();
-
-                    filterResults.Values = autoReporteeFilter.ToArray();
+                    // The matches travel in the results; PublishResults hands them to the
+                    // adapter on the UI thread, where Count and GetItem read them.
+                    filterResults.Values = new Helper.JavaObjectWrapper(autoReporteeFilter.ToList());
                     filterResults.Count = autoReporteeFilter.ToList().Count;
                 }
 
@@ -105,10 +103,12 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
             }
 
             /// <summary>
-            /// The matches were already stored during filtering, so this only refreshes the list.
+            /// Stores the matches found during filtering and refreshes the list.
             /// </summary>
             protected override void PublishResults(ICharSequence constraint, FilterResults results)
             {
+                if (results.Values is Helper.JavaObjectWrapper matches)
+                    _customeAdapter._matchEmployeeReportee = (List<string>)matches.Object;
                 _customeAdapter.NotifyDataSetChanged();
             }
         }

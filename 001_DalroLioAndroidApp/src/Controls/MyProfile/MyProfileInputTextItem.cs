@@ -56,7 +56,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
             {
                 // Text areas show five lines at a time and scroll inside the box once the text
                 // goes beyond that.
-                EditTextValue.InputType = global::Android.Text.InputTypes.TextFlagMultiLine;
+                EditTextValue.InputType = global::Android.Text.InputTypes.ClassText | global::Android.Text.InputTypes.TextFlagMultiLine;
                 EditTextValue.SetLines(5);
                 EditTextValue.SetMaxLines(20);
                 EditTextValue.Gravity = GravityFlags.Top;

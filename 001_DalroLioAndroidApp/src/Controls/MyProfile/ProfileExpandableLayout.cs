@@ -81,8 +81,8 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
 
 
         /// <summary>
-        /// A control with null Controls is returned as a plain field view, without the collapsible
-        /// wrapper.
+        /// A field control with null Controls is returned as a plain field view, without the
+        /// collapsible wrapper; a group with null Controls is an empty collapsible wrapper.
         /// </summary>
         View CreateExpandableLayout(ControlViewModel groupControl, bool isInsideAnotherGroup = false)
         {
@@ -98,7 +98,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
                     expandableLayout.ContentLayout.AddView(view);
                 }
             }
-            else
+            else if (GetChildType(groupControl) != GROUP_ITEM)
                 return GetCorrectChildView(groupControl);
 
 

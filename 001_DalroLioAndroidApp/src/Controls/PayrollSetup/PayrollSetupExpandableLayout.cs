@@ -95,7 +95,7 @@ namespace DalroLio.AndroidApp.Controls.PayrollSetup
 
             // Only "NZ" and "OZ" add giving and retirement sections; any other country code gets
             // just payroll and bank details. The comparison is case-sensitive.
-            if (_currentCountry.Equals("NZ"))
+            if (_currentCountry == "NZ")
             {
                 #region PayrollGivingDetails
 
@@ -123,7 +123,7 @@ namespace DalroLio.AndroidApp.Controls.PayrollSetup
 
                 #endregion
             }
-            else if (_currentCountry.Equals("OZ"))
+            else if (_currentCountry == "OZ")
             {
                 #region WorkplaceGivingDetails
 

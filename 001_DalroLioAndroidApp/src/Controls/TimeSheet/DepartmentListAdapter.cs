@@ -127,17 +127,16 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
 
                         if (Extensions.IsNotNullValue(listSearch))
                         {
-                            // The shown list is replaced here, during filtering, rather than in
-                            // PublishResults.
-                            _departmentAdapter._listDepartmentShow = listSearch.ToList();
-                            results.Values = listSearch.Select(x => new JavaObjectWrapper(x)).ToArray();
+                            // The matches travel in the results; PublishResults shows them on the
+                            // UI thread.
+                            results.Values = new JavaObjectWrapper(listSearch.ToList());
                             results.Count = listSearch.ToList().Count;
                         }
                         constraint.Dispose();
                     }
                     else
                     {
-                        _departmentAdapter._listDepartmentShow = _departmentAdapter._listOriginalDepartment;
+                        results.Values = new JavaObjectWrapper(_departmentAdapter._listOriginalDepartment);
                     }
                 }
                 catch (Exception ex)
@@ -152,6 +151,8 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
             {
                 try
                 {
+                    if (results.Values is JavaObjectWrapper shown)
+                        _departmentAdapter._listDepartmentShow = (IList<ChildrenModel>)shown.Object;
                     _departmentAdapter.NotifyDataSetChanged();
                     if (!string.IsNullOrEmpty(constraint.ToString()) || constraint.Length() > 0)
                     {

@@ -24,6 +24,14 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
         private readonly DateTime _startDate;
         private readonly DateTime _endDate;
 
+        /// <summary>
+        /// Used by the fragment manager when it recreates the dialog; such a copy has no screen to
+        /// report to, so it closes itself.
+        /// </summary>
+        public DatePickerDialogFragment() : this(null, DateTime.Today, string.Empty, null, CustomDatePickerDialog.DatePickerDialogType.From)
+        {
+        }
+
         public DatePickerDialogFragment(Context context, DateTime date, string title, 
             EventHandler<DatePickerDialog.DateSetEventArgs> dateSetCallBack, 
             CustomDatePickerDialog.DatePickerDialogType datePickerDialogType, DateTime startDate = default, DateTime endDate = default)
@@ -40,7 +48,7 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
         public override Dialog OnCreateDialog(Bundle savedState)
         {
             // Android months run from 0, so one is taken off the .NET month.
-            var datePickerDialog = new CustomDatePickerDialog(_context, _dateSetCallBack, _date.Year, _date.Month - 1,
+            var datePickerDialog = new CustomDatePickerDialog(_context ?? Activity, _dateSetCallBack, _date.Year, _date.Month - 1,
                 _date.Day, _datePickerDialogType);
 
             datePickerDialog.SetTitle(_title);
@@ -56,6 +64,8 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
                 datePickerDialog.DatePicker.MaxDate = new Java.Util.Date(_endDate.Year - 1900, _endDate.Month - 1, _endDate.Day).Time;
             }            
 
+            if (_dateSetCallBack == null)
+                Dismiss();
             return datePickerDialog;
         }
     }

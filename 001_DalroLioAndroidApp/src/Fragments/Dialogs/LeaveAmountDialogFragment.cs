@@ -87,8 +87,9 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
             if (_leaveAmountTextView.Text.EndsWith("."))
                 _leaveAmountTextView.Text = _leaveAmountTextView.Text.Replace(".", string.Empty);
 
-            // Empty or unparsable text gives zero.
-            _listener.OnHoursDialogOkClick(this, decimal.TryParse(_leaveAmountTextView.Text, out decimal result) ? result : decimal.Zero);                      
+            // Empty or unparsable text gives zero. The keypad writes a dot for the decimal point,
+            // whatever the device's culture.
+            _listener.OnHoursDialogOkClick(this, decimal.TryParse(_leaveAmountTextView.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal result) ? result : decimal.Zero);                      
         }
 
         private void CancelClicked(object sender, DialogClickEventArgs e)

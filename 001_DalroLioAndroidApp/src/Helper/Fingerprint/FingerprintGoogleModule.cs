@@ -164,8 +164,8 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
     }
 
     /// <summary>
-    /// Each call generates a key under the same KEY_NAME, replacing the previous one. Because user
-    /// authentication is not required, the key can be used without a fingerprint match.
+    /// Each call generates a key under the same KEY_NAME, replacing the previous one. The key requires
+    /// user authentication, so it can be used only after a fingerprint match.
     /// </summary>
     void CreateKey()
     {
@@ -175,7 +175,7 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
             var builder = new KeyGenParameterSpec.Builder(KEY_NAME,
                     KeyStorePurpose.Encrypt | KeyStorePurpose.Decrypt)
                 .SetBlockModes(KeyProperties.BlockModeCbc)
-                .SetUserAuthenticationRequired(false)
+                .SetUserAuthenticationRequired(true)
                 .SetEncryptionPaddings(KeyProperties.EncryptionPaddingPkcs7);
             _keyGenerator.Init(builder.Build());
             _keyGenerator.GenerateKey();
@@ -217,8 +217,11 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
             return true;
 
         this._authenticationReplyCallback = callback;
-        // The flag is set before the cipher setup, so if setup fails and returns false, it stays
-        // true and later calls return true without doing anything until StopAuthenticate runs.
+        // A new attempt starts with no failures and no self-cancel; the flag is cleared again if
+        // the cipher setup fails.
+        _failedTime = 0;
+        _lockedOut = false;
+        _selfCancelled = false;
         this._isProcessing = true;
         // Try setup cipher
         try
@@ -228,10 +231,12 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
         }
         catch (Java.Lang.Exception e)
         {
+            _isProcessing = false;
             return false;
         }
         catch (Exception e)
         {
+            _isProcessing = false;
             return false;
         }
 
@@ -274,21 +279,23 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
     #region IGoogleFingerAuthenticationCallback
 
     /// <summary>
-    /// Errors, including those caused by cancellation, count toward the failure limit in the same
-    /// way as misreads.
+    /// Errors count toward the failure limit in the same way as misreads; the error that
+    /// StopAuthenticate's own cancellation causes does not.
     /// </summary>
     public void OnAuthenticationError(int errMsgId, Java.Lang.ICharSequence errString)
     {
+        if (_selfCancelled)
+            return;
         // FOR DIALOG
         this.OnFailedAuthentication(errString.ToString());
     }
 
     /// <summary>
-    /// Help hints also count as failures, so a single hint plus one misread can lock the user out.
+    /// Help hints are shown in the dialog and do not count as failures.
     /// </summary>
     public void OnAuthenticationHelp(int helpMsgId, Java.Lang.ICharSequence helpString)
     {
-        this.OnFailedAuthentication(helpString.ToString());
+        _dialog.UpdateDialogMessage(false, helpString.ToString(), _lockedOut, true);
     }
 
     public void OnAuthenticationSucceeded(FingerprintManagerCompat.AuthenticationResult result)
@@ -303,8 +310,9 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
     }
 
     /// <summary>
-    /// The message is not shown. On the second failure the dialog displays the locked-out text, and
-    /// after its error timeout it dismisses itself.
+    /// The message is not shown. On the second failure the dialog displays the locked-out text,
+    /// the caller is told that authentication failed, and after its error timeout the dialog
+    /// dismisses itself.
     /// </summary>
     public void OnFailedAuthentication(string message)
     {
@@ -313,6 +321,7 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
         {
             _lockedOut = true;
             _dialog.UpdateDialogMessage(false, _context.Resources.GetString(Resource.String.fingerprint_locked_out), _lockedOut, true);
+            _authenticationReplyCallback(false, message);
         }
     }
     #endregion
