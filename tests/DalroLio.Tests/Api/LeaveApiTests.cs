@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DalroLio.Core.BusinessLayer.Model.AssignProxy;
 using DalroLio.Core.BusinessLayer.Model.LeaveBalance;
@@ -40,8 +41,15 @@ namespace DalroLio.Tests.Api
             (request.StartDate, request.EndDate, request.AmountTaken, request.LeaveDays, request.Unit) = (start, start.AddDays(1), 16, 2, "Hours");
 
             var saved = Call<DalroLioLeaveRequest>((ok, error) => Leave.SaveNewLeaveRequest(request, ok, error));
-            var listed = Call<IList<LeaveRequestData>>((ok, error) => Leave.GetMyLeaveRequests(ok, error, start, start.AddDays(1)))
-                .Single().LeaveRequests.Single(r => r.Id == saved.Id);
+            // The dates go out with slashes whatever the device's date separator.
+            var culture = CultureInfo.CurrentCulture;
+            var dotted = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            dotted.DateTimeFormat.DateSeparator = ".";
+            CultureInfo.CurrentCulture = dotted;
+            IList<LeaveRequestData> mine;
+            try { mine = Call<IList<LeaveRequestData>>((ok, error) => Leave.GetMyLeaveRequests(ok, error, start, start.AddDays(1))); }
+            finally { CultureInfo.CurrentCulture = culture; }
+            var listed = mine.Single().LeaveRequests.Single(r => r.Id == saved.Id);
 
             Assert.Equal(LeaveStatus.Pending.ToString(), listed.Status);
             Assert.Equal(16, listed.AmountTaken);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DalroLio.Core.BusinessLayer;
 using DalroLio.Core.BusinessLayer.Helper;
 using DalroLio.Core.BusinessLayer.Model.TimeSheet;
 using Xunit;
@@ -22,6 +23,14 @@ namespace DalroLio.Tests.Core
         public void IsUpdateAvailable_OffersNoUpdate(string latest, string current)
         {
             Assert.False(DalroLioVersionHelper.IsUpdateAvailable(latest, current));
+        }
+
+        [Theory]
+        [InlineData("03/Sep/1972", "03 Sep 1972")]
+        [InlineData("31/31/1972", "31/31/1972")] // passes the loose check but is no date
+        public void ToBirthdayString_FormatsADate_AndGivesOtherTextBack(string input, string shown)
+        {
+            Assert.Equal(shown, input.ToBirthdayString());
         }
 
         [Fact]

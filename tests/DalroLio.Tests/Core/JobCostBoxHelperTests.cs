@@ -55,5 +55,17 @@ namespace DalroLio.Tests.Core
         {
             Assert.Equal("1,2,-1:2|21,22,-1:21|211,-1:211", Show(NewHelper().GetJobCostBoxSelectionWithId(211)));
         }
+
+        [Fact]
+        public void GetJobCostBoxSelectionWithId_TopLevelBoxMayHaveNoParent()
+        {
+            var helper = new JobCostBoxHelper(new List<JobCostBoxLevel>
+            {
+                new JobCostBoxLevel { JobCostBoxes = new List<JobCostBox> { new JobCostBox { Id = 1 }, new JobCostBox { Id = -1 } } },
+                new JobCostBoxLevel { JobCostBoxes = new List<JobCostBox> { new JobCostBox { Id = 11, ParentId = 1 }, new JobCostBox { Id = -1 } } }
+            });
+
+            Assert.Equal("1,-1:1|11,-1:11", Show(helper.GetJobCostBoxSelectionWithId(11)));
+        }
     }
 }

@@ -62,6 +62,31 @@ namespace DalroLio.Tests.Device
         }
 
         [Fact]
+        public void PinLogin_WhenTheServerRefusesThisDevice_SaysSoAndStaysOnThePinScreen()
+        {
+            SignIn("hana");
+            Restart();
+            _server.State.User("hana").Device.DeviceId = "another-device";
+
+            Keys("4567");
+            Assert.Contains("Failed to approve login request.", _phone.Screen());
+            Assert.Equal("LoginPinActivity", _phone.Activity);
+        }
+
+        [Fact]
+        public void ForgotPin_PasswordLoginOffersAPinReset()
+        {
+            SignIn("alice");
+            Open("LOG OUT");
+            _phone.Tap("forgotPinPageButton");
+            Assert.Contains("loginUsernameTextbox \"alice\" (disabled)", _phone.Screen());
+
+            _phone.Type("loginPasswordTextbox", ApiServer.Password);
+            _phone.Tap("loginPageLoginButton");
+            Assert.Contains("-- dialog: Reset PIN --", _phone.Screen());
+        }
+
+        [Fact]
         public void PinLogin_WithNoStoredUsername_SaysNoUsernameMatches()
         {
             _phone.Dispose();
@@ -160,6 +185,15 @@ namespace DalroLio.Tests.Device
             _phone.Tap("A login to Employee Self Service is waiting for your approval.");
             Assert.Contains("Browser: Chrome on macOS", _phone.Screen());
 
+            // A refusal from the server is shown, and the request stays to approve again.
+            var deviceId = _server.State.User("hana").Device.DeviceId;
+            _server.State.User("hana").Device.DeviceId = "another-device";
+            _phone.Press("APPROVE");
+            Assert.Contains("Failed to approve login request.", _phone.Screen());
+            _phone.Press("OK");
+            _server.State.User("hana").Device.DeviceId = deviceId;
+            _phone.Tap("A login to Employee Self Service is waiting for your approval.");
+
             _phone.Press("APPROVE");
             Assert.Contains("listView (0 items)", _phone.Screen());
             Assert.Equal("Approved", _server.State.LoginRequests.Single(r => r.Username == "hana").Status);
@@ -202,7 +236,14 @@ namespace DalroLio.Tests.Device
             SignIn("alice");
             Open("SETTINGS");
             _phone.Tap("settingsTouchId_switch");
-            Assert.NotNull(_server.State.User("alice").TouchIdToken);
+            var token = _server.State.User("alice").TouchIdToken;
+            Assert.NotNull(token);
+
+            // Opening settings again shows the switch on without asking the server again.
+            Open("HOME");
+            Open("SETTINGS");
+            Assert.Contains("settingsTouchId_switch \"Fingerprint login\" [x]", _phone.Screen());
+            Assert.Equal(token, _server.State.User("alice").TouchIdToken);
 
             _phone.Tap("settingsTouchId_switch");
             Assert.Contains("settingsTouchId_switch \"Fingerprint login\" [ ]", _phone.Screen());
@@ -259,6 +300,22 @@ namespace DalroLio.Tests.Device
             Assert.Equal("LoginPinActivity", _phone.Activity);
             Assert.DoesNotContain("-- dialog", _phone.Screen());
             Assert.Null(_server.State.User("hana").Device);
+        }
+
+        [Fact]
+        public void ManageDevices_RegisterThisDevice_ThenItsButtonOnlyDeregisters()
+        {
+            SignIn("mere");
+            Open("SETTINGS");
+            _phone.Tap("settingsManageDevices");
+            _phone.Tap("manageDeviceButton");
+            _phone.Press("OK");
+            Assert.Contains("manageDeviceButton \"Deregister this device\"", _phone.Screen());
+            Assert.NotNull(_server.State.User("mere").Device);
+
+            _phone.Tap("manageDeviceButton");
+            Assert.Contains("-- dialog: Deregister Device --", _phone.Screen());
+            Assert.DoesNotContain("Enable Two-Factor Authentication", _phone.Screen());
         }
 
         [Fact]

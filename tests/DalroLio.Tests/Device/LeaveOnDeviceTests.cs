@@ -68,6 +68,20 @@ namespace DalroLio.Tests.Device
         }
 
         [Fact]
+        public void Home_WhenTheLastPageShownIsGone_OpensOnPay()
+        {
+            SignIn("alice");
+            for (var i = 0; i < 3; i++) _phone.Swipe(true);
+            Restart();
+            _server.State.User("alice").Leave.RemoveAll(l => l.LeaveTypeId == 1);
+            Keys("1234");
+
+            var home = _phone.Screen();
+            Assert.DoesNotContain("APP CRASHED", home);
+            Assert.Contains("viewLastPayslipButton \"View last payslip\"", home);
+        }
+
+        [Fact]
         public void LeavePage_SickToday_StartsASickLeaveRequestInDays()
         {
             SignIn("alice");
@@ -111,6 +125,8 @@ namespace DalroLio.Tests.Device
             Assert.Contains("tvCountry \"NZ\"", nz);
             Assert.Contains("Waitangi Day", nz);
             Assert.DoesNotContain("Australia Day", nz);
+            Assert.Contains("- LAST YEAR", nz);
+            Assert.Contains("- NEXT YEAR", nz);
 
             _phone.Tap("tvCountry");
             _phone.Menu("Australia");

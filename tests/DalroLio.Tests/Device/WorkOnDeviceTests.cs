@@ -137,16 +137,20 @@ namespace DalroLio.Tests.Device
         [Fact]
         public void MyTimesheet_ChooseTheCurrentRun_SubmitForPeriod_ThenWithdrawOneDay()
         {
+            // The earlier run's inactive pay type is warned of there, and not on the current run.
+            var earlier = Run("In Progress");
+            _server.State.Timesheets.Add(new TimesheetValue { Id = 5001, PayRunId = earlier.Id, EmployeeId = _server.State.User("alice").EmployeeId, Day = earlier.Start, PayComponentId = "13", Value = 1, Status = "3" });
             SignIn("alice");
             Open("MY TIMESHEET");
             var current = Run("Pending");
             _phone.Tap("text_selectPayRun");
             _phone.Tap("rbSelectPayGroup @ " + RunLabel(Run("In Progress")));
             _phone.Tap("OK");
-            Assert.Contains("Your timesheet for this period has been approved.", _phone.Screen());
+            Assert.Contains("Night Shift Allowance", _phone.Screen());
             _phone.Tap("text_selectPayRun");
             _phone.Tap("rbSelectPayGroup @ " + RunLabel(current));
             _phone.Tap("OK");
+            Assert.DoesNotContain("Night Shift Allowance", _phone.Screen());
 
             _phone.Tap("Submit for Period");
             _phone.Press("Yes");
@@ -273,6 +277,28 @@ namespace DalroLio.Tests.Device
             _phone.Tap("CONTACT");
             Assert.Contains("\"021 555 0999\"", _phone.Screen());
             Assert.Equal("021 555 0999", _server.State.ProfileValues.Last(v => v.PersonId == _server.State.User("alice").PersonId && v.DatasourceId == 5).Value);
+        }
+
+        [Fact]
+        public void EmployeeInfo_LeftWithUnsavedEdits_SaveChecksTheForm_ThenSavesAndLeaves()
+        {
+            SignIn("alice");
+            Open("EMPLOYEE INFO");
+            _phone.Tap("CONTACT");
+            _phone.Type("021 555 0101", "021 555 0999");
+            _phone.Type("alice.brown@example.com", "not-an-email");
+            Open("HOME");
+            _phone.Press("Save");
+            Assert.Contains("There were validation errors", _phone.Screen());
+            _phone.Press("OK");
+            Assert.Contains("textViewTitle \"Employee Info\"", _phone.Screen());
+
+            _phone.Type("not-an-email", "alice@example.org");
+            Open("HOME");
+            _phone.Press("Save");
+            Assert.Contains("toast: Saved successfully", _phone.Screen());
+            Assert.Contains("textViewTitle \"Pay\"", _phone.Screen());
+            Assert.Equal("alice@example.org", _server.State.ProfileValues.Last(v => v.PersonId == _server.State.User("alice").PersonId && v.DatasourceId == 4).Value);
         }
 
         [Fact]
