@@ -135,6 +135,19 @@ namespace DalroLio.Tests.Device
         }
 
         [Fact]
+        public void PayrollSetup_InAnotherCountry_ShowsPayrollDetailsAndBankAccounts()
+        {
+            _server.State.Countries.Add(new Country { Name = "Fiji", Code = "FJ" });
+            _server.State.User("dana").Country = "FJ";
+            SignIn("dana");
+            _phone.Tap("View payroll setup");
+
+            var screen = _phone.Screen();
+            Assert.Contains("expand_text_view \"BANK ACCOUNT DETAILS\"", screen);
+            Assert.DoesNotContain("SUPERANNUATION DETAILS", screen);
+        }
+
+        [Fact]
         public void MyTimesheet_ChooseTheCurrentRun_SubmitForPeriod_ThenWithdrawOneDay()
         {
             // The earlier run's inactive pay type is warned of there, and not on the current run.
@@ -240,6 +253,19 @@ namespace DalroLio.Tests.Device
             _phone.Press("Yes");
             Assert.Contains("toast: Employees have been notified.", _phone.Screen());
             Assert.Contains(_server.State.Notifications, n => n.Username == "alice" && n.Type == "EmployeeEnterTimesheetReminder");
+        }
+
+        [Fact]
+        public void ApproveTimesheet_WithNoPayRuns_HasNoOneToNotify()
+        {
+            _server.State.PayRuns.Clear();
+            SignIn("mere");
+            Open("APPROVE TIMESHEET");
+            _phone.Menu("Notify employees");
+
+            var screen = _phone.Screen();
+            Assert.DoesNotContain("APP CRASHED", screen);
+            Assert.DoesNotContain("-- dialog", screen);
         }
 
         [Fact]
