@@ -50,8 +50,8 @@ namespace DalroLio.AndroidApp.CustomControls
         private AnnualLeaveInfo _annualLeaveSummary;
 
         /// <summary>
-        /// Without the dial bitmap the default dp size is used; the padding is added before the dp
-        /// conversion, so it is scaled too.
+        /// Without the dial bitmap the default dp size is used; the padding, already in pixels, is
+        /// added after the dp conversion.
         /// </summary>
         protected override int SuggestedMinimumHeight
         {

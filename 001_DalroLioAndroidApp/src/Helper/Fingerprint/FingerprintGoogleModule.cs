@@ -164,8 +164,8 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
     }
 
     /// <summary>
-    /// Each call generates a key under the same KEY_NAME, replacing the previous one. The key requires
-    /// user authentication, so it can be used only after a fingerprint match.
+    /// Each call generates a key under the same KEY_NAME, replacing the previous one. The key
+    /// requires user authentication, so it can be used only after a fingerprint match.
     /// </summary>
     void CreateKey()
     {
