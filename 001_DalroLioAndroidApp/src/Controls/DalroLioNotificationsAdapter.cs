@@ -234,9 +234,8 @@ namespace DalroLio.AndroidApp.Controls
                         API.MFA.ApproveAuth(mfaRequest, onResponse, onError);
                         return;
                     }
-                    activity.ShowAlertDialog("Failed to approve login request.", null);
-                    return;
                 }
+                // A failure after the last retry, or one without a token, is shown as failed.
                 if (!response.Result)
                 {
                     activity.ShowAlertDialog("Failed to approve login request.", null);

@@ -143,25 +143,35 @@ namespace DalroLio.AndroidApp.Fragments
                 // runs.
                 var currentFocus = Activity.CurrentFocus;
                 currentFocus?.ClearFocus();
-                // The layout validates the form and reports back. The save starts only when it
-                // returns true.
-                OnSaveButtonPressed(result =>
-                {
-                    if (result)
-                    {
-                        ShowProgressDialog("Saving ...");
-                        SaveProfileData();
-                    }
-                    else
-                    {
-                        var builder = new AlertDialog.Builder(Activity);
-                        builder.SetMessage("There were validation errors when attempting to save your profile.  Please correct them and try again")
-                            .SetNegativeButton(Resource.String.btnOk, (e, w) => { }).Create().Show();
-                    }
-                });
+                SaveIfValid();
             }
             
             return base.OnOptionsItemSelected(item);
+        }
+
+        /// <summary>
+        /// The layout validates the form and reports back. The save starts only when it returns
+        /// true, and then the given exit waits for the save to succeed; otherwise the validation
+        /// alert is shown and onInvalid runs.
+        /// </summary>
+        private void SaveIfValid(Action onInvalid = null, Action<bool> exitAfterSave = null)
+        {
+            OnSaveButtonPressed(result =>
+            {
+                if (result)
+                {
+                    _exitAfterSave = exitAfterSave;
+                    ShowProgressDialog("Saving ...");
+                    SaveProfileData();
+                }
+                else
+                {
+                    var builder = new AlertDialog.Builder(Activity);
+                    builder.SetMessage("There were validation errors when attempting to save your profile.  Please correct them and try again")
+                        .SetNegativeButton(Resource.String.btnOk, (e, w) => { }).Create().Show();
+                    onInvalid?.Invoke();
+                }
+            });
         }
 
         public void OnSaveButtonPressed(Action<bool> isAllowedToSave)
@@ -257,21 +267,7 @@ namespace DalroLio.AndroidApp.Fragments
                         {
                             // The form is validated as the menu save does, and the exit continues
                             // once the save succeeds.
-                            OnSaveButtonPressed(result =>
-                            {
-                                if (result)
-                                {
-                                    _exitAfterSave = callback;
-                                    ShowProgressDialog("Saving ...");
-                                    SaveProfileData();
-                                }
-                                else
-                                {
-                                    new AlertDialog.Builder(Activity).SetMessage("There were validation errors when attempting to save your profile.  Please correct them and try again")
-                                        .SetNegativeButton(Resource.String.btnOk, (d, a) => { }).Create().Show();
-                                    callback.Invoke(false);
-                                }
-                            });
+                            SaveIfValid(() => callback.Invoke(false), callback);
                         })
                     .SetCancelable(false)
                     .Create().Show();

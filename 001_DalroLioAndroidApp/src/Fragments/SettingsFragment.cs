@@ -81,11 +81,8 @@ namespace DalroLio.AndroidApp.Fragments
                     _touchIdSwitch.Enabled = FingerprintHelper.GetInstance ().CurrentInstance.IsSupportedTouchId ();
                     if (_touchIdSwitch.Enabled) 
                     {
-                        // The stored value is shown without running TouchIdSwitchCheckChange, which
-                        // OnCreateView attached, so nothing is submitted again.
-                        _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
-                        _touchIdSwitch.Checked = DalroLioApplication.UseFingerprint;
-                        _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
+                        // The stored value is shown without submitting it again.
+                        SetTouchIdSwitchQuietly(DalroLioApplication.UseFingerprint);
                     }
                 }));
         }
@@ -153,11 +150,8 @@ namespace DalroLio.AndroidApp.Fragments
                         var intent = new Intent(Android.Provider.Settings.ActionSecuritySettings);
                         Activity.StartActivityForResult(intent, 0);
                     });
-                    // The switch is reverted without running this handler again, so nothing is
-                    // cleared or submitted.
-                    _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
-                    _touchIdSwitch.Checked = !e.IsChecked;
-                    _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
+                    // The switch is reverted without clearing or submitting anything.
+                    SetTouchIdSwitchQuietly(!e.IsChecked);
                     return;
                 }
             } 
@@ -178,6 +172,17 @@ namespace DalroLio.AndroidApp.Fragments
             DalroLioApplication.UseFingerprint = e.IsChecked;
         }
 
+        /// <summary>
+        /// Sets the fingerprint switch without running TouchIdSwitchCheckChange, which OnCreateView
+        /// attached.
+        /// </summary>
+        private void SetTouchIdSwitchQuietly(bool isChecked)
+        {
+            _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
+            _touchIdSwitch.Checked = isChecked;
+            _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
+        }
+
         private void DisplayNoFingerprintEnrolledDialog (EventHandler<DialogClickEventArgs> onPositiveButtonClicked)
         {
             var builder = new Android.App.AlertDialog.Builder (Activity)
@@ -194,11 +199,8 @@ namespace DalroLio.AndroidApp.Fragments
         private bool SubmitFailed (Exception ex, string message)
         {
             bool toggleValue = _touchIdSwitch.Checked;
-            // The switch flips back without running TouchIdSwitchCheckChange, so no request is
-            // sent for the opposite state.
-            _touchIdSwitch.CheckedChange -= TouchIdSwitchCheckChange;
-            _touchIdSwitch.Checked = !toggleValue;
-            _touchIdSwitch.CheckedChange += TouchIdSwitchCheckChange;
+            // The switch flips back without sending a request for the opposite state.
+            SetTouchIdSwitchQuietly(!toggleValue);
             DalroLioApplication.UseFingerprint = !toggleValue;
             HideProgressDialog ();
             return base.HandleException (ex, "Error. Please try again later!");
