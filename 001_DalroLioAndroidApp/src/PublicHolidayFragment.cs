@@ -51,7 +51,7 @@ namespace DalroLio.AndroidApp
             _listview.Adapter = new PublicHolidayItemAdapter(Activity as BaseActivity, helper.PublicHolidays);
             _listview.Divider = null;
             // Scrolls so the list opens at the most recent past holiday rather than at the top.
-            _listview.SetSelection(helper.NearestEventInThePastIndex);
+            _listview.SetSelection(helper.NearestUpcomingEventIndex);
             HideProgressDialog();
         }
 

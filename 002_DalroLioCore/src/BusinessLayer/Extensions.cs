@@ -91,7 +91,7 @@ namespace DalroLio.Core.BusinessLayer
         public static bool IsNewLeaveRequest(this DalroLioLeaveRequest leaveRequest)
         {
             // An id of 0 means the request has not been saved yet.
-            return leaveRequest.Id == 0;
+            return leaveRequest.Id == DalroLioConstants.NewLeaveRequestId;
         }
 
         public static int GetSelectedCountryIndex(this IList<CountryInfo> listCountry)
@@ -141,7 +141,7 @@ namespace DalroLio.Core.BusinessLayer
             }
             // Each combo option is a pair. Index 0 holds the stored value and index 1 the text
             // shown.
-            return Array.FindIndex(controlViewModel.Config.ComboOptions.ToArray(), w => w[0] == controlViewModel.Value);
+            return Array.FindIndex(controlViewModel.Config.ComboOptions.ToArray(), w => w[ControlConfig.ValueIndex] == controlViewModel.Value);
         }
 
         public static string DisplayText(this ControlViewModel controlViewModel)
@@ -152,7 +152,7 @@ namespace DalroLio.Core.BusinessLayer
                 {
                     // For list fields the stored value is mapped to its shown text. It is null
                     // when nothing matches.
-                    return controlViewModel.Config.ComboOptions.Where(op => op[0] == controlViewModel.Value).Select(it => it[1]).FirstOrDefault();
+                    return controlViewModel.Config.ComboOptions.Where(op => op[ControlConfig.ValueIndex] == controlViewModel.Value).Select(it => it[ControlConfig.DisplayValueIndex]).FirstOrDefault();
                 }
                 else
                 {
@@ -400,7 +400,7 @@ namespace DalroLio.Core.BusinessLayer
             }
             if (type.Equals("Text", StringComparison.InvariantCultureIgnoreCase))
             {
-                maxLength = 255;
+                maxLength = UIConstants.MaxLengthText;
                 if (input.Length > maxLength)
                 {
                     if (errorHandler != null)
@@ -413,7 +413,7 @@ namespace DalroLio.Core.BusinessLayer
             else if (type.Equals("Hyperlink", StringComparison.InvariantCultureIgnoreCase))
             {
                 // 2083 characters is the longest URL some browsers accept.
-                maxLength = 2083;
+                maxLength = UIConstants.MaxLengthHyperlink;
                 if (input.Length > maxLength)
                 {
                     if (errorHandler != null)
@@ -439,7 +439,7 @@ namespace DalroLio.Core.BusinessLayer
             }
             else if (type.Equals("Email", StringComparison.InvariantCultureIgnoreCase))
             {
-                maxLength = 255;
+                maxLength = UIConstants.MaxLengthEmail;
                 if (input.Length > maxLength)
                 {
                     if (errorHandler != null)
@@ -782,15 +782,15 @@ namespace DalroLio.Core.BusinessLayer
         {
             // Only the first date shaped like "dd/MMM/yyyy" is reformatted. The text is returned
             // unchanged when there is none or it fails to parse.
-            var regex = Regex.Match(payPacketTypeText, @"\b\d{2}/[A-Za-z]{3}/\d{4}\b");
+            var dateMatch = Regex.Match(payPacketTypeText, @"\b\d{2}/[A-Za-z]{3}/\d{4}\b");
             // The invariant culture is used so that English month names parse whatever the device
             // culture is.
-            if (regex.Success && DateTime.TryParseExact(regex.Value,
+            if (dateMatch.Success && DateTime.TryParseExact(dateMatch.Value,
                 DateFormatDefault, CultureInfo.InvariantCulture, DateTimeStyles.None, out var formatedDate))
             {
                 var formatedDateString = formatedDate.ToPEDateTimeString();
                 // Replace changes every copy of that date in the text, not just the first one.
-                return payPacketTypeText.Replace(regex.Value, formatedDateString);
+                return payPacketTypeText.Replace(dateMatch.Value, formatedDateString);
             }
             return payPacketTypeText;
         }

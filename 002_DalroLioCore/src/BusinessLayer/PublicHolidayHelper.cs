@@ -35,7 +35,7 @@ namespace DalroLio.Core.BusinessLayer
             }
         }
 
-        public int NearestEventInThePastIndex { get; set; }
+        public int NearestUpcomingEventIndex { get; set; }
 
         public PublicHolidayHelper()
         {
@@ -44,10 +44,10 @@ namespace DalroLio.Core.BusinessLayer
 
         private void SetupList(IList<PublicHolidayInfo> publicHolidays)
         {
-            // -1 stays when every holiday is in the past. Despite its name, the index points to
-            // the first holiday today or later, and it is an index into the sorted input, not into
-            // PublicHolidays, which also holds headers.
-            NearestEventInThePastIndex = -1;
+            // -1 stays when every holiday is in the past. The index points to the first holiday
+            // today or later, and it is an index into the sorted input, not into PublicHolidays,
+            // which also holds headers.
+            NearestUpcomingEventIndex = -1;
             _publicHolidays = new List<PublicHolidayInfo>();
             // A null value throws here. An empty list leaves PublicHolidays empty.
             if (publicHolidays.Count == 0)
@@ -76,9 +76,9 @@ namespace DalroLio.Core.BusinessLayer
                 }
                 else
                 {
-                    if (NearestEventInThePastIndex == -1)
+                    if (NearestUpcomingEventIndex == -1)
                     {
-                        NearestEventInThePastIndex = currentIndex;
+                        NearestUpcomingEventIndex = currentIndex;
 
                         publicHoliday.IsClosestEvent = true;
                     }
@@ -86,7 +86,7 @@ namespace DalroLio.Core.BusinessLayer
                     {
                         // Every holiday on the same date as the nearest one is also marked
                         // closest.
-                        if (sortList[NearestEventInThePastIndex].Date.Date == publicHoliday.Date.Date)
+                        if (sortList[NearestUpcomingEventIndex].Date.Date == publicHoliday.Date.Date)
                         {
                             publicHoliday.IsClosestEvent = true;
                         }

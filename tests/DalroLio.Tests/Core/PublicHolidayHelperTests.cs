@@ -29,7 +29,7 @@ namespace DalroLio.Tests.Core
 
             var days = helper.PublicHolidays.Where(h => !h.SeparateItem).ToDictionary(h => h.Name);
             Assert.Equal(new[] { "First", "Past", "Next1", "Next2", "Later" }, days.Keys);
-            Assert.Equal(2, helper.NearestEventInThePastIndex);
+            Assert.Equal(2, helper.NearestUpcomingEventIndex);
             Assert.True(days["Past"].IsPassed && !days["Past"].IsClosestEvent);
             Assert.True(days["Next1"].IsClosestEvent && days["Next2"].IsClosestEvent && !days["Next1"].IsPassed);
             Assert.False(days["Later"].IsClosestEvent);
@@ -43,7 +43,7 @@ namespace DalroLio.Tests.Core
         {
             var helper = new PublicHolidayHelper { PublicHolidays = new List<PublicHolidayInfo> { Holiday("Past", DateTime.Today.AddDays(-1)) } };
 
-            Assert.Equal(-1, helper.NearestEventInThePastIndex);
+            Assert.Equal(-1, helper.NearestUpcomingEventIndex);
             Assert.False(helper.PublicHolidays.Single().IsClosestEvent);
         }
 

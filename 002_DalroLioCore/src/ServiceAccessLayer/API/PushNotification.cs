@@ -23,8 +23,8 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		/// </summary>
 		private const string _deletedeviceregistrationURL = "/app/v/1/deletedeviceregistration";
 		private const string _deviceregistrationURL = "/app/v/1/deviceregistration";
-		private const string _updateNotificationsURL = "/app/v/1/notifications";
-		private const string _updateNotificationURL = "/app/v/1/notifications/{0}";
+		private const string _notificationsURL = "/app/v/1/notifications";
+		private const string _notificationURL = "/app/v/1/notifications/{0}";
 
 		#endregion api url
 
@@ -56,7 +56,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		{
 			ApiRequest.GetAsync<IList<Notification>>
 			(
-				_updateNotificationsURL,
+				_notificationsURL,
 				callback,
 				errorHandler
 			);
@@ -70,7 +70,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		{
 			ApiRequest.PutAsync<string>
 			(
-				_updateNotificationsURL,
+				_notificationsURL,
 				callback,
 				errorHandler
 			);
@@ -80,7 +80,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		{
 			ApiRequest.DeleteAsync<string>
 			(
-				_updateNotificationsURL,
+				_notificationsURL,
 				callback,
 				errorHandler
 			);
@@ -94,7 +94,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		{
 			ApiRequest.PutAsync<string>
 			(
-				string.Format(_updateNotificationURL, id),
+				string.Format(_notificationURL, id),
 				callback,
 				errorHandler
 			);
@@ -104,7 +104,7 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		{
 			ApiRequest.DeleteAsync<string>
 			(
-				string.Format(_updateNotificationURL, id),
+				string.Format(_notificationURL, id),
 				callback,
 				errorHandler
 			);

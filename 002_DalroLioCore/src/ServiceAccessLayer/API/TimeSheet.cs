@@ -30,8 +30,8 @@ namespace DalroLio.Core.ServiceAccessLayer.API
 		private const string API_REPORTEE_TIMESHEET_SUMMARY = "/app/v/1/reporteetimesheetsummary?payrunid={0}&companycode={1}";
 		private const string API_NOTIFY_EMPLOYEES_TIMESHEET = "/app/v/1/notifyemployees";
 		/// <summary>
-		/// relevantDate is built with Extensions.ToDateStringForSubmit, not the dd-MM-yyyy format
-		/// used by the summary calls.
+		/// relevantDate is built with Extensions.ToDateStringForSubmit (dd-MM-yyyy, as the summary
+		/// calls write it).
 		/// </summary>
 		private const string API_GET_HOME_COSTBOX = "/app/v/1/employee/{0}/homecostbox?relevantDate={1}";
 		#endregion api url
