@@ -46,7 +46,7 @@ namespace DalroLio.AndroidApp
         {
             base.OnCreate(savedInstanceState);
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 var window = Window;
                 window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);

@@ -71,7 +71,7 @@ namespace DalroLio.AndroidApp
             base.OnCreate(savedInstanceState);
             // Status bar colouring uses API level 21 calls, so it is applied only from that level
             // up.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Window window = Window;
                 window.AddFlags(WindowManagerFlags.DrawsSystemBarBackgrounds);

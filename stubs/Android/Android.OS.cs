@@ -38,7 +38,7 @@ namespace Android
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { Lollipop = 21, M = 23, O = 26, Tiramisu = 33, UpsideDownCake = 34 }
+    public enum BuildVersionCodes { IceCreamSandwichMr1 = 15, Lollipop = 21, M = 23, O = 26, Tiramisu = 33, UpsideDownCake = 34 }
 
     public static class Build
     {

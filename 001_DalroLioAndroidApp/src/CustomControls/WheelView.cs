@@ -167,7 +167,7 @@ namespace DalroLio.AndroidApp.CustomControls
 				canvas.DrawBitmap(_moneySign.Bitmap, _moneySign.Matrix, _textPaint);
 
 				// Restore is called here without a matching Save on API levels below 23.
-				if ((int)Build.VERSION.SdkInt < 23)
+				if (Build.VERSION.SdkInt < BuildVersionCodes.M)
 					canvas.Restore();
 			}
 			catch (System.Exception)

@@ -341,7 +341,7 @@ namespace DalroLio.AndroidApp.Fragments
             AlertDialog.Builder alert;
             // API levels below 21 use the older dialog theme; Lollipop and later use the Lollipop
             // variant.
-            if ((int)Build.VERSION.SdkInt < 21)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 alert = new AlertDialog.Builder(Activity, Resource.Style.AppTheme_AlertDialogTheme);
             }

@@ -99,7 +99,7 @@ namespace DalroLio.AndroidApp.Fragments
             };
             // LayoutTransition animates the toolbar swap done in UpdateButtonVisibility. It is
             // only attached above API level 15.
-            if ((int)global::Android.OS.Build.VERSION.SdkInt > 15)
+            if (global::Android.OS.Build.VERSION.SdkInt > BuildVersionCodes.IceCreamSandwichMr1)
             {
                 var frameLay = _view.FindViewById<LinearLayout>(Resource.Id.main_toolbar);
                 var transition = new LayoutTransition();

@@ -320,9 +320,9 @@ namespace DalroLio.AndroidApp.Fragments
         /// </summary>
         private void PickPhoto()
         {
-            if ((int) Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
-                var permission = (int) Build.VERSION.SdkInt >= 33 ? Android.Manifest.Permission.ReadMediaImages : Android.Manifest.Permission.ReadExternalStorage;
+                var permission = Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu ? Android.Manifest.Permission.ReadMediaImages : Android.Manifest.Permission.ReadExternalStorage;
                 var checkSelfPermission = PermissionChecker.CheckSelfPermission(Activity, permission);
                 if (checkSelfPermission != (int) Permission.Granted)
                 {
@@ -343,7 +343,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             // WRITE_EXTERNAL_STORAGE is only checked on API 23 through 32. From API 33 the camera
             // is started without a storage permission check.
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M && (int)Build.VERSION.SdkInt < 33)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M && Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
             {
                 var checkSelfPermission = PermissionChecker.CheckSelfPermission(Activity, Android.Manifest.Permission.WriteExternalStorage);
                 if (checkSelfPermission != (int)Permission.Granted)
@@ -1608,7 +1608,7 @@ namespace DalroLio.AndroidApp.Fragments
 
             AlertDialog.Builder alertBuilder;
 
-            if ((int)Build.VERSION.SdkInt < (int)BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
             {
                 alertBuilder = new AlertDialog.Builder(Activity, Resource.Style.ConfirmationDialogTheme);
             }

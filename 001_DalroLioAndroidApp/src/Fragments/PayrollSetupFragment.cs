@@ -225,7 +225,7 @@ namespace DalroLio.AndroidApp.Fragments
 
             Android.App.AlertDialog.Builder alertBuilder;
             // API 21 is Lollipop; the two styles split on that level.
-            if ((int) Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 alertBuilder = new Android.App.AlertDialog.Builder(Activity, Resource.Style.AlertDialogCustomLollipop);
             else
                 alertBuilder = new Android.App.AlertDialog.Builder(Activity, Resource.Style.AlertDialogCustomKitKat);

@@ -428,9 +428,9 @@ namespace DalroLio.AndroidApp.Fragments
         private void InitViewSearchDialog(View alertLayout, Button btnCancel, Button btnOk)
         {
             // Before API 21 a compatibility dialog style is used.
-            AlertDialog.Builder builder = (int)Android.OS.Build.VERSION.SdkInt < 21 ?
-                builder = new AlertDialog.Builder(Activity, Resource.Style.MyCompatDialog) :
-                builder = new AlertDialog.Builder(Activity, Resource.Style.DialogTheme);
+            AlertDialog.Builder builder = Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.Lollipop ?
+                new AlertDialog.Builder(Activity, Resource.Style.MyCompatDialog) :
+                new AlertDialog.Builder(Activity, Resource.Style.DialogTheme);
             builder.SetView(alertLayout);
             builder.SetCancelable(false);
             var dialogDepartment = builder.Create();

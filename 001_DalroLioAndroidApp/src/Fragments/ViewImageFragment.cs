@@ -125,7 +125,7 @@ namespace DalroLio.AndroidApp.Fragments
             {
                 // Runtime permission for WriteExternalStorage is asked only from API 23 through
                 // 32; below 23 it is granted at install, and from 33 on the request is not made.
-                if ((int)Build.VERSION.SdkInt >= 23 && (int)Build.VERSION.SdkInt < 33)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.M && Build.VERSION.SdkInt < BuildVersionCodes.Tiramisu)
                 {
                     if (PermissionChecker.CheckSelfPermission(Activity, Android.Manifest.Permission.WriteExternalStorage) != 0)//If permission NOT granted
                     {

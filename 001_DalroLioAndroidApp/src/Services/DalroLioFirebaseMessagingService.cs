@@ -100,7 +100,7 @@ namespace DalroLio.AndroidApp.Services
             builder.SetSound(Android.Media.RingtoneManager.GetDefaultUri(Android.Media.RingtoneType.Notification));
             // From API 26 a notification needs a channel. Creating a channel that already exists
             // with the same id has no effect, so calling this on every message is harmless.
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 NotificationChannel channel = new NotificationChannel(AndroidConstants.PushNotificationChannelId, GetString(Resource.String.push_notification_channel_name), NotificationImportance.Default);
                 notificationManager.CreateNotificationChannel(channel);

@@ -61,7 +61,7 @@ namespace DalroLio.AndroidApp.Controls.PayslipDetails
             {
                 // Below API 23 the indicator also gets a selector background and the plain arrow
                 // drawables. From API 23 up only the white arrows are set.
-                if ((int)Build.VERSION.SdkInt < 23)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.M)
                 {
                     holder.GroupIndicator.SetBackgroundResource(Resource.Drawable.list_header_selector);
                     holder.GroupIndicator.SetImageResource(Resource.Drawable.arrow_up);
@@ -74,7 +74,7 @@ namespace DalroLio.AndroidApp.Controls.PayslipDetails
             }
             else
             {
-                if ((int)Build.VERSION.SdkInt < 23)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.M)
                 {
                     holder.GroupIndicator.SetBackgroundResource(Resource.Drawable.list_header_selector);
                     holder.GroupIndicator.SetImageResource(Resource.Drawable.arrow_down);
