@@ -218,13 +218,13 @@ namespace DalroLio.AndroidApp
 
         public void SendAppCenterScreenHit(string screenName)
         {
-            var e = new Dictionary<string, string>
+            var properties = new Dictionary<string, string>
             {
                 { "Screen Name", CultureInfo.CurrentCulture.TextInfo.ToTitleCase(screenName) },
                 { "User Role", DalroLioApplication.UserRole.ToString() }
             };
 
-            Analytics.TrackEvent("Screen Views", e);
+            Analytics.TrackEvent("Screen Views", properties);
         }
 
         /* Useful for exceptionHandler callbacks. */
@@ -337,17 +337,17 @@ namespace DalroLio.AndroidApp
         {
             if (ApiRequest.IsLoggedIn)
             {
-                Authorize.Logout(LoginSuccess, LoginFailure);
+                Authorize.Logout(LogoutSuccess, LogoutFailure);
             }
         }
 
-        private void LoginSuccess(string message)
+        private void LogoutSuccess(string message)
         {
             ApiRequest.Token = string.Empty;
             ApiRequest.MfaToken = string.Empty;
         }
 
-        private bool LoginFailure(Exception ex, string message)
+        private bool LogoutFailure(Exception ex, string message)
         {
             ApiRequest.Token = string.Empty;
             ApiRequest.MfaToken = string.Empty;
@@ -498,8 +498,8 @@ namespace DalroLio.AndroidApp
         public void ResizeFooterView(LinearLayout footerSpaceLinearLayout, int occupiedHeightPx)
         {
             // Get the windows.
-            var window = GetSystemService("window").JavaCast<IWindowManager>();
-            var display = window.DefaultDisplay;
+            var windowManager = GetSystemService("window").JavaCast<IWindowManager>();
+            var display = windowManager.DefaultDisplay;
             var rect = new Android.Graphics.Rect();
             Window.DecorView.GetWindowVisibleDisplayFrame(rect);
 

@@ -145,7 +145,7 @@ namespace DalroLio.AndroidApp
 
                 // Any other activity returning Ok with request code 101 resumes the post-login
                 // flow as if the login had just finished.
-                if (requestCode == 101)
+                if (requestCode == CodeAuthenticationActivity.ACTIVITY_CODE)
                 {
                     LoginCallback();
                 }

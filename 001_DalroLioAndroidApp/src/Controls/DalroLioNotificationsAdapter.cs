@@ -17,6 +17,7 @@ using DalroLio.Core.ServiceAccessLayer;
 using API = DalroLio.Core.ServiceAccessLayer.API;
 using Java.Lang;
 using Notification = DalroLio.Core.BusinessLayer.Model.PushNotification.Notification;
+using LeaveStatus = DalroLio.Core.BusinessLayer.Model.LeaveRequest.LeaveStatus;
 
 
 
@@ -163,13 +164,13 @@ namespace DalroLio.AndroidApp.Controls
                 case PushNotificationType.ApprovedLeave:
                     // The LeaveDetailsTab argument picks the tab the leave screen opens on: 1 for
                     // approved, 2 (withdrawn) for rejected.
-                    bundle.PutInt("LeaveDetailsTab", 1);
+                    bundle.PutInt("LeaveDetailsTab", (int)LeaveStatus.Approved);
                     var fragmentApproved = new MyLeaveFragment();
                     fragmentApproved.Arguments = bundle;
                     activity.UpdateContentFragment(fragmentApproved, "MY LEAVE");
                     return;
                 case PushNotificationType.LeaveDenied:
-                    bundle.PutInt("LeaveDetailsTab", 2);
+                    bundle.PutInt("LeaveDetailsTab", (int)LeaveStatus.Withdrawn);
                     var fragmentRejected = new MyLeaveFragment();
                     fragmentRejected.Arguments = bundle;
                     activity.UpdateContentFragment(fragmentRejected, "MY LEAVE");
@@ -178,7 +179,7 @@ namespace DalroLio.AndroidApp.Controls
                     activity.UpdateContentFragment(new ApproveLeaveFragment(), "APPROVE LEAVE");
                     return;
                 case PushNotificationType.EmployeeWithdrawLeave:
-                    bundle.PutInt("LeaveDetailsTab", 2);
+                    bundle.PutInt("LeaveDetailsTab", (int)LeaveStatus.Withdrawn);
                     var fragment = new ApproveLeaveFragment();
                     fragment.Arguments = bundle;
                     activity.UpdateContentFragment(fragment, "APPROVE LEAVE");
@@ -227,7 +228,7 @@ namespace DalroLio.AndroidApp.Controls
             {
                 if (!response.Result && !string.IsNullOrEmpty(response.Token))
                 {
-                    if (retryCounter < 3)
+                    if (retryCounter < API.MFA.MAX_RETRY_COUNT)
                     {
                         retryCounter++;
                         mfaRequest.DeviceCode = Auth.GetDeviceCode(mfaRequest.DeviceId, response.Token);

@@ -53,9 +53,9 @@ namespace DalroLio.AndroidApp.CustomControls
             base.OnScrollChanged(left, top, oldLeft, oldTop);
         }
 
-        public void OnLoadFinish(Action a)
+        public void OnLoadFinish(Action onFinishedLoadingContent)
         {
-            _onFinishedLoadingContent = a;
+            _onFinishedLoadingContent = onFinishedLoadingContent;
         }
 
         /// <summary>

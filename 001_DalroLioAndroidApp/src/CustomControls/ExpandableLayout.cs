@@ -71,7 +71,7 @@ namespace DalroLio.AndroidApp.CustomControls
         /// <summary>
         /// Toggles on the content's visibility: Gone means collapsed, anything else means expanded.
         /// </summary>
-        public void OnClick(View v1)
+        public void OnClick(View v)
         {
             if(ContentLayout.Visibility.Equals(ViewStates.Gone))
             {
@@ -106,7 +106,7 @@ namespace DalroLio.AndroidApp.CustomControls
                 // Gone is set only when the shrink ends, so the content stays drawn while it
                 // slides shut, and before the end is reported, so it is reported as Closed.
                 mAnimator.AnimationEnd -= Animator_AnimationEnd;
-                mAnimator.AnimationEnd += (IntentSender, arg) =>
+                mAnimator.AnimationEnd += (sender, arg) =>
                 {
                     ContentLayout.Visibility = ViewStates.Gone;
                 };
@@ -126,9 +126,9 @@ namespace DalroLio.AndroidApp.CustomControls
             animator.Update += (object sender, ValueAnimator.AnimatorUpdateEventArgs e) =>
             {
                 int value = (int)animator.AnimatedValue;
-                ViewGroup.LayoutParams layoutParams1 = ContentLayout.LayoutParameters;
-                layoutParams1.Height = value;
-                ContentLayout.LayoutParameters = layoutParams1;
+                ViewGroup.LayoutParams layoutParams = ContentLayout.LayoutParameters;
+                layoutParams.Height = value;
+                ContentLayout.LayoutParameters = layoutParams;
             };
             // A closing slide attaches this handler again after its Gone handler.
             animator.AnimationEnd += Animator_AnimationEnd;

@@ -233,14 +233,14 @@ namespace DalroLio.AndroidApp.CustomControls
             _gaugeWidth = w - (PaddingLeft + PaddingRight);
 
             //Find out how big our circle should be
-            var padding = Math.Min(_gaugeWidth, _gaugeHeight);
+            var diameter = Math.Min(_gaugeWidth, _gaugeHeight);
 
             //Set the center of the circle
-            _gaugeCenterX = PaddingLeft + padding / 2;
-            _gaugeCenterY = PaddingTop + padding / 2;
+            _gaugeCenterX = PaddingLeft + diameter / 2;
+            _gaugeCenterY = PaddingTop + diameter / 2;
 
             // Labels sit on a circle of 0.6 times half the smaller side.
-            _gaugeRadius = ((0.6f * padding) / 2);
+            _gaugeRadius = ((0.6f * diameter) / 2);
 
             if(_annualLeaveSummary != null)
             {

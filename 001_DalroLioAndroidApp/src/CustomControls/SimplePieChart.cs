@@ -49,14 +49,14 @@ namespace DalroLio.AndroidApp.CustomControls
             if (!data.Equals(-1f))
             {
                 // Define the boundaries of the oval
+                int top = 0;
                 int left = 0;
-                int right = 0;
                 int bottom = Height;
-                int top = bottom;
+                int right = bottom;
 
                 // The arguments give a square of side Height at the top left, whatever the view's
                 // width.
-                rectF = new RectF(right, left, top, bottom);
+                rectF = new RectF(left, top, right, bottom);
 
                 // Calculate the angle for each slice of the pie chart
                 var dataAngle = (data / 100) * 360;

@@ -185,38 +185,38 @@ namespace DalroLio.AndroidApp.CustomControls
 			var radius = GetRadius(circleDiameter);
 			var circleY = circleX;
 			_centralCircle.SetBounds(circleX, circleY, circleX + circleDiameter, circleY + circleHeight);
-			Paint textPaint1 = new Paint
+			Paint labelPaint = new Paint
 			{
 				AntiAlias = true,
 				TextAlign = Paint.Align.Center,
 			};
-			textPaint1.SetStyle(Paint.Style.FillAndStroke);
-			textPaint1.Color = new Color(ContextCompat.GetColor(_context, Resource.Color.accent_color_1));
-			textPaint1.SetTypeface(fontRobotoRegular);
+			labelPaint.SetStyle(Paint.Style.FillAndStroke);
+			labelPaint.Color = new Color(ContextCompat.GetColor(_context, Resource.Color.accent_color_1));
+			labelPaint.SetTypeface(fontRobotoRegular);
 			var x = circleX + radius;
 			var y = circleY + (int)(circleDiameter * 0.75f);
 			var maxWidth = (int)(circleDiameter * 0.7f);
 			var text = _daysLeft == 1 ? Day : Days;
 			// Sized against "DAYS", the longer word, so the text size does not change when the
 			// label switches to "DAY".
-			SetMaxTextSize(Days, maxWidth, textPaint1);
-			canvas.DrawText(text, x, y, textPaint1);
+			SetMaxTextSize(Days, maxWidth, labelPaint);
+			canvas.DrawText(text, x, y, labelPaint);
 
-			Paint textPaint2 = new Paint
+			Paint countPaint = new Paint
 			{
 				AntiAlias = true,
 				TextAlign = Paint.Align.Center,
 			};
-			textPaint2.SetStyle(Paint.Style.FillAndStroke);
-			textPaint2.Color = new Color(ContextCompat.GetColor(_context, Resource.Color.divider_color));
-			textPaint2.SetTypeface(fontRobotoRegular);
-			textPaint2.TextSize = 44;
+			countPaint.SetStyle(Paint.Style.FillAndStroke);
+			countPaint.Color = new Color(ContextCompat.GetColor(_context, Resource.Color.divider_color));
+			countPaint.SetTypeface(fontRobotoRegular);
+			countPaint.TextSize = 44;
 			x = circleX + radius;
 			y = (int)(circleY + (circleDiameter * 0.45f));
 			maxWidth = (int)(circleDiameter * 0.25f);
 			// Sized against a single digit, so numbers with more digits draw wider than maxWidth.
-			SetMaxTextSize("8", maxWidth, textPaint2);
-			canvas.DrawText(_daysLeft.ToString(), x, y, textPaint2);
+			SetMaxTextSize("8", maxWidth, countPaint);
+			canvas.DrawText(_daysLeft.ToString(), x, y, countPaint);
 			return radius;
 		}
 
@@ -230,13 +230,13 @@ namespace DalroLio.AndroidApp.CustomControls
 			_middleCircle.SetBounds(circleX, circleY, circleX + circleDiameter, circleY + circleHeight);
 			_middleCircle.Paint.Color = Color.White;
 			_middleCircle.Draw(canvas);
-			ShapeDrawable borderWidth = new ShapeDrawable(new OvalShape());
-			borderWidth.SetBounds(circleX, circleY, circleX + circleDiameter, circleY + circleHeight);
-			borderWidth.Paint.SetStyle(Paint.Style.Stroke);
-			borderWidth.Paint.Color = new Color(ContextCompat.GetColor(_context, Resource.Color.divider_color));
-			borderWidth.Paint.AntiAlias = true;
-			borderWidth.Paint.StrokeWidth = MarginFromEdge;
-			borderWidth.Draw(canvas);
+			ShapeDrawable border = new ShapeDrawable(new OvalShape());
+			border.SetBounds(circleX, circleY, circleX + circleDiameter, circleY + circleHeight);
+			border.Paint.SetStyle(Paint.Style.Stroke);
+			border.Paint.Color = new Color(ContextCompat.GetColor(_context, Resource.Color.divider_color));
+			border.Paint.AntiAlias = true;
+			border.Paint.StrokeWidth = MarginFromEdge;
+			border.Draw(canvas);
 			return radius;
 		}
 

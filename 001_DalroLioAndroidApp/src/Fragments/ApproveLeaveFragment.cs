@@ -92,8 +92,8 @@ public class ApproveLeaveFragment : BaseLeaveFragment, Toolbar.IOnMenuItemClickL
 
     public bool OnMenuItemClick(IMenuItem item)
     {
-        var i = item.ItemId;
-        if (i == Resource.Id.menu_leave_share)
+        var itemId = item.ItemId;
+        if (itemId == Resource.Id.menu_leave_share)
         {
             ShareLeaveResquest();
             return true;

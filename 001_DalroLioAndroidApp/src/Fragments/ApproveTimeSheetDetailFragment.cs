@@ -139,7 +139,7 @@ namespace DalroLio.AndroidApp.Fragments
 
         /// <summary>
         /// The adapter is built only after every row has its pay type resolved. The warning runs
-        /// last so its disabling overrides line 101.
+        /// last so its disabling overrides the enable state set in GetListDailyTimesheet.
         /// </summary>
         private void GetTimeSheetConfigData(string timeSheetConfigData)
         {

@@ -197,9 +197,9 @@ namespace DalroLio.AndroidApp.Fragments
                 GetListPayGroup(tmpOnlinePayRuns);
                 // Takes the first group added by GetListPayGroup as the default group, and its
                 // latest run by period end as the default run.
-                var currentDictionary = _dictionaryPayRunByGroup.First();
+                var firstGroupEntry = _dictionaryPayRunByGroup.First();
 
-                _onlinePayRuns = new List<OnlinePayRunInfo>(currentDictionary.Value);
+                _onlinePayRuns = new List<OnlinePayRunInfo>(firstGroupEntry.Value);
                 var currentPayRun = _onlinePayRuns.OrderByDescending(x => x.PeriodEndDate).First();
 
                 // Default selection state: fill the labels and ids straight from the newest run.
@@ -207,7 +207,7 @@ namespace DalroLio.AndroidApp.Fragments
                 // sets the run.
                 if (PositionPayRunSelect == 1 && PositionPayGroupSelect == 0)
                 {
-                    _txtSelectPayGroupApprove.Text = string.Format("Pay Group: {0}", currentDictionary.Key.PayGroupName);
+                    _txtSelectPayGroupApprove.Text = string.Format("Pay Group: {0}", firstGroupEntry.Key.PayGroupName);
                     _txtSelectPayrunAprrove.Text = string.Format("PE {0}, Pay Run {1}", currentPayRun.PeriodEndDate.ToString("d MMM yyyy"), currentPayRun.Id);
                     _payrunId = currentPayRun.Id;
                     _payrunStatus = currentPayRun.Status;
@@ -239,17 +239,17 @@ namespace DalroLio.AndroidApp.Fragments
             // A reload on the same instance starts from no groups.
             _dictionaryPayRunByGroup.Clear();
             _listApprovePayGroup.Clear();
-            var listPayGroupId = listOnlinePayRun.GroupBy(payrun => payrun.PayGroupId).ToList();
-            foreach (var item in listPayGroupId)
+            var payRunsByGroupId = listOnlinePayRun.GroupBy(payrun => payrun.PayGroupId).ToList();
+            foreach (var payRunGroup in payRunsByGroupId)
             {
                 var payGroup = new PayGroup()
                 {
-                    PayGroupId = item.First().PayGroupId,
-                    PayGroupName = item.First().PayGroup
+                    PayGroupId = payRunGroup.First().PayGroupId,
+                    PayGroupName = payRunGroup.First().PayGroup
                 };
 
                 IList<OnlinePayRunInfo> listPayrunByGroup = new List<OnlinePayRunInfo>();
-                foreach (var payrun in item)
+                foreach (var payrun in payRunGroup)
                 {
                     listPayrunByGroup.Add(payrun);
                 }

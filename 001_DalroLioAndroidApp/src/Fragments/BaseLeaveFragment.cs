@@ -101,8 +101,8 @@ namespace DalroLio.AndroidApp.Fragments
             var pendingFragment  = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Pending .ToString(), IsMyLeave);
             var approvedFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Approved.ToString(), IsMyLeave);
             // The third tab is built from Withdrawn requests.
-            var rejectedFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Withdrawn.ToString(), IsMyLeave);
-            _viewPager.Adapter   = new LeaveFragmentPagerAdapter (ChildFragmentManager, pendingFragment, approvedFragment, rejectedFragment);
+            var withdrawnFragment = LeavePageFragment.CreateLeavePageFragment (listLeaveRequestData, LeaveStatus.Withdrawn.ToString(), IsMyLeave);
+            _viewPager.Adapter   = new LeaveFragmentPagerAdapter (ChildFragmentManager, pendingFragment, approvedFragment, withdrawnFragment);
 
             TabLayout tabLayout  = _view.FindViewById<TabLayout> (Resource.Id.leave_sliding_tabs);
             tabLayout.SetupWithViewPager (_viewPager);

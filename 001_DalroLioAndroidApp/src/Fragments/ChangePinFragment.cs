@@ -155,20 +155,20 @@ namespace DalroLio.AndroidApp.Fragments
         private void ShowPinView(bool showConfirmPinView)
         {
             var fragment = new ChangePinFragment();
-            Bundle b = new Bundle();
+            Bundle bundle = new Bundle();
 
             // Without showConfirmPinView this opens a new entry screen with no PIN to confirm, so
             // the user restarts.
             if(showConfirmPinView)
             {
-                b.PutBoolean("IsConfirmPin", true);
-                b.PutString("PinNumber", _pinNumberTyped);
+                bundle.PutBoolean("IsConfirmPin", true);
+                bundle.PutString("PinNumber", _pinNumberTyped);
             }
             // The prompt flag and password are always carried over so the whole flow keeps the
             // same mode.
-            b.PutBoolean("IsFromPinPrompt", _isFromPinPrompt);
-            b.PutString("passwordKey", _password);
-            fragment.Arguments = b;
+            bundle.PutBoolean("IsFromPinPrompt", _isFromPinPrompt);
+            bundle.PutString("passwordKey", _password);
+            fragment.Arguments = bundle;
 
             ShowFragmentView(fragment, "SETTINGS");
         }
@@ -221,9 +221,9 @@ namespace DalroLio.AndroidApp.Fragments
         private void ShowEnterPasswordView()
         {
             var fragment = new EnterPasswordFragment();
-            Bundle b = new Bundle();
-            b.PutString("PinNumber", _pinNumberTyped);
-            fragment.Arguments = b;
+            Bundle bundle = new Bundle();
+            bundle.PutString("PinNumber", _pinNumberTyped);
+            fragment.Arguments = bundle;
 
             ShowFragmentView(fragment, "SETTINGS");
         }

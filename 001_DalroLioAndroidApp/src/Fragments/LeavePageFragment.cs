@@ -377,11 +377,11 @@ namespace DalroLio.AndroidApp.Fragments
         {
             string action;
             Action<string> callback;
-            // Despite its name, this list holds the requests for both approve and withdraw.
-            var leaveRequestsToWithdraw = new List<DalroLioLeaveRequest>();
+            // This list holds the requests for both approve and withdraw.
+            var leaveRequestsToUpdate = new List<DalroLioLeaveRequest>();
             foreach (var leaveRequest in leaveRequests)
             {
-                leaveRequestsToWithdraw.Add(DalroLioLeaveRequest.Create(leaveRequest.Value, _leaveRequestData[leaveRequest.Key]));
+                leaveRequestsToUpdate.Add(DalroLioLeaveRequest.Create(leaveRequest.Value, _leaveRequestData[leaveRequest.Key]));
             }
 
             switch (status)
@@ -390,13 +390,13 @@ namespace DalroLio.AndroidApp.Fragments
                     action = "approve";
                     // Status is written as the enum's name string, matching how statuses are
                     // compared everywhere in this fragment.
-                    leaveRequestsToWithdraw.ForEach(x => x.Status = LeaveStatus.Approved.ToString());
+                    leaveRequestsToUpdate.ForEach(x => x.Status = LeaveStatus.Approved.ToString());
                     callback = ApproveSuccess;
                     break;
 
                 case LeaveStatus.Withdrawn:
                     action = "withdraw";
-                    leaveRequestsToWithdraw.ForEach(x => x.Status = LeaveStatus.Withdrawn.ToString());
+                    leaveRequestsToUpdate.ForEach(x => x.Status = LeaveStatus.Withdrawn.ToString());
                     callback = WithdrawSuccess;
                     break;
 
@@ -407,13 +407,13 @@ namespace DalroLio.AndroidApp.Fragments
             }
 
             // With nothing selected, no request is sent and an alert names the action instead.
-            if (leaveRequestsToWithdraw.Count > 0)
+            if (leaveRequestsToUpdate.Count > 0)
             {
                 ShowProgressDialog("Updating...");
                     // Both approve and withdraw go through the same service call. The server tells
                     // them apart by each item's Status. Failures go to HandleException, and the
                     // matching success callback runs only after a successful call.
-                    Leave.ApproveLeaveRequests(leaveRequestsToWithdraw, callback, HandleException);
+                    Leave.ApproveLeaveRequests(leaveRequestsToUpdate, callback, HandleException);
             }
             else
             {

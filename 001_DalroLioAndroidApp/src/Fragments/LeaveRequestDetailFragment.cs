@@ -330,9 +330,9 @@ namespace DalroLio.AndroidApp.Fragments
                     // The flag is cleared after TimeOutSelectingPhoto seconds whatever the
                     // outcome, so it cannot stay set if no result ever comes back.
                     Task.Delay(TimeSpan.FromSeconds(TimeOutSelectingPhoto)).ContinueWith(t => IsRequestingPermission = false);
-                    // Request code 1000 is matched in OnRequestPermissionsResult to resume the
-                    // gallery pick.
-                    RequestPermissions(new string[] { permission }, 1000);
+                    // RequestPermissionReadExternal is matched in OnRequestPermissionsResult to
+                    // resume the gallery pick.
+                    RequestPermissions(new string[] { permission }, AndroidConstants.RequestPermissionReadExternal);
                     return;
                 }
             }
@@ -350,9 +350,9 @@ namespace DalroLio.AndroidApp.Fragments
                 {
                     IsRequestingPermission = true;
                     Task.Delay(TimeSpan.FromSeconds(TimeOutSelectingPhoto)).ContinueWith(t => IsRequestingPermission = false);
-                    // Request code 2000 is matched in OnRequestPermissionsResult to resume the
-                    // camera capture.
-                    RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, 2000);
+                    // RequestPermissionWriteExternal is matched in OnRequestPermissionsResult to
+                    // resume the camera capture.
+                    RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, AndroidConstants.RequestPermissionWriteExternal);
                     return;
                 }
             }
@@ -361,7 +361,7 @@ namespace DalroLio.AndroidApp.Fragments
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            if (requestCode == 1000)
+            if (requestCode == AndroidConstants.RequestPermissionReadExternal)
             {
                 if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                 {
@@ -377,7 +377,7 @@ namespace DalroLio.AndroidApp.Fragments
                     }
                 }
             }
-            else if (requestCode == 2000)
+            else if (requestCode == AndroidConstants.RequestPermissionWriteExternal)
             {
                 if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                 {
@@ -427,9 +427,9 @@ namespace DalroLio.AndroidApp.Fragments
             
             Intent intent = new Intent(MediaStore.ActionImageCapture);
             intent.PutExtra(MediaStore.ExtraOutput,FileProvider.GetUriForFile(Context,"com.selvavan.dalrolio.provider", TempImageFile));
-            // Request code 2222 is not checked by name: any successful result that is not 1111 is
+            // TakeImage is not checked by name: any successful result that is not PickImage is
             // treated as a camera capture.
-            StartActivityForResult(Intent.CreateChooser(intent, "Take Picture"), 2222);
+            StartActivityForResult(Intent.CreateChooser(intent, "Take Picture"), ImageHelper.TakeImage);
         }
 
         private void StartImagePickerActivity()
@@ -440,8 +440,8 @@ namespace DalroLio.AndroidApp.Fragments
             Intent intent = new Intent(Intent.ActionPick,
                 MediaStore.Images.Media.ExternalContentUri);
             intent.SetType("image/*");
-            // Request code 1111 marks a gallery pick, whose image URI comes back in data.Data.
-            StartActivityForResult(Intent.CreateChooser(intent, "Select Picture"), 1111);
+            // PickImage marks a gallery pick, whose image URI comes back in data.Data.
+            StartActivityForResult(Intent.CreateChooser(intent, "Select Picture"), ImageHelper.PickImage);
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace DalroLio.AndroidApp.Fragments
                 var itemAdapter = new ArrayAdapter(Activity, Resource.Layout.ScaleOptionListItem_Layout, 
                     new[] { "Small (" + smallSize + ")", "Medium (" + mediumSize + ")", "Large (" + largeSize + ")", "Actual Size (" + actualSize + ")" });
 
-                View scaleOptionsLayout = (Activity as Activity).LayoutInflater.Inflate(Resource.Layout.ScaleOptionsDialog_Layout, null);
+                View scaleOptionsLayout = Activity.LayoutInflater.Inflate(Resource.Layout.ScaleOptionsDialog_Layout, null);
                 var sizeTextView = scaleOptionsLayout.FindViewById<TextView>(Resource.Id.ActualSizeMessage);
                 sizeTextView.Text = string.Format("The image is {0}.  You can reduce the image by scaling it to one of the sizes below.", actualSize);
                 var listView = scaleOptionsLayout.FindViewById<ListView>(Resource.Id.ScaleOptionsListView);
@@ -567,8 +567,8 @@ namespace DalroLio.AndroidApp.Fragments
         private void VerifyFileSize()
         {
             var fileInfo = new FileInfo(_choseImagePath);
-            // 10485760 bytes is 10 MB (10 × 1024 × 1024), the same limit named in the message.
-            if (fileInfo.Length > 10485760L)
+            // ImageMaxSize is 10 MB (10 × 1024 × 1024 bytes), the same limit named in the message.
+            if (fileInfo.Length > DalroLioConstants.ImageMaxSize)
             {
                 new AlertDialog.Builder(Activity)
                     .SetMessage("The maximum size of photo is 10 MB. The application will auto reduce quality of this photo. Do you want to continue?")
@@ -603,7 +603,7 @@ namespace DalroLio.AndroidApp.Fragments
             ThreadPool.QueueUserWorkItem((e) => {
                 ImageHelper.ToGrayScale(_choseImagePath);
                 // If file is still too big after gray-scaling then re-size it
-                if (new Java.IO.File(ImageHelper.GrayScaleImageFilePath).Length() > 10485760L)
+                if (new Java.IO.File(ImageHelper.GrayScaleImageFilePath).Length() > DalroLioConstants.ImageMaxSize)
                 {
                     ImageHelper.ResizeImageFile(Activity, ImageHelper.GrayScaleImageFilePath);
                 }
@@ -733,7 +733,7 @@ namespace DalroLio.AndroidApp.Fragments
             // timeout.
             if (resultCode == (int)Result.Ok)
             {
-                if (requestCode == 1111)
+                if (requestCode == ImageHelper.PickImage)
                 {
                     Android.Net.Uri selectedImage = data.Data;
                     OnSelectedImage(selectedImage);
@@ -1038,12 +1038,12 @@ namespace DalroLio.AndroidApp.Fragments
             // gets an empty spinner and the reason row is hidden.
             if (_leaveReasonsForLeaveType != null && _leaveReasonsForLeaveType.Any() && _leaveTypeSpinner.SelectedItem != null)
             {
-                var selectedLeaveType = ((Java.Lang.Object)_leaveTypeSpinner.SelectedItem).Cast<LeaveTypeSummary>();
-                var leaveTypes = _leaveReasonsForLeaveType.FirstOrDefault(x => x.LeaveTypeId == selectedLeaveType.LeaveTypeId);
+                var selectedLeaveType = _leaveTypeSpinner.SelectedItem.Cast<LeaveTypeSummary>();
+                var reasonsForLeaveType = _leaveReasonsForLeaveType.FirstOrDefault(x => x.LeaveTypeId == selectedLeaveType.LeaveTypeId);
                 IList<LeaveReason> leaveReasons;
-                if (leaveTypes != null)
+                if (reasonsForLeaveType != null)
                 {
-                    leaveReasons = leaveTypes.LeaveReasons;
+                    leaveReasons = reasonsForLeaveType.LeaveReasons;
                 }
                 else
                 {
@@ -1083,7 +1083,7 @@ namespace DalroLio.AndroidApp.Fragments
             {
                 return;
             }
-            var selectedLeaveType = ((Java.Lang.Object)_leaveTypeSpinner.SelectedItem).Cast<LeaveTypeSummary>();
+            var selectedLeaveType = _leaveTypeSpinner.SelectedItem.Cast<LeaveTypeSummary>();
             LeaveStatus leaveStatus;
             // If the status string does not parse, leaveStatus keeps its default value and the
             // balance is hidden unless that value is Pending.
@@ -1503,7 +1503,7 @@ namespace DalroLio.AndroidApp.Fragments
             if (!Arguments.GetBoolean("IsMyLeave"))
             {
                 _leaveTypeSpinner.Enabled = false;
-                var selectedLeaveType = ((Java.Lang.Object)_leaveTypeSpinner.SelectedItem).Cast<LeaveTypeSummary>();
+                var selectedLeaveType = _leaveTypeSpinner.SelectedItem.Cast<LeaveTypeSummary>();
                 if (InitialLeaveRequest.HasProjectedLeaveBalance && selectedLeaveType.ShowBalance)
                 {
                     _balanceLayout.Visibility = ViewStates.Visible;
@@ -1602,7 +1602,7 @@ namespace DalroLio.AndroidApp.Fragments
 
         public void ShowErrorAssignDialog()
         {
-            var fieldLayout = (Activity as Activity).LayoutInflater.Inflate(Resource.Layout.ErrorCommonField_Layout, null);
+            var fieldLayout = Activity.LayoutInflater.Inflate(Resource.Layout.ErrorCommonField_Layout, null);
             var message = fieldLayout.FindViewById<TextView>(Resource.Id.FieldValue);
             message.Text = "Assigning proxy unsuccessful. Please try again.";
 
@@ -1764,23 +1764,23 @@ namespace DalroLio.AndroidApp.Fragments
 
             var leaveRequest = InitialLeaveRequest;
 
-            var hasLeaveRequestChanged1 = !leaveRequest.StartDate.Equals(viewLeaveRequest.StartDate)
-                                          || !leaveRequest.EndDate.Equals(viewLeaveRequest.EndDate)
-                                          || !leaveRequest.AmountTaken.Equals(viewLeaveRequest.AmountTaken)
-                                          || !leaveRequest.LeaveDays.Equals(viewLeaveRequest.LeaveDays)
-                                          || !leaveRequest.Status.Equals(viewLeaveRequest.Status);
+            var hasDatesAmountsOrStatusChanged = !leaveRequest.StartDate.Equals(viewLeaveRequest.StartDate)
+                                                 || !leaveRequest.EndDate.Equals(viewLeaveRequest.EndDate)
+                                                 || !leaveRequest.AmountTaken.Equals(viewLeaveRequest.AmountTaken)
+                                                 || !leaveRequest.LeaveDays.Equals(viewLeaveRequest.LeaveDays)
+                                                 || !leaveRequest.Status.Equals(viewLeaveRequest.Status);
 
-            var hasLeaveRequestChanged2 = (leaveRequest.LeaveTypeSummary == null && viewLeaveRequest.LeaveTypeSummary != null)
-                                          || (leaveRequest.LeaveTypeSummary == null && viewLeaveRequest.LeaveTypeSummary == null)
-                                          || (leaveRequest.LeaveTypeSummary != null && viewLeaveRequest.LeaveTypeSummary != null && leaveRequest.LeaveTypeSummary.LeaveTypeId != viewLeaveRequest.LeaveTypeSummary.LeaveTypeId);
+            var hasLeaveTypeChanged = (leaveRequest.LeaveTypeSummary == null && viewLeaveRequest.LeaveTypeSummary != null)
+                                      || (leaveRequest.LeaveTypeSummary == null && viewLeaveRequest.LeaveTypeSummary == null)
+                                      || (leaveRequest.LeaveTypeSummary != null && viewLeaveRequest.LeaveTypeSummary != null && leaveRequest.LeaveTypeSummary.LeaveTypeId != viewLeaveRequest.LeaveTypeSummary.LeaveTypeId);
 
-            var hasLeaveRequestChanged3 = (leaveRequest.Comment == null && viewLeaveRequest.Comment != null) || (leaveRequest.Comment != null && !leaveRequest.Comment.Equals(viewLeaveRequest.Comment));
+            var hasCommentChanged = (leaveRequest.Comment == null && viewLeaveRequest.Comment != null) || (leaveRequest.Comment != null && !leaveRequest.Comment.Equals(viewLeaveRequest.Comment));
 
-            var hasLeaveRequestChanged4 = (leaveRequest.LeaveReason == null && viewLeaveRequest.LeaveReason != null)
-                                          || (leaveRequest.LeaveReason != null && viewLeaveRequest.LeaveReason == null)
-                                          || (leaveRequest.LeaveReason != null && viewLeaveRequest.LeaveReason != null && !leaveRequest.LeaveReason.Value.Equals(viewLeaveRequest.LeaveReason.Value));
+            var hasLeaveReasonChanged = (leaveRequest.LeaveReason == null && viewLeaveRequest.LeaveReason != null)
+                                        || (leaveRequest.LeaveReason != null && viewLeaveRequest.LeaveReason == null)
+                                        || (leaveRequest.LeaveReason != null && viewLeaveRequest.LeaveReason != null && !leaveRequest.LeaveReason.Value.Equals(viewLeaveRequest.LeaveReason.Value));
 
-            return hasLeaveRequestChanged1 || hasLeaveRequestChanged2 || hasLeaveRequestChanged3 || hasLeaveRequestChanged4;
+            return hasDatesAmountsOrStatusChanged || hasLeaveTypeChanged || hasCommentChanged || hasLeaveReasonChanged;
         }
 
         private void UpdateSaveButtonEnabled()
@@ -2018,10 +2018,10 @@ namespace DalroLio.AndroidApp.Fragments
             UpdateSaveButtonEnabled();
             // Longer text is cut to 200 characters. Setting Text fires this handler again with the
             // shortened text.
-            if (!string.IsNullOrEmpty(_commentTextView.Text) && _commentTextView.Text.Length > 200)
+            if (!string.IsNullOrEmpty(_commentTextView.Text) && _commentTextView.Text.Length > AndroidConstants.MaxLengthCommentLeave)
             {
                 ShowAlertDialog("Please enter a comment with less than 200 characters.");
-                _commentTextView.Text = _commentTextView.Text.Remove(200);
+                _commentTextView.Text = _commentTextView.Text.Remove(AndroidConstants.MaxLengthCommentLeave);
                 _commentTextView.ClearFocus();
                 BaseActivity.HideKeyboard();
             }
@@ -2029,7 +2029,7 @@ namespace DalroLio.AndroidApp.Fragments
 
         private void LeaveTypeChanged(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            var leaveType = ((Java.Lang.Object)_leaveTypeSpinner.GetItemAtPosition(e.Position)).Cast<LeaveTypeSummary>();
+            var leaveType = _leaveTypeSpinner.GetItemAtPosition(e.Position).Cast<LeaveTypeSummary>();
             // -1 is the "Select Leave" placeholder. Picking it clears the type and leaves every
             // other field as it is.
             if (leaveType.LeaveTypeId != -1)
@@ -2077,7 +2077,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             if (_leaveReasonSpinner.SelectedItem != null)
             {
-                var leaveReason = ((Java.Lang.Object)_leaveReasonSpinner.GetItemAtPosition(e.Position)).Cast<LeaveReason>();
+                var leaveReason = _leaveReasonSpinner.GetItemAtPosition(e.Position).Cast<LeaveReason>();
                 _viewLeaveRequest.LeaveReason = leaveReason;
             }
             else

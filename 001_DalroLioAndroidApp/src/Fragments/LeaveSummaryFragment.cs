@@ -222,7 +222,7 @@ namespace DalroLio.AndroidApp.Fragments
                     break;
                 case Resource.Id.viewDetailsView:
                     // The details link is tracked as a list action under the My Leave category.
-                    // The two leave shortcuts keep the Select/Leave_Home defaults.
+                    // The two leave shortcuts keep the Select/Balances defaults.
                     gaEvent.Action =  GAEventAction.List;
                     gaEvent.Category = GAEventCategory.MyLeave;
                     gaEvent.Label = _viewDetailsView.Text;

@@ -157,8 +157,8 @@ namespace DalroLio.AndroidApp.Fragments
 
         public bool OnMenuItemClick(IMenuItem item)
         {
-            int i = item.ItemId;
-            if (i == Resource.Id.menu_add)
+            int itemId = item.ItemId;
+            if (itemId == Resource.Id.menu_add)
             {
                 CreatNewTimeSheet();
                 return true;

@@ -235,10 +235,10 @@ namespace DalroLio.AndroidApp.Fragments
             // gives back for this one.
             alertBuilder.SetPositiveButton(Resource.String.alert_try_again, (s, e) =>
             {
-                string fragmentTitle;
-                _fragmentToShow = FragmentRegistry.GetBackFragmentToShow(this, out fragmentTitle);
+                string menuToSelect;
+                _fragmentToShow = FragmentRegistry.GetBackFragmentToShow(this, out menuToSelect);
                 alertBuilder.Dispose();
-                ShowFragmentView(_fragmentToShow, fragmentTitle);
+                ShowFragmentView(_fragmentToShow, menuToSelect);
             });
             alertBuilder.SetCancelable(false);
             alertBuilder.Show();

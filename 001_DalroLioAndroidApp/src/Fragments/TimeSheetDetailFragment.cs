@@ -339,7 +339,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             var currentValue = _spCosting.GetItemAtPosition(e.Position).Cast<ChildrenModel>();
             // Id -1 is the placeholder or home costing row, which on a new entry is not a change.
-            if (currentValue.Id == -1 && _isNewTimesheet)
+            if (currentValue.Id == AndroidConstants.DummyIdChildrenModel && _isNewTimesheet)
             {
                 return;
             }
@@ -353,10 +353,10 @@ namespace DalroLio.AndroidApp.Fragments
 
             // The text is cut back to 255 characters; ValidateTimesheet checks the same limit
             // again when saving.
-            if (!string.IsNullOrEmpty(_txtCommentTimesheet.Text) && _txtCommentTimesheet.Text.Length > 255)
+            if (!string.IsNullOrEmpty(_txtCommentTimesheet.Text) && _txtCommentTimesheet.Text.Length > AndroidConstants.MaxLengthComment)
             {
                 ShowAlertDialog("Please enter a comment with less than 255 characters.", null);
-                _txtCommentTimesheet.Text = _txtCommentTimesheet.Text.Remove(255);
+                _txtCommentTimesheet.Text = _txtCommentTimesheet.Text.Remove(AndroidConstants.MaxLengthComment);
                 _txtCommentTimesheet.ClearFocus();
                 HideKeyBoardByView(_txtCommentTimesheet);
             }
@@ -391,9 +391,9 @@ namespace DalroLio.AndroidApp.Fragments
                 EditText txtSearchDepartment = alertLayout.FindViewById<EditText>(Resource.Id.txtSearchDepartment);
                 txtSearchDepartment.EditorAction += SearchDepartmentEditor;
                 DepartmentListAdapter departmentAdapter = new DepartmentListAdapter(Activity, _listDepartmentShow);
-                // SelectedPosition is given the department id, not a list index; the adapter
+                // SelectedDepartmentId is given the department id, not a list index; the adapter
                 // compares it against department ids.
-                departmentAdapter.SelectedPosition = IdDepartmentSelect;
+                departmentAdapter.SelectedDepartmentId = IdDepartmentSelect;
                 lvDepartment.Adapter = departmentAdapter;
                 AddEventForSearchDialog(lvDepartment, departmentAdapter, rbNoSelectDepartment, txtSearchDepartment);
                 InitViewSearchDialog(alertLayout, btnCancel, btnOk);
@@ -415,7 +415,7 @@ namespace DalroLio.AndroidApp.Fragments
             rbNoSelectDepartment.Click += (a, b) =>
             {
                 // 0 clears the department choice, so the entry falls back to home costing.
-                departmentAdapter.SelectedPosition = 0;
+                departmentAdapter.SelectedDepartmentId = 0;
                 IdDepartmentSelect = 0;
                 departmentAdapter.NotifyDataSetChanged();
             };
@@ -525,7 +525,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             var selectPayType = new PayComponent
             {
-                Id = "-1",
+                Id = AndroidConstants.DummyIdPayComponent,
                 Name = "Select Pay Type"
             };
 
@@ -537,12 +537,12 @@ namespace DalroLio.AndroidApp.Fragments
             SetupSpinner(_spPayType, payTypes);
         }
 
-        private void SetupCostingSpinner(bool isFirstShow)
+        private void SetupCostingSpinner(bool useHomeCosting)
         {
             // The costing spinner holds exactly one row: home costing, the chosen department, or a
             // placeholder with id -1.
             _listCosting.Clear();
-            if (isFirstShow)
+            if (useHomeCosting)
             {
                 AddDummyCosting(_homeCostBoxInfo.DisplayName + " (Home Costing)");
             }
@@ -571,7 +571,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             var dummyHomeCosting = new ChildrenModel
             {
-                Id = -1,
+                Id = AndroidConstants.DummyIdChildrenModel,
                 DisplayName = name
             };
             _listCosting.Add(dummyHomeCosting);
@@ -631,11 +631,11 @@ namespace DalroLio.AndroidApp.Fragments
             // department was added to an entry that had none, or a different department id was
             // chosen.
             var isChangeCosting = !string.IsNullOrEmpty(_initialTimesheet.HomeCostBoxId)
-                                    && _spCosting.SelectedItem.Cast<ChildrenModel>().Id == -1
+                                    && _spCosting.SelectedItem.Cast<ChildrenModel>().Id == AndroidConstants.DummyIdChildrenModel
                                     || string.IsNullOrEmpty(_initialTimesheet.HomeCostBoxId)
-                                    && _spCosting.SelectedItem.Cast<ChildrenModel>().Id != -1
+                                    && _spCosting.SelectedItem.Cast<ChildrenModel>().Id != AndroidConstants.DummyIdChildrenModel
                                     || !string.IsNullOrEmpty(_initialTimesheet.HomeCostBoxId)
-                                    && _spCosting.SelectedItem.Cast<ChildrenModel>().Id != -1
+                                    && _spCosting.SelectedItem.Cast<ChildrenModel>().Id != AndroidConstants.DummyIdChildrenModel
                                     && !_initialTimesheet.HomeCostBoxId.Equals(_spCosting.SelectedItem.Cast<ChildrenModel>().Id.ToString());
 
             // An empty and a null comment count as the same, so clearing an empty comment is not a
@@ -646,8 +646,7 @@ namespace DalroLio.AndroidApp.Fragments
                                        && (!string.IsNullOrEmpty(_txtCommentTimesheet.Text)
                                            && !_initialTimesheet.Comments.Equals(_txtCommentTimesheet.Text)));
 
-            var result = isChangeAmount || isChangeCosting || isChangeComments;
-            return result;
+            return isChangeAmount || isChangeCosting || isChangeComments;
         }
         #region "Save Timesheet"
 
@@ -678,7 +677,7 @@ namespace DalroLio.AndroidApp.Fragments
                 Day = _selectDateValue,
                 Status = _isNewTimesheet ? "0" : _initialTimesheet.Status,
                 EmployeeId = int.Parse(_employeeId),
-                HomeCostBoxId = _spCosting.SelectedItem.Cast<ChildrenModel>().Id == -1 ? null :
+                HomeCostBoxId = _spCosting.SelectedItem.Cast<ChildrenModel>().Id == AndroidConstants.DummyIdChildrenModel ? null :
                     _spCosting.SelectedItem.Cast<ChildrenModel>().Id.ToString(),
                 Comments = _txtCommentTimesheet.Text.Trim()
             };
@@ -740,7 +739,7 @@ namespace DalroLio.AndroidApp.Fragments
         private bool ValidateTimesheet(DailyTimesheetInfo dailyTimesheetInfo, PayComponent payComponentSelect, out string errorMessage)
         {
             bool result = true;
-            if (dailyTimesheetInfo.PayComponentId.Equals("-1"))
+            if (dailyTimesheetInfo.PayComponentId.Equals(AndroidConstants.DummyIdPayComponent))
             {
                 errorMessage = "Please select a pay type.";
                 result = false;
@@ -755,7 +754,7 @@ namespace DalroLio.AndroidApp.Fragments
                 errorMessage = "Please enter a valid timesheet amount.";
                 result = false;
             }
-            else if (dailyTimesheetInfo.Comments.Length > 255)
+            else if (dailyTimesheetInfo.Comments.Length > AndroidConstants.MaxLengthComment)
             {
                 errorMessage = "Please enter a comment with less than 255 characters.";
                 result = false;

@@ -129,9 +129,9 @@ namespace DalroLio.AndroidApp.Fragments
                 {
                     if (PermissionChecker.CheckSelfPermission(Activity, Android.Manifest.Permission.WriteExternalStorage) != 0)//If permission NOT granted
                     {
-                        // 2000 is the request code that OnRequestPermissionsResult checks before
+                        // This is the request code that OnRequestPermissionsResult checks before
                         // retrying the save.
-                        RequestPermissions(new[] { Android.Manifest.Permission.WriteExternalStorage }, 2000);
+                        RequestPermissions(new[] { Android.Manifest.Permission.WriteExternalStorage }, AndroidConstants.RequestPermissionWriteExternal);
                         return;
                     }
                 }
@@ -181,7 +181,7 @@ namespace DalroLio.AndroidApp.Fragments
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             // Only the first result is checked because exactly one permission was requested.
-            if (requestCode == 2000 && grantResults != null && grantResults.Length > 0 && grantResults[0] == Permission.Granted)//Permission granted
+            if (requestCode == AndroidConstants.RequestPermissionWriteExternal && grantResults != null && grantResults.Length > 0 && grantResults[0] == Permission.Granted)//Permission granted
             {
                 OnSaveButtonClicked();
                 return;

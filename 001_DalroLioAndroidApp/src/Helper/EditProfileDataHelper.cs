@@ -25,9 +25,9 @@ namespace DalroLio.AndroidApp.Helper
                 RemoveControls(group);
             }
             var i = 0;
-            foreach (var key in _profileData)
+            foreach (var group in _profileData)
             {
-                _groupSectionMap.Add(i, key);
+                _groupSectionMap.Add(i, group);
                 i++;
             }
         }

@@ -125,7 +125,7 @@ namespace DalroLio.AndroidApp.Helper
 
         private void ShowMfaDeclarationActivity()
         {
-            _activity.StartActivityForResult(new Intent(_activity, typeof(MfaDeclarationActivity)), 100);
+            _activity.StartActivityForResult(new Intent(_activity, typeof(MfaDeclarationActivity)), MfaDeclarationActivity.ACTIVITY_CODE);
         }
 
         private void AuthenticateWithRegisteredDevice()
@@ -141,7 +141,7 @@ namespace DalroLio.AndroidApp.Helper
                 // response goes to OnAuthenticated; a failure without a token is shown as failed.
                 if (!response.Result && !string.IsNullOrEmpty(response.Token))
                 {
-                    if (retryCounter < 3)
+                    if (retryCounter < MFA.MAX_RETRY_COUNT)
                     {
                         retryCounter++;
                         auth.DeviceCode = Auth.GetDeviceCode(auth.DeviceId, response.Token);
@@ -174,7 +174,7 @@ namespace DalroLio.AndroidApp.Helper
             {
                 intent.PutExtra("PasswordLogin", true);
             }
-            _activity.StartActivityForResult(intent, 101); // Activity result will load navigation
+            _activity.StartActivityForResult(intent, CodeAuthenticationActivity.ACTIVITY_CODE); // Activity result will load navigation
         }
 
         public void RegisterDevice()

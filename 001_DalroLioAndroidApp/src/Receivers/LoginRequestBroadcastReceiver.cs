@@ -50,7 +50,7 @@ namespace DalroLio.AndroidApp.Receivers
                     // total.
                     if (!response.Result && !string.IsNullOrEmpty(response.Token))
                     {
-                        if (retryCounter < 3)
+                        if (retryCounter < MFA.MAX_RETRY_COUNT)
                         {
                             retryCounter++;
                             mfaRequest.DeviceCode = Auth.GetDeviceCode(mfaRequest.DeviceId, response.Token);

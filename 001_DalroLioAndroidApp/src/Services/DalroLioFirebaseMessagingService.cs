@@ -12,6 +12,7 @@ using Microsoft.AppCenter.Analytics;
 using DalroLio.AndroidApp.Helper;
 using DalroLio.AndroidApp.Helper.Notifications;
 using DalroLio.Core.BusinessLayer;
+using DalroLio.Core.BusinessLayer.Model.LeaveRequest;
 using DalroLio.Core.BusinessLayer.Model.PushNotification;
 using Newtonsoft.Json;
 
@@ -133,21 +134,21 @@ namespace DalroLio.AndroidApp.Services
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "PAYSLIP");
                     break;
                 case PushNotificationType.LeaveDenied:
-                    argument.PutInt("LeaveDetailsTab", 2);
+                    argument.PutInt("LeaveDetailsTab", (int)LeaveStatus.Withdrawn);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
                 case PushNotificationType.ApprovedLeave:
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
                 case PushNotificationType.ApproverWithdrawLeave:
-                    argument.PutInt("LeaveDetailsTab", 2);
+                    argument.PutInt("LeaveDetailsTab", (int)LeaveStatus.Withdrawn);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "MY LEAVE");
                     break;
                 case PushNotificationType.EmployeeUpdateLeave:
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "APPROVE LEAVE");
                     break;
                 case PushNotificationType.AdHoc:
-                    argument.PutInt("LeaveDetailsTab", 2);
+                    argument.PutInt("LeaveDetailsTab", (int)LeaveStatus.Withdrawn);
                     argumentBundle.PutString(AndroidConstants.PushFragmentTypeBundleKey, "APPROVE LEAVE");
                     break;
                 case PushNotificationType.TwoFactorAuthenticationRequest:

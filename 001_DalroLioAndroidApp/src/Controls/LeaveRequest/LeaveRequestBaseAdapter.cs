@@ -64,7 +64,7 @@ namespace DalroLio.AndroidApp.Controls.LeaveRequest
             {
                 return new View(_context);
             }
-            var childView = _leaveRequestData[groupPosition].LeaveRequests[childPosition];
+            var leaveRequestInfo = _leaveRequestData[groupPosition].LeaveRequests[childPosition];
             var view = convertView;
             LeaveRequestViewHolder viewHolder = null;
             if (view != null) viewHolder = view.Tag as LeaveRequestViewHolder;
@@ -128,9 +128,9 @@ namespace DalroLio.AndroidApp.Controls.LeaveRequest
                         viewHolder.CheckBox.Clickable = false;
                         viewHolder.ViewSelectApproveLeave.Enabled = false;
                     }
-                    // Set here only for the first bind; lines 313 and 318 set it again on every
+                    // Set here only for the first bind; the bind code below sets it again on every
                     // bind, because a recycled row may show a different request.
-                    if (childView.HasProjectedLeaveBalance && (childView.GetProjectedBalanceReducedByLeaveTaken() < 0))
+                    if (leaveRequestInfo.HasProjectedLeaveBalance && (leaveRequestInfo.GetProjectedBalanceReducedByLeaveTaken() < 0))
                     {
                         viewHolder.NegativeWarning.Visibility = ViewStates.Visible;
                     }
@@ -138,7 +138,7 @@ namespace DalroLio.AndroidApp.Controls.LeaveRequest
                     {
                         viewHolder.NegativeWarning.Visibility = ViewStates.Gone;
                     }
-                    if (childView.HasLeaveDocument)
+                    if (leaveRequestInfo.HasLeaveDocument)
                     {
                         viewHolder.Attachment.Visibility = ViewStates.Visible;
                     }
@@ -150,18 +150,18 @@ namespace DalroLio.AndroidApp.Controls.LeaveRequest
                 view.Tag = viewHolder;
             }
 
-            viewHolder.LeaveRequestDate.Text = childView.GetLeaveDateDisplayText();
-            viewHolder.LeaveRequestLeaveType.Text = childView.LeaveTypeSummary.Name;
-            viewHolder.LeaveRequestLeaveAmount.Text = childView.GetLeaveAmountDisplayText();
+            viewHolder.LeaveRequestDate.Text = leaveRequestInfo.GetLeaveDateDisplayText();
+            viewHolder.LeaveRequestLeaveType.Text = leaveRequestInfo.LeaveTypeSummary.Name;
+            viewHolder.LeaveRequestLeaveAmount.Text = leaveRequestInfo.GetLeaveAmountDisplayText();
             viewHolder.GroupPosition = groupPosition;
-            viewHolder.ChildObject = childView;
-            viewHolder.LeaveRequestLineLayout.Tag = new JavaObjectWrapper(childView);
-            viewHolder.Attachment.Visibility = childView.HasLeaveDocument ? ViewStates.Visible : ViewStates.Gone;
+            viewHolder.ChildObject = leaveRequestInfo;
+            viewHolder.LeaveRequestLineLayout.Tag = new JavaObjectWrapper(leaveRequestInfo);
+            viewHolder.Attachment.Visibility = leaveRequestInfo.HasLeaveDocument ? ViewStates.Visible : ViewStates.Gone;
 
             if (!_isMyLeave)
             {
                 viewHolder.LeaveRequestEmployeeName.Text = _leaveRequestData[groupPosition].EmployeeName;
-                viewHolder.NegativeWarning.Visibility = childView.HasProjectedLeaveBalance && (childView.GetProjectedBalanceReducedByLeaveTaken() < 0)
+                viewHolder.NegativeWarning.Visibility = leaveRequestInfo.HasProjectedLeaveBalance && (leaveRequestInfo.GetProjectedBalanceReducedByLeaveTaken() < 0)
                     ? ViewStates.Visible
                     : ViewStates.Gone;
                 // The checkbox is restored from the dictionary on every bind. Pairs never toggled

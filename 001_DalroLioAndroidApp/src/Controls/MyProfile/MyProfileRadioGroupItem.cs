@@ -76,11 +76,11 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
 
             // When IndexOfSelectedValue gives no matching id, for example -1, no button is found
             // and the group starts with nothing checked.
-            RadioButton? button1 = RadioGroup.FindViewById<RadioButton>(_checkedItemIndex);
+            RadioButton? selectedButton = RadioGroup.FindViewById<RadioButton>(_checkedItemIndex);
 
-            if (button1 is not null)
+            if (selectedButton is not null)
             {
-                button1.Checked = true;
+                selectedButton.Checked = true;
             }
 
             _initialized = true;
@@ -90,7 +90,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
         {
             // Each option is a key/label pair: index 0 is the stored key and index 1 is the shown
             // label.
-            _choiceItems = _controlViewModel.Config.ComboOptions.Where(option => true).Select(index => index[1]).ToArray();
+            _choiceItems = _controlViewModel.Config.ComboOptions.Where(option => true).Select(option => option[ControlConfig.DisplayValueIndex]).ToArray();
 
             _checkedItemIndex = _controlViewModel.IndexOfSelectedValue();
         }
@@ -118,7 +118,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
                     var selectedItem = button.Text;
 
                     // Get Key
-                    var newValue = _controlViewModel.Config.ComboOptions.Where(innerList => innerList[1] == selectedItem).Select(innerList => innerList[0]).FirstOrDefault() ?? string.Empty;
+                    var newValue = _controlViewModel.Config.ComboOptions.Where(innerList => innerList[ControlConfig.DisplayValueIndex] == selectedItem).Select(innerList => innerList[ControlConfig.ValueIndex]).FirstOrDefault() ?? string.Empty;
 
                     _finishInputCallback?.Invoke(this, newValue, newValue, _controlViewModel, false);
                 }

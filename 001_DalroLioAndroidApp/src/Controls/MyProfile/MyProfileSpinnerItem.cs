@@ -69,7 +69,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
         protected override void ValueText()
         {
             // Takes the labels (index 1) from each key/label option pair, in server order.
-            _itemList = _controlViewModel.Config.ComboOptions.Where(option => true).Select(index => index[1]).ToList();
+            _itemList = _controlViewModel.Config.ComboOptions.Where(option => true).Select(option => option[ControlConfig.DisplayValueIndex]).ToList();
 
             _checkedItemIndex = _controlViewModel.IndexOfSelectedValue();
         }
@@ -88,7 +88,7 @@ namespace DalroLio.AndroidApp.Controls.MyProfile
                 // sent, which clears the value.
                 var selectedItem = Spinner.SelectedItem.ToString();
 
-                var newValue = _controlViewModel.Config.ComboOptions.Where(innerList => innerList[1] == selectedItem).Select(innerList => innerList[0]).FirstOrDefault() ?? string.Empty;
+                var newValue = _controlViewModel.Config.ComboOptions.Where(innerList => innerList[ControlConfig.DisplayValueIndex] == selectedItem).Select(innerList => innerList[ControlConfig.ValueIndex]).FirstOrDefault() ?? string.Empty;
 
                 _finishInputCallback?.Invoke(this, newValue, newValue, _controlViewModel, false);
             }

@@ -69,10 +69,10 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
             var rowLayout = convertView.FindViewById<View>(Resource.Id.rowLayout);
             rowLayout.Click += (sender, e) => {
                 cbApproveTimesheet.Checked = !cbApproveTimesheet.Checked;
-                var button = (View)sender;
+                var view = (View)sender;
                 // The position is read from the view's Tag, which is set at the end of this method
                 // before any click can happen.
-                var position = (int)button.Tag;
+                var position = (int)view.Tag;
                 // Selection is toggled by membership in the list, so Row equality decides whether
                 // two rows count as the same entry.
                 if (_approveTimesheetChecked.Contains(_approveTimesheets[position]))
@@ -117,8 +117,7 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
         {
             if (valueTimesheet.Contains(" Hours"))
             {
-                var timesheet = valueTimesheet.Replace(" Hours", "");
-                return timesheet;
+                return valueTimesheet.Replace(" Hours", "");
             }
             else
             {
@@ -156,15 +155,15 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
         /// </summary>
         void ChangeColorByStatus(View colorApproveTimesheet, int status)
         {
-            if (status == 2)
+            if (status == AndroidConstants.NotSubmittedStatus)
             {
                 colorApproveTimesheet.SetBackgroundColor(new Color(ContextCompat.GetColor(_context, Resource.Color.timesheet_approved_yellow)));
             }
-            else if (status == 1)
+            else if (status == AndroidConstants.PendingApprovalStatus)
             {
                 colorApproveTimesheet.SetBackgroundColor(new Color(ContextCompat.GetColor(_context, Resource.Color.dark_green)));
             }
-            else if(status == 3)
+            else if(status == AndroidConstants.ApprovedStatus)
             {
                 colorApproveTimesheet.SetBackgroundColor(new Color(ContextCompat.GetColor(_context, Resource.Color.SmartHoursGold)));
             }

@@ -28,9 +28,9 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
         IList<ChildrenModel> _listDepartmentShow;
         IList<ChildrenModel> _listOriginalDepartment;
         /// <summary>
-        /// This holds a department Id, not a list position, despite its name.
+        /// This holds a department Id, not a list position.
         /// </summary>
-        public int SelectedPosition { get; set; }
+        public int SelectedDepartmentId { get; set; }
 
         public DepartmentListAdapter(Context context, IList<ChildrenModel> listDepartment)
         {
@@ -78,18 +78,18 @@ namespace DalroLio.AndroidApp.Controls.TimeSheet
             var model = _listDepartmentShow[position];
             txtDepartmentName.Text = model.DisplayName;
             txtDepartmentCode.Text = model.Name;
-            // A row's button is checked when its model Id equals SelectedPosition, so only one
+            // A row's button is checked when its model Id equals SelectedDepartmentId, so only one
             // department appears selected at a time.
-            rbSelectDepartment.Checked = model.Id == SelectedPosition;
+            rbSelectDepartment.Checked = model.Id == SelectedDepartmentId;
             rbSelectDepartment.Tag = model.Id;
 
             rbSelectDepartment.Click += (sender, e) =>
             {
                 var imm = (InputMethodManager)_context.GetSystemService(Context.InputMethodService);
                 // Hides the keyboard left open by the search box when a department is picked.
-                imm.HideSoftInputFromWindow(convertView.WindowToken, 0);
+                imm.HideSoftInputFromWindow(convertView.WindowToken, HideSoftInputFlags.None);
                
-                SelectedPosition = (int)rbSelectDepartment.Tag;
+                SelectedDepartmentId = (int)rbSelectDepartment.Tag;
                 // Stores the chosen department in a static field on the fragment, so the choice is
                 // shared across instances.
                 TimeSheetDetailFragment.IdDepartmentSelect = model.Id;

@@ -71,13 +71,13 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
 
             SetupButtonEvents(view);
 
-            var dialog = new AlertDialog.Builder(Activity);
-            dialog.SetView(view);
-            dialog.SetTitle(string.Format("Edit {0}", _leaveUnit));
-            dialog.SetPositiveButton("OK", OkClicked);
-            dialog.SetNegativeButton("Cancel", CancelClicked);
+            var builder = new AlertDialog.Builder(Activity);
+            builder.SetView(view);
+            builder.SetTitle(string.Format("Edit {0}", _leaveUnit));
+            builder.SetPositiveButton("OK", OkClicked);
+            builder.SetNegativeButton("Cancel", CancelClicked);
 
-            var editDialog = dialog.Create();
+            var editDialog = builder.Create();
             return editDialog;
         }
 
@@ -153,7 +153,7 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
             }
 
             // Points are not counted, so 13 digits fill the limit whether or not there is a point.
-            if (_leaveAmountTextView.Text.Replace(".", "").Length >= 13)
+            if (_leaveAmountTextView.Text.Replace(".", "").Length >= Helper.AndroidConstants.MaxAmountNumber)
                 return;
 
             if (!_leaveAmountTextView.Text.Equals(string.Empty))

@@ -39,11 +39,11 @@ namespace DalroLio.AndroidApp.Fragments.Dialogs
             if(summaryInfo != null)
                 SetupLeaveBalancesList(summaryInfo.LeaveSummaries);
 
-            var dialog = new AlertDialog.Builder(Activity);
-            dialog.SetView(view);
-            dialog.SetTitle("Leave Balances");
+            var builder = new AlertDialog.Builder(Activity);
+            builder.SetView(view);
+            builder.SetTitle("Leave Balances");
 
-            return dialog.Create();
+            return builder.Create();
         }
 
         private void SetupLeaveBalancesList(IList<LeaveTypeSummary> leaveBalances)

@@ -77,8 +77,7 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
     {
         try
         {
-            KeyStore keyStore = Java.Security.KeyStore.GetInstance("AndroidKeyStore");
-            return keyStore;
+            return Java.Security.KeyStore.GetInstance("AndroidKeyStore");
         }
         catch (Java.Security.KeyStoreException e)
         {
@@ -92,8 +91,7 @@ public class FingerprintGoogleModule : FingerprintBaseModule, IGoogleFingerAuthe
     {
         try
         {
-            KeyGenerator keyGenerator = Javax.Crypto.KeyGenerator.GetInstance("AES", "AndroidKeyStore");
-            return keyGenerator;
+            return Javax.Crypto.KeyGenerator.GetInstance("AES", "AndroidKeyStore");
         }
         catch (Java.Security.NoSuchAlgorithmException e)
         {
